@@ -1,0 +1,69 @@
+using synevan;
+
+/// <summary>
+/// 与服务器通信协议数据头
+/// </summary>
+public struct ClientHead
+{
+    /// <summary>
+    /// 整个数据包的长度 包括消息头和消息体
+    /// </summary>
+    public short msgLength;
+
+    /// <summary>
+    /// 这里遵照1-10的规则来区分系统(玩家、斗地主、武将)
+    /// </summary>
+    public byte appid;
+
+    /// <summary>
+    /// 消息类型。 应用之间的数据传送方式
+    /// </summary>
+    public byte cmdid;
+
+    /// <summary>
+    /// 版本号
+    /// </summary>
+    public byte version;
+
+    /// <summary>
+    /// 编码信息
+    /// </summary>
+    public byte checkCode;
+    public static int HeadLength { get { return 6; } }
+
+    /// <summary>
+    /// 转换成字节数组
+    /// </summary>
+    /// <returns></returns>
+    public byte[] ConvertToByte()
+    {
+        byte[] by = new byte[HeadLength];
+        WriteBytes(by);
+        return by;
+    }
+
+    public void WriteBytes(byte[] result)
+    {
+        NetBufferWriter t = new NetBufferWriter(null);
+        t.Attach(result, 0);
+        t.WriteShort(msgLength);
+        t.WriteByte(appid);
+        t.WriteByte(cmdid);
+        t.WriteByte(version);
+        t.WriteByte(checkCode);
+    }
+
+    public static ClientHead ConvertFromByte(byte[] source)
+    {
+        ClientHead head;
+        head = new ClientHead();
+        NetBufferReader t = new NetBufferReader(null);
+        t.Attach(source, source.Length);
+        head.msgLength = t.ReadShort();
+        head.appid = t.ReadByte();
+        head.cmdid = t.ReadByte();
+        head.version = t.ReadByte();
+        head.checkCode = t.ReadByte();
+        return head;
+    }
+}
