@@ -2,13 +2,6 @@ using System;
 using UnityEngine;
 using LuaInterface;
 
-public enum UILoadType
-{
-    BlockTouch = 1,
-    LoadingCircle,
-    LoadingCard,
-    LoadingProgress,
-}
 
 public class UITools
 {

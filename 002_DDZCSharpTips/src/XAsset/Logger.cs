@@ -55,6 +55,6 @@ namespace XAsset
         /// <summary>
         /// Defaults to logging every level.
         /// </summary>
-        private static LogMode logMode = LogMode.OpenAll;
+        private static LogMode logMode = LogMode.All;
     }
 }
