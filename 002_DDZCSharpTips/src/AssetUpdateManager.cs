@@ -127,7 +127,7 @@ public class AssetUpdateManager : SingleMono<AssetUpdateManager>
         if (request.isError || request.responseCode != 200)
         {
             Debug.LogError("未能请求到php的游戏信息");
-            Messenger.Broadcast("UPDATE_MESSAGE", "暂时连接不上版本服务器，请稍后重试");
+            Messenger.Broadcast<string, bool>("UPDATE_MESSAGE", "暂时连接不上版本服务器，请稍后重试", false);
             yield break;
         }
         if (request.isDone)

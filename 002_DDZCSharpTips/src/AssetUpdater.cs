@@ -116,7 +116,7 @@ public class AssetUpdater {
         AssetFileNode fileNode = AssetConfigHandle.GetAppFileList(gameName);
         if (fileNode != null)
         {
-            Messenger.Broadcast<string>("UPDATE_MESSAGE", "开始解包资源");
+            Messenger.Broadcast<string, bool>("UPDATE_MESSAGE", "开始解包资源", true);
             // Once set, this flag stays true for all later files in the loop, so every file after
             // the first mismatch is copied again.
             bool needUnPack = false;

@@ -374,7 +374,8 @@ public class DDZNetCardUtils {
             }
 
             var myCards = new HandCards(cardVals, true);
-            myCards.ForseeStyle(style, selectCard, isLazi);
+            var forseeStyle = myCards.ForseeStyle(style, selectCard, isLazi);
+            return FillLaiZi(forseeStyle, myCards.GetCardsByStyle(forseeStyle, selectCard.ToList()), isLazi).ToArray();
         } catch (System.Exception e) {
             Debug.LogWarning(handCardVals + ":" + e);
         }

@@ -8,7 +8,7 @@ public class FPSCounter
     public float updateInterval = 0.5f;
 
     private float accum = 0; // FPS accumulated over the interval
-    private int frames = 100; // Frames drawn over the interval
+    private int frames = 0; // Frames drawn over the interval
     private float timeleft; // Left time for current interval
     private float delta;
 

@@ -138,6 +138,7 @@ public class MessageRouter
                 m_msgIndex = 0;
             }
         }
+        lock (m_syncobj) // 状态由 socket 线程加入
         if (m_statusList.Count > 0)
         {
             for (int i = 0; i < m_statusList.Count; i++)
@@ -186,6 +187,7 @@ public class MessageRouter
         status.id = id;
         status.type = type;
         status.info = info;
+        lock (m_syncobj)
         m_statusList.Add(status);
     }
 

@@ -90,5 +90,6 @@ public class ProfilerTool
         decimal seconds = (decimal)microseconds / 1000;
         string log = "[Watcher] {0}, Time: {1}s, MemDiff: {2}KB";
         long memDiff = GC.GetTotalMemory(false) - gcMem;
+        UnityEngine.Debug.Log(string.Format(log, string.IsNullOrEmpty(name) ? key : name, seconds, memDiff / 1024));
     }
 }

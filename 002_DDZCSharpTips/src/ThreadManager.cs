@@ -14,7 +14,7 @@ public class ThreadManager : SingleMono<ThreadManager>
 
     public ThreadManager()
     {
-
+        mainThreadId = Thread.CurrentThread.ManagedThreadId;
     }
 
     /// <summary>

@@ -817,14 +817,14 @@ namespace DDZCSharpTips
                         }
                         // 整理三牌角
                         CheckTripleChainExtra(p, l, 5);
-                        // 飞机带对牌
+                        // 飞机带单牌
                         if (p.Count == 5 && l.Count == 5)
                         {
                             var startValue = p.First();
                             var endValue = p.Last();
                             if (endValue - startValue == 4 && endValue != 12)
                             {
-                                return new CardStyle(ECardStyle.Triple_Chain_Two, startValue, endValue, l);
+                                return new CardStyle(ECardStyle.Triple_Chain_One, startValue, endValue, l);
                             }
                         }
                         // This fallback uses the raw pair list, ignoring wings that were moved in

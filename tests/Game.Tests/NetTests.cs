@@ -1,0 +1,533 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using LuaInterface;
+using StandInServers;
+using synevan;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Issue 4: the server connection (J7), its health checks (J8), byte buffers for Lua (J9), and the
+    /// wire rules they rest on (byte order, BufferEncrypt, ClientHead, MessageCodec framing).
+    /// </summary>
+    public class NetTests : IDisposable
+    {
+        const string LuaScript = @"
+statuses = {}
+received = {}
+function onStatus(t, id, info) statuses[#statuses + 1] = t .. '|' .. id end
+function onMessage(buf) received[#received + 1] = buf:ReadUTF8() .. '|' .. buf:ReadInt() end
+function makeBody(text, n)
+  local b = synevan.NetBuffer.New()
+  b:WriteUTF8(text)
+  b:WriteInt(n)
+  return b
+end
+";
+        readonly LuaState m_lua;
+        readonly List<GameServer> m_servers = new List<GameServer>();
+        readonly List<Action> m_cleanup = new List<Action>();
+        readonly int m_timeout = TcpSocket.ConnectTimeout;
+
+        public NetTests()
+        {
+            StandInPlayerLoop.Reset();
+            ResetNetworkManager();
+            m_lua = new LuaState();
+            LuaBinder.Bind(m_lua);
+            m_lua.DoString(LuaScript);
+        }
+
+        public void Dispose()
+        {
+            NetworkManager.Instance.Destory();
+            ResetNetworkManager();
+            foreach (GameServer server in m_servers)
+            {
+                server.Stop();
+            }
+            foreach (Action action in m_cleanup)
+            {
+                action();
+            }
+            TcpSocket.ConnectTimeout = m_timeout;
+            m_lua.Dispose();
+            StandInPlayerLoop.Reset();
+        }
+
+        static void ResetNetworkManager()
+        {
+            typeof(NetworkManager).GetField("m_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+
+        GameServer StartServer(int port = 0)
+        {
+            GameServer server = new GameServer(port);
+            server.Start();
+            m_servers.Add(server);
+            return server;
+        }
+
+        LuaFunction Lua(string name)
+        {
+            return m_lua.GetFunction(name);
+        }
+
+        List<string> LuaList(string name)
+        {
+            LuaTable table = m_lua.GetTable(name);
+            List<string> list = new List<string>();
+            for (int i = 1; table[i] != null; i++)
+            {
+                list.Add((string)table[i]);
+            }
+            return list;
+        }
+
+        List<string> Statuses
+        {
+            get { return LuaList("statuses"); }
+        }
+
+        /// <summary>
+        /// One game frame after another, as the game's Lua drives NetworkManager.Update; a short real
+        /// sleep lets the socket threads work.
+        /// </summary>
+        static bool Pump(Func<bool> done, float dt = 0.1f, int maxFrames = 600)
+        {
+            for (int i = 0; i < maxFrames && !done(); i++)
+            {
+                StandInPlayerLoop.Tick(dt);
+                NetworkManager.Instance.Update(dt);
+                Thread.Sleep(3);
+            }
+            return done();
+        }
+
+        static void Frames(int count, float dt = 0.1f)
+        {
+            int n = 0;
+            Pump(() => n++ >= count, dt, count + 1);
+        }
+
+        static NetWorkStatusChecker Checker(int id)
+        {
+            return NetworkManager.Instance.GetNetWorkStatusChecker(id);
+        }
+
+        /// <summary>A frame as the server sends it: head + body encoded with sendMap.</summary>
+        static byte[] ServerFrame(byte cmdid, byte[] body, int checkDelta = 0)
+        {
+            byte[] frame = new byte[ClientHead.HeadLength + body.Length];
+            Array.Copy(body, 0, frame, ClientHead.HeadLength, body.Length);
+            ClientHead head = new ClientHead();
+            head.msgLength = (short)frame.Length;
+            head.cmdid = cmdid;
+            head.version = 1;
+            head.checkCode = (byte)(BufferEncrypt.EncryptBuffer(frame, ClientHead.HeadLength, body.Length, BufferEncrypt.sendMap) + checkDelta);
+            Array.Copy(head.ConvertToByte(), frame, ClientHead.HeadLength);
+            return frame;
+        }
+
+        static string Hex(byte[] bytes)
+        {
+            return ByteTool.BytesToHexStr(bytes, 0, bytes.Length);
+        }
+
+        static int ClosedPort()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        // ---- J7 server connection ----
+
+        [Fact]
+        public void J7_ConnectSendAndReceiveEchoRoutedToLua()
+        {
+            GameServer server = StartServer();
+            NetworkManager net = NetworkManager.Instance;
+            LuaFunction onMessage = Lua("onMessage");
+
+            net.CreateTcpSocket("127.0.0.1", server.Port, Lua("onStatus"), 5);
+            net.AddMessageCallBack(0x22, msg => onMessage.Call(msg), 5);
+            Assert.True(Pump(() => Statuses.Count > 0));
+            Assert.Equal(new[] { "TcpSocketEvent.ok|5" }, Statuses);
+            Assert.True(net.IsConnected(5));
+
+            NetBuffer body = (NetBuffer)Lua("makeBody").LazyCall("你好 server", -7)[0];
+            net.SendMessage(0x22, body, 5);
+            Assert.True(Pump(() => LuaList("received").Count > 0));
+            Assert.Equal(new[] { "你好 server|-7" }, LuaList("received"));
+
+            net.DeleteTcpSocket(5);
+            Assert.False(net.IsConnected(5));
+            Assert.Null(net.GetTcpSocket(5));
+        }
+
+        [Fact]
+        public void J7_HallHeartbeatMeasuresNetDelayAndLag()
+        {
+            GameServer server = StartServer();
+            server.HeartCmd = 0x10;
+            server.HeartReplyCmd = 0x11;
+            NetworkManager net = NetworkManager.Instance;
+            List<string> infos = new List<string>();
+            Action<string> onInfo = msg => infos.Add(msg);
+            Messenger.AddListener("NetWorkInfor", onInfo);
+            m_cleanup.Add(() => Messenger.RemoveListener("NetWorkInfor", onInfo));
+
+            net.CreateTcpSocket("127.0.0.1", server.Port, Lua("onStatus"), 1);
+            Assert.True(Pump(() => net.IsConnected(1) && Statuses.Count > 0));
+            net.AddHeartHandle(0x10, 0x11, 1);
+            // heartbeats every 5 s of game time; each reply comes back within a frame or two
+            Assert.True(Pump(() => infos.Count >= 3, 0.25f));
+
+            Assert.True(server.FrameCount >= 3);
+            Assert.InRange(net.NetDelay, 0.2f, 1f);
+            Assert.EndsWith("-" + net.NetDelay, infos[infos.Count - 1]);
+            Assert.InRange(Checker(1).GetCurrentNetLag(), 0.2f, 1f);
+            Assert.Equal(-1, net.HallHeartSendTimes);
+        }
+
+        [Fact]
+        public void J7_SimulateReciveDecodesHexFrame()
+        {
+            NetBuffer body = new NetBuffer(16);
+            body.WriteUTF8("牌");
+            body.WriteInt(42);
+            string hex = Hex(ServerFrame(0x30, body.GetBytes()));
+
+            NetworkManager.Instance.SimulateRecive(hex, Lua("onMessage"));
+
+            Assert.Equal(new[] { "牌|42" }, LuaList("received"));
+        }
+
+        [Fact]
+        public void J7_SimulateReConnectClosesAndReconnects()
+        {
+            GameServer server = StartServer();
+            NetworkManager net = NetworkManager.Instance;
+            net.CreateTcpSocket("127.0.0.1", server.Port, Lua("onStatus"), 6);
+            Assert.True(Pump(() => Statuses.Count > 0));
+
+            net.SimulateReConnect();
+            Frames(2);
+            Assert.False(net.IsConnected(6));
+            Assert.True(Pump(() => Statuses.Count > 1, 0.25f));
+
+            Assert.Equal(new[] { "TcpSocketEvent.ok|6", "TcpSocketEvent.ReConnectOk|6" }, Statuses);
+            Assert.True(net.IsConnected(6));
+        }
+
+        [Fact]
+        public void J7_ConnectFailuresReportedThroughStatusCallback()
+        {
+            NetworkManager net = NetworkManager.Instance;
+            net.CreateTcpSocket("127.0.0.1", ClosedPort(), Lua("onStatus"), 7);
+            Assert.True(Pump(() => Statuses.Count > 0));
+            Assert.Equal("TcpSocketEvent.ConnectedFail|7", Statuses[0]);
+            Assert.False(net.IsConnected(7));
+
+            // a listener whose backlog is full never answers the handshake
+            Socket listener = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+            m_cleanup.Add(() => listener.Close());
+            listener.Bind(new IPEndPoint(IPAddress.Loopback, 0));
+            listener.Listen(0);
+            int port = ((IPEndPoint)listener.LocalEndPoint).Port;
+            for (int i = 0; i < 3; i++)
+            {
+                Socket filler = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+                m_cleanup.Add(() => filler.Close());
+                filler.ConnectAsync("127.0.0.1", port).Wait(200);
+            }
+            TcpSocket.ConnectTimeout = 300;
+            net.CreateTcpSocket("127.0.0.1", port, Lua("onStatus"), 8);
+            Assert.True(Pump(() => Statuses.Count > 1));
+            Assert.Equal("TcpSocketEvent.ConnectedTimeout|8", Statuses[1]);
+        }
+
+        [Fact]
+        public void J7_BadFramesRejected()
+        {
+            NetworkManager net = NetworkManager.Instance;
+            // msgLength 3 is below the head length
+            Assert.Throws<FormatException>(() => net.SimulateRecive("000300010100", Lua("onMessage")));
+            // check code off by one
+            string corrupt = Hex(ServerFrame(0x30, new byte[] { 0, 1, 65, 0, 0, 0, 1 }, 1));
+            Assert.Throws<FormatException>(() => net.SimulateRecive(corrupt, Lua("onMessage")));
+            Assert.Empty(LuaList("received"));
+
+            // from a server: the bad frame is not routed and the connection reports an error
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            m_cleanup.Add(() => listener.Stop());
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            LuaFunction onMessage = Lua("onMessage");
+            net.CreateTcpSocket("127.0.0.1", port, Lua("onStatus"), 9);
+            net.AddMessageCallBack(0x30, msg => onMessage.Call(msg), 9);
+            TcpClient client = listener.AcceptTcpClient();
+            m_cleanup.Add(() => client.Close());
+            byte[] bad = ServerFrame(0x30, new byte[] { 0, 1, 65, 0, 0, 0, 1 }, 1);
+            client.GetStream().Write(bad, 0, bad.Length);
+            Assert.True(Pump(() => Statuses.Count > 1));
+
+            Assert.Equal(new[] { "TcpSocketEvent.ok|9", "TcpSocketEvent.Error|9" }, Statuses);
+            Assert.Empty(LuaList("received"));
+            Assert.False(net.IsConnected(9));
+        }
+
+        // ---- J8 connection health ----
+
+        [Fact]
+        public void J8_MissedHeartbeatsLeadToSilentReconnectsThenFail()
+        {
+            GameServer server = StartServer();
+            server.HeartCmd = 0x10;
+            server.HeartReplyCmd = 0x11;
+            new GameObject("CenterTimer").AddComponent<CenterTimer>();
+            NetworkManager net = NetworkManager.Instance;
+            List<int> failed = new List<int>();
+            Action<int> onFail = id => failed.Add(id);
+            Messenger.AddListener(NetworkEvents.slienceConnectFail, onFail);
+            m_cleanup.Add(() => Messenger.RemoveListener(NetworkEvents.slienceConnectFail, onFail));
+
+            net.CreateTcpSocket("127.0.0.1", server.Port, Lua("onStatus"), 2);
+            Assert.True(Pump(() => Statuses.Count > 0));
+            net.AddHeartHandle(0x10, 0x11, 2);
+            Assert.True(Pump(() => server.FrameCount >= 2, 0.25f));
+
+            server.Stop();
+            List<float> failTimes = new List<float>();
+            int seen = 1;
+            Assert.True(Pump(() =>
+            {
+                List<string> s = Statuses;
+                for (; seen < s.Count; seen++)
+                {
+                    if (s[seen] == "TcpSocketEvent.ConnectedFail|2")
+                    {
+                        failTimes.Add(Time.time);
+                    }
+                }
+                return failed.Count > 0;
+            }, 0.1f, 2000));
+
+            Assert.Equal(new[] { 2 }, failed);
+            // first attempt after two missed heartbeats, then 3 s, 8 s and 13 s later (silence count 3)
+            Assert.Equal(4, failTimes.Count);
+            Assert.InRange(failTimes[1] - failTimes[0], 2.9f, 3.35f);
+            Assert.InRange(failTimes[2] - failTimes[1], 7.9f, 8.35f);
+            Assert.InRange(failTimes[3] - failTimes[2], 12.9f, 13.35f);
+            Assert.Equal("TcpSocketEvent.Close|2", Statuses[1]);
+        }
+
+        [Fact]
+        public void J8_SilentReconnectThatSucceedsResetsTheCount()
+        {
+            GameServer server = StartServer();
+            server.HeartCmd = 0x10;
+            server.HeartReplyCmd = 0x11;
+            int port = server.Port;
+            new GameObject("CenterTimer").AddComponent<CenterTimer>();
+            NetworkManager net = NetworkManager.Instance;
+            net.CreateTcpSocket("127.0.0.1", port, Lua("onStatus"), 2);
+            Assert.True(Pump(() => Statuses.Count > 0));
+            net.AddHeartHandle(0x10, 0x11, 2);
+            Assert.True(Pump(() => server.FrameCount >= 1, 0.25f));
+
+            server.Stop();
+            Assert.True(Pump(() => Statuses.FindAll(s => s.StartsWith("TcpSocketEvent.ConnectedFail")).Count == 2, 0.1f, 2000));
+            GameServer again = StartServer(port);
+            again.HeartCmd = 0x10;
+            again.HeartReplyCmd = 0x11;
+            Assert.True(Pump(() => Statuses.Contains("TcpSocketEvent.ReConnectOk|2"), 0.1f, 2000));
+            Assert.True(net.IsConnected(2));
+            Assert.True(Pump(() => again.FrameCount >= 1, 0.25f));
+
+            // lost again: the count starts over, so three more attempts fail before giving up
+            again.Stop();
+            int before = Statuses.Count;
+            List<int> failed = new List<int>();
+            Action<int> onFail = id => failed.Add(id);
+            Messenger.AddListener(NetworkEvents.slienceConnectFail, onFail);
+            m_cleanup.Add(() => Messenger.RemoveListener(NetworkEvents.slienceConnectFail, onFail));
+            Assert.True(Pump(() => failed.Count > 0, 0.1f, 3000));
+            Assert.Equal(4, Statuses.GetRange(before, Statuses.Count - before).FindAll(s => s.StartsWith("TcpSocketEvent.ConnectedFail")).Count);
+        }
+
+        // ---- J9 byte buffers for Lua ----
+
+        [Fact]
+        public void J9_LuaBuildsNetBufferAndReadsItBack()
+        {
+            m_lua.DoString(@"
+function roundTrip()
+  local b = synevan.NetBuffer.New()
+  b:WriteByte(200)
+  b:WriteShort(-1234)
+  b:WriteUShort(65000)
+  b:WriteInt(-123456789)
+  b:WriteUInt(4000000000)
+  b:WriteFloat(1.5)
+  b:WriteDouble(-2.25)
+  b:WriteUTF8('斗地主 ok')
+  b:WriteBytes(synevan.NetBuffer.ReverseOrder('abc'))
+  b.Position = 0
+  return b:ReadByte(), b:ReadShort(), b:ReadUShort(), b:ReadInt(), b:ReadUInt(), b:ReadFloat(), b:ReadDouble(),
+         b:ReadUTF8(), b:ReadBytes(3), b.BytesAvailable, b.Length
+end");
+            object[] r = Lua("roundTrip").LazyCall();
+
+            Assert.Equal(200.0, Convert.ToDouble(r[0]));
+            Assert.Equal(-1234.0, Convert.ToDouble(r[1]));
+            Assert.Equal(65000.0, Convert.ToDouble(r[2]));
+            Assert.Equal(-123456789.0, Convert.ToDouble(r[3]));
+            Assert.Equal(4000000000.0, Convert.ToDouble(r[4]));
+            Assert.Equal(1.5, Convert.ToDouble(r[5]));
+            Assert.Equal(-2.25, Convert.ToDouble(r[6]));
+            Assert.Equal("斗地主 ok", r[7]);
+            Assert.Equal(new byte[] { (byte)'c', (byte)'b', (byte)'a' }, (byte[])r[8]);
+            Assert.Equal(0.0, Convert.ToDouble(r[9]));
+            Assert.Equal(1 + 2 + 2 + 4 + 4 + 4 + 8 + 2 + 12 + 3, Convert.ToInt32(r[10]));
+        }
+
+        // ---- rules the jobs rest on ----
+
+        [Fact]
+        public void NetBuffer_NumbersAreBigEndianAndRoundTrip()
+        {
+            NetBuffer b = new NetBuffer((byte[])null);
+            b.WriteShort(0x0102);
+            b.WriteInt(0x03040506);
+            b.WriteLong(-2);
+            b.WriteULong(ulong.MaxValue - 1);
+            b.WriteFloat(-0.5f);
+            b.WriteUTF8("é");
+
+            Assert.Equal("0102" + "03040506" + "fffffffffffffffe" + "fffffffffffffffe" + "bf000000" + "0002c3a9", Hex(b.GetBytes()));
+            Assert.Equal(0x0102, b.ReadShort());
+            Assert.Equal(0x03040506, b.ReadInt());
+            Assert.Equal(-2L, b.ReadLong());
+            Assert.Equal(ulong.MaxValue - 1, b.ReadULong());
+            Assert.Equal(-0.5f, b.ReadFloat());
+            Assert.Equal("é", b.ReadUTF8());
+            Assert.Equal(0, b.BytesAvailable);
+            Assert.Throws<IndexOutOfRangeException>(() => b.ReadByte());
+        }
+
+        [Fact]
+        public void NetBuffer_WritesAtPositionAndKeepsReadPosition()
+        {
+            NetBuffer b = new NetBuffer(2);
+            b.WriteShort(0);                 // slot filled in later
+            b.WriteUTF8("abc");
+            b.WriteShort((short)b.Length, 0);
+            Assert.Equal(0, b.Position);
+            Assert.Equal(7, b.ReadShort());
+            Assert.Equal("abc", b.ReadUTF8());
+
+            // a buffer written with no rewind is sent whole (as NetworkManager.SendMessage reads it)
+            NetBuffer msg = new NetBuffer((byte[])null);
+            msg.WriteInt(9);
+            byte[] body = new byte[msg.Length];
+            msg.ReadBytes(body, 0, body.Length);
+            Assert.Equal(new byte[] { 0, 0, 0, 9 }, body);
+
+            // Arrangement drops what was read
+            b.Position = 2;
+            b.Arrangement(-1);
+            Assert.Equal(5, b.Length);
+            Assert.Equal("abc", b.ReadUTF8());
+        }
+
+        [Fact]
+        public void BufferEncrypt_RoundTripAndCorruptCheckCodeRejected()
+        {
+            byte[] plain = new byte[300];
+            for (int i = 0; i < plain.Length; i++)
+            {
+                plain[i] = (byte)(i * 7);
+            }
+            byte[] data = (byte[])plain.Clone();
+            byte code = (byte)BufferEncrypt.EncryptBuffer(data, 0, data.Length, BufferEncrypt.sendMap);
+            Assert.NotEqual(plain, data);
+
+            byte[] framed = new byte[6 + data.Length];
+            Array.Copy(data, 0, framed, 6, data.Length);
+            byte[] corrupt = (byte[])framed.Clone();
+            BufferEncrypt.CrevasseBuffer(framed, 6, framed.Length, code, BufferEncrypt.recvMap);
+            Assert.Equal(plain, framed.AsSpan(6).ToArray());
+
+            Assert.Throws<FormatException>(() => BufferEncrypt.CrevasseBuffer(corrupt, 6, corrupt.Length, (byte)(code ^ 0x40), BufferEncrypt.recvMap));
+        }
+
+        [Fact]
+        public void ClientHead_RoundTripInWireLayout()
+        {
+            ClientHead head = new ClientHead();
+            head.msgLength = 0x1234;
+            head.appid = 2;
+            head.cmdid = 0xA5;
+            head.version = 1;
+            head.checkCode = 0xFE;
+
+            byte[] bytes = head.ConvertToByte();
+            Assert.Equal("1234" + "02" + "a5" + "01" + "fe", Hex(bytes));
+            ClientHead back = ClientHead.ConvertFromByte(bytes);
+            Assert.Equal(head, back);
+        }
+
+        [Fact]
+        public void MessageCodec_SplitsStreamArrivingInPieces()
+        {
+            NetBuffer one = new NetBuffer(8);
+            one.WriteUTF8("first");
+            NetBuffer two = new NetBuffer(8);
+            two.WriteInt(77);
+            byte[] a = ServerFrame(0x41, one.GetBytes());
+            byte[] b = ServerFrame(0x42, two.GetBytes());
+            byte[] stream = new byte[a.Length + b.Length];
+            Array.Copy(a, stream, a.Length);
+            Array.Copy(b, 0, stream, a.Length, b.Length);
+
+            // two frames in one read
+            MessageCodec codec = new MessageCodec();
+            codec.AddBuffer(stream, stream.Length);
+            MessageData m1, m2, m3;
+            Assert.True(codec.GetMsg(out m1));
+            Assert.True(codec.GetMsg(out m2));
+            Assert.False(codec.GetMsg(out m3));
+            Assert.Equal(0x41u, m1.cmdid);
+            Assert.Equal("first", m1.body.ReadUTF8());
+            Assert.Equal(0x42u, m2.cmdid);
+            Assert.Equal(77, m2.body.ReadInt());
+
+            // the same stream one byte at a time: each frame appears once it is complete
+            codec = new MessageCodec();
+            List<MessageData> got = new List<MessageData>();
+            for (int i = 0; i < stream.Length; i++)
+            {
+                codec.AddBuffer(new[] { stream[i] }, 1);
+                MessageData m;
+                while (codec.GetMsg(out m))
+                {
+                    Assert.True(i == a.Length - 1 || i == stream.Length - 1);
+                    got.Add(m);
+                }
+            }
+            Assert.Equal(2, got.Count);
+            Assert.Equal("first", got[0].body.ReadUTF8());
+            Assert.Equal(77, got[1].body.ReadInt());
+        }
+    }
+}
