@@ -111,9 +111,10 @@ static class Program
 
         new GameObject("CenterTimer").AddComponent<CenterTimer>();
         // SDK receivers, named as the Java side addresses them.
-        new GameObject("GameExternalAPI").AddComponent<GameExternalAPI>();
-        new GameObject("IxmeDorListener").AddComponent<LuaIxmeDorListener>();
+        // (the SDK listener first: GameExternalAPI.Awake binds to JALVERENListener.Instance)
         new GameObject("JALVERENListener").AddComponent<LuaSDKListener>();
+        new GameObject("IxmeDorListener").AddComponent<LuaIxmeDorListener>();
+        new GameObject("GameExternalAPI").AddComponent<GameExternalAPI>();
         GameObject share = new GameObject("SharePlugin");
         share.AddComponent<cn.sharesdk.unity3d.ShareSDK>();
         share.AddComponent<jalveren.SharePlugin>();

@@ -8,7 +8,6 @@ public class UIRect : MonoBehaviour
     {
         OnEnable,
         OnUpdate,
-        OnStart,
     }
 
     [System.Serializable]
@@ -27,13 +26,7 @@ public class UIRect : MonoBehaviour
     public AnchorPoint bottomAnchor = new AnchorPoint();
     public AnchorPoint topAnchor = new AnchorPoint();
 
-    public AnchorUpdate updateAnchors = AnchorUpdate.OnUpdate;
-
-    /// <summary>True once any of the four anchors has a target.</summary>
-    public bool isAnchored
-    {
-        get { return leftAnchor.target || rightAnchor.target || bottomAnchor.target || topAnchor.target; }
-    }
+    public AnchorUpdate updateAnchors = AnchorUpdate.OnEnable;
 
     /// <summary>Looks up again the rect each anchor target carries.</summary>
     public void ResetAnchors()

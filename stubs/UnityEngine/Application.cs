@@ -120,20 +120,12 @@ namespace UnityEngine
         static readonly ConsoleLogger s_logger = new ConsoleLogger();
 
         public static ILogger logger { get { return s_logger; } }
-        public static ILogger unityLogger { get { return s_logger; } }
         public static bool isDebugBuild { get { return true; } }
 
         public static void Log(object message) { s_logger.Log(LogType.Log, message); }
-        public static void Log(object message, Object context) { s_logger.Log(LogType.Log, message); }
         public static void LogWarning(object message) { s_logger.Log(LogType.Warning, message); }
-        public static void LogWarning(object message, Object context) { s_logger.Log(LogType.Warning, message); }
         public static void LogError(object message) { s_logger.Log(LogType.Error, message); }
-        public static void LogError(object message, Object context) { s_logger.Log(LogType.Error, message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
-        public static void LogException(Exception exception) { LogException(exception, null); }
-        public static void LogException(Exception exception, Object context)
+        public static void LogException(Exception exception)
         {
             if (exception == null) return;
             Write(LogType.Exception, exception.GetType().FullName + ": " + exception.Message, exception.StackTrace ?? "");

@@ -67,15 +67,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
-        public static ResourceRequest LoadAsync(string path, Type type)
-        {
-            var request = new ResourceRequest { m_asset = Load(path, type) };
-            request.Complete();
-            return request;
-        }
-
         public static AsyncOperation UnloadUnusedAssets()
         {
             lock (s_registered) s_loaded.Clear();
@@ -116,12 +107,6 @@ namespace UnityEngine
             }
             return null;
         }
-    }
-
-    public class ResourceRequest : AsyncOperation
-    {
-        internal Object m_asset;
-        public Object asset { get { return m_asset; } }
     }
 
     public class TextAsset : Object
@@ -170,8 +155,6 @@ namespace UnityEngine
             catch (InvalidDataException) { Debug.LogError("AssetBundle.LoadFromMemory: the data is not a bundle"); return null; }
         }
 
-        public string[] GetAllAssetNames() { return new List<string>(m_files.Keys).ToArray(); }
-        public bool Contains(string name) { return m_files.ContainsKey(Path.GetFileName(name ?? "")); }
         public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
         public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }
         public Object LoadAsset(string name, Type type)
@@ -229,7 +212,6 @@ namespace UnityEngine
             }
             return false;
         }
-        public byte[] EncodeToPNG() { return m_data; }
     }
 
     public class Material : Object
@@ -238,13 +220,12 @@ namespace UnityEngine
         public Material(Material source)
         {
             shader = source.shader; color = source.color; mainTexture = source.mainTexture;
-            mainTextureOffset = source.mainTextureOffset; mainTextureScale = source.mainTextureScale;
+            mainTextureOffset = source.mainTextureOffset;
         }
         public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
         public Texture mainTexture { get; set; }
         public Vector2 mainTextureOffset { get; set; }
-        public Vector2 mainTextureScale { get; set; } = Vector2.one;
     }
 
     public class Renderer : Component
@@ -276,11 +257,8 @@ namespace UnityEngine
     {
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = true; }
-        public void Pause() { isPlaying = false; }
         public void Stop() { isPlaying = false; }
     }
 

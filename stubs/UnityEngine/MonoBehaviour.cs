@@ -216,28 +216,22 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static float timeSinceLevelLoad { get; private set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
 
         internal static void Advance(float dt)
         {
             frameCount++;
-            unscaledDeltaTime = dt;
             deltaTime = dt * timeScale;
             time += deltaTime;
-            timeSinceLevelLoad += deltaTime;
             unscaledTime += dt;
             realtimeSinceStartup += dt;
         }
-        internal static void LevelLoaded() { timeSinceLevelLoad = 0f; }
         internal static void ResetClock()
         {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = timeSinceLevelLoad = 0f;
-            frameCount = 0; timeScale = 1f; fixedDeltaTime = 0.02f;
+            time = deltaTime = unscaledTime = realtimeSinceStartup = 0f;
+            frameCount = 0; timeScale = 1f;
         }
     }
 

@@ -56,7 +56,6 @@ namespace UnityEngine.Networking
         public const string kHttpVerbGET = "GET", kHttpVerbPOST = "POST", kHttpVerbPUT = "PUT", kHttpVerbHEAD = "HEAD", kHttpVerbDELETE = "DELETE";
 
         readonly Dictionary<string, string> m_requestHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-        readonly Dictionary<string, string> m_responseHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         readonly CancellationTokenSource m_abort = new CancellationTokenSource();
         AsyncOperation m_operation;
         volatile bool m_done, m_isError;
@@ -64,7 +63,6 @@ namespace UnityEngine.Networking
         internal volatile string m_reason;
         long m_responseCode;
         volatile float m_downloadProgress;
-        long m_downloadedBytes;
 
         public UnityWebRequest() { }
         public UnityWebRequest(string url) { this.url = url; }
@@ -86,13 +84,9 @@ namespace UnityEngine.Networking
         public string error { get { return m_error; } }
         public long responseCode { get { return Interlocked.Read(ref m_responseCode); } }
         public float downloadProgress { get { return m_downloadProgress; } }
-        public ulong downloadedBytes { get { return (ulong)Interlocked.Read(ref m_downloadedBytes); } }
-        public float uploadProgress { get { return m_done ? 1f : 0f; } }
 
         public void SetRequestHeader(string name, string value) { m_requestHeaders[name] = value; }
         public string GetRequestHeader(string name) { string v; return m_requestHeaders.TryGetValue(name, out v) ? v : null; }
-        public string GetResponseHeader(string name) { lock (m_responseHeaders) { string v; return m_responseHeaders.TryGetValue(name, out v) ? v : null; } }
-        public Dictionary<string, string> GetResponseHeaders() { lock (m_responseHeaders) return new Dictionary<string, string>(m_responseHeaders, StringComparer.OrdinalIgnoreCase); }
 
         /// <summary>Starts the request; the operation turns done when the answer is in (or the request failed).</summary>
         public AsyncOperation Send()
@@ -157,11 +151,6 @@ namespace UnityEngine.Networking
                 using (var cts = CancellationTokenSource.CreateLinkedTokenSource(timeoutCts.Token, m_abort.Token))
                 using (var response = await StandInHttp.Client.SendAsync(request, HttpCompletionOption.ResponseHeadersRead, cts.Token))
                 {
-                    lock (m_responseHeaders)
-                    {
-                        foreach (var h in response.Headers) m_responseHeaders[h.Key] = string.Join(", ", h.Value);
-                        foreach (var h in response.Content.Headers) m_responseHeaders[h.Key] = string.Join(", ", h.Value);
-                    }
                     m_reason = response.ReasonPhrase;
                     Interlocked.Exchange(ref m_responseCode, (long)response.StatusCode);
                     long? length = response.Content.Headers.ContentLength;
@@ -173,7 +162,6 @@ namespace UnityEngine.Networking
                         while ((n = await stream.ReadAsync(buffer, 0, buffer.Length, cts.Token)) > 0)
                         {
                             body.Write(buffer, 0, n);
-                            Interlocked.Exchange(ref m_downloadedBytes, body.Length);
                             if (length > 0) m_downloadProgress = Math.Min(1f, (float)body.Length / length.Value);
                         }
                     }
@@ -184,7 +172,6 @@ namespace UnityEngine.Networking
 
         void Finish(byte[] bytes)
         {
-            Interlocked.Exchange(ref m_downloadedBytes, bytes.Length);
             m_downloadProgress = 1f;
             if (downloadHandler != null) downloadHandler.Deliver(bytes);
         }
@@ -252,14 +239,12 @@ namespace UnityEngine
     {
         readonly Networking.UnityWebRequest m_request;
 
-        public WWW(string url) : this(url, null, null) { }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
-        public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+        public WWW(string url) : this(url, null) { }
+        public WWW(string url, byte[] postData)
         {
             this.url = url;
             m_request = new Networking.UnityWebRequest(url, postData == null ? "GET" : "POST", new Networking.DownloadHandlerBuffer(),
                 postData == null ? null : new Networking.UploadHandlerRaw(postData) { contentType = "application/x-www-form-urlencoded" });
-            if (headers != null) foreach (var h in headers) m_request.SetRequestHeader(h.Key, h.Value);
             m_request.Send();
         }
 
@@ -278,7 +263,6 @@ namespace UnityEngine
         }
         public byte[] bytes { get { return isDone ? m_request.downloadHandler.data ?? new byte[0] : new byte[0]; } }
         public string text { get { return isDone && m_request.downloadHandler.data != null ? Networking.DownloadHandler.DecodeText(m_request.downloadHandler.data) : ""; } }
-        public Dictionary<string, string> responseHeaders { get { return m_request.GetResponseHeaders(); } }
         public void Dispose() { m_request.Dispose(); }
 
         // yieldable: a coroutine waits until the request is done

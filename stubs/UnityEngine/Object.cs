@@ -15,7 +15,7 @@ namespace UnityEngine
         static int s_nextId;
         internal bool m_destroyed;
         string m_name = "";
-        readonly int m_id = System.Threading.Interlocked.Increment(ref s_nextId);
+        int m_id = System.Threading.Interlocked.Increment(ref s_nextId);
 
         public virtual string name { get { return m_name; } set { m_name = value ?? ""; } }
         public int GetInstanceID() { return m_id; }
@@ -60,34 +60,22 @@ namespace UnityEngine
             return null;
         }
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-        public static Object[] FindObjectsOfType(Type type) { return StandInPlayerLoop.AllComponents(type, false).ToArray(); }
-        public static T[] FindObjectsOfType<T>() where T : Object { return StandInPlayerLoop.AllComponents(typeof(T), false).ConvertAll(o => (T)o).ToArray(); }
 
         public static Object Instantiate(Object original) { return Clone(original, null, false); }
         public static Object Instantiate(Object original, Transform parent) { return Clone(original, parent, false); }
         public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Clone(original, parent, instantiateInWorldSpace); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Instantiate(original, position, rotation, null);
-        }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            Object o = Clone(original, parent, false, false);
-            GameObject go = o as GameObject ?? (o as Component)?.m_gameObject;
-            if (go != null) { go.transform.position = position; go.transform.rotation = rotation; go.ActivateClone(); }
-            return o;
-        }
         public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, false); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent, false); }
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Clone(original, parent, worldPositionStays); }
 
-        static Object Clone(Object original, Transform parent, bool worldStays, bool activate = true)
+        static Object Clone(Object original, Transform parent, bool worldStays)
         {
             if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject srcGo = original as GameObject ?? (original as Component)?.m_gameObject;
             if (srcGo == null)
             {
                 var copy = (Object)original.MemberwiseClone();
+                copy.m_id = System.Threading.Interlocked.Increment(ref s_nextId);
                 copy.name = original.name + "(Clone)";
                 return copy;
             }
@@ -97,7 +85,7 @@ namespace UnityEngine
             foreach (var pair in map)
                 if (pair.Key is Component c && !(c is Transform)) CopyFields(c, (Component)pair.Value, map);
             if (parent != null) root.transform.SetParent(parent, worldStays);
-            if (activate) root.ActivateClone();
+            root.ActivateClone();
             return map[original];
         }
 
@@ -155,7 +143,6 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return m_gameObject; } }
         public Transform transform { get { return m_gameObject?.transform; } }
-        public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
         public override string name
         {
             get { return m_gameObject != null ? m_gameObject.name : base.name; }
@@ -164,14 +151,12 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) { return m_gameObject?.GetComponent(type); }
         public T GetComponent<T>() { return m_gameObject != null ? m_gameObject.GetComponent<T>() : default(T); }
-        public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return m_gameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
         public Component GetComponentInParent(Type type) { return m_gameObject.GetComponentInParent(type); }
-        public bool CompareTag(string tag) { return m_gameObject.CompareTag(tag); }
         public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName); }
         public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { m_gameObject.SendMessage(methodName, value, options); }
@@ -198,7 +183,6 @@ namespace UnityEngine
             get { return m_enabled; }
             set { if (m_enabled == value) return; m_enabled = value; RefreshState(); }
         }
-        public bool isActiveAndEnabled { get { return m_enabled && m_gameObject != null && m_gameObject.activeInHierarchy; } }
         internal virtual void RefreshState() { }
     }
 
@@ -218,22 +202,16 @@ namespace UnityEngine
             Attach(m_transform);
             StandInPlayerLoop.Register(this);
         }
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (var t in components) AddComponent(t);
-        }
         /// <summary>Used by the clone: made inactive-for-lifecycle until ActivateClone.</summary>
-        GameObject(string name, bool activeSelf, int layer, string tag) : this(name)
+        GameObject(string name, bool activeSelf, int layer) : this(name)
         {
-            m_activeSelf = activeSelf; this.layer = layer; this.tag = tag; m_cloning = true;
+            m_activeSelf = activeSelf; this.layer = layer; m_cloning = true;
         }
         bool m_cloning;
 
         public GameObject gameObject { get { return this; } }
         public Transform transform { get { return m_transform; } }
         public int layer { get; set; }
-        public string tag { get; set; } = "Untagged";
-        public bool CompareTag(string tag) { return this.tag == tag; }
         public bool activeSelf { get { return m_activeSelf; } }
         public bool activeInHierarchy
         {
@@ -278,8 +256,6 @@ namespace UnityEngine
             return null;
         }
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-        public Component[] GetComponents(Type type) { return m_components.FindAll(type.IsInstanceOfType).ToArray(); }
-        public T[] GetComponents<T>() { return m_components.FindAll(c => c is T).ConvertAll(c => (T)(object)c).ToArray(); }
 
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive)
@@ -381,7 +357,7 @@ namespace UnityEngine
 
         internal GameObject CloneTree(Dictionary<Object, Object> map)
         {
-            var go = new GameObject(name, m_activeSelf, layer, tag);
+            var go = new GameObject(name, m_activeSelf, layer);
             map[this] = go;
             map[m_transform] = go.m_transform;
             go.m_transform.m_localPosition = m_transform.m_localPosition;
@@ -427,16 +403,6 @@ namespace UnityEngine
         public int childCount { get { return m_children.Count; } }
         public Transform GetChild(int index) { return m_children[index]; }
         public IEnumerator GetEnumerator() { return m_children.ToArray().GetEnumerator(); }
-        public int GetSiblingIndex() { return m_parent == null ? 0 : m_parent.m_children.IndexOf(this); }
-        public void SetSiblingIndex(int index)
-        {
-            if (m_parent == null) return;
-            var list = m_parent.m_children;
-            list.Remove(this);
-            list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
-        }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
         public bool IsChildOf(Transform parent)
         {
             for (Transform t = this; t != null; t = t.m_parent) if (t == parent) return true;
@@ -512,6 +478,5 @@ namespace UnityEngine
             if (relativeTo == Space.Self) m_localRotation = m_localRotation * q;
             else rotation = q * rotation;
         }
-        public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self); }
     }
 }

@@ -15,8 +15,6 @@ namespace UnityEngine.SceneManagement
         public string name { get { return m_name; } }
         public bool isLoaded { get { return SceneManager.IsLoaded(m_name); } }
         public bool IsValid() { return m_name != null; }
-        public GameObject[] GetRootGameObjects() { return SceneManager.Roots(m_name).ToArray(); }
-        public int rootCount { get { return SceneManager.Roots(m_name).Count; } }
         public static bool operator ==(Scene a, Scene b) { return a.m_name == b.m_name; }
         public static bool operator !=(Scene a, Scene b) { return a.m_name != b.m_name; }
         public override bool Equals(object o) { return o is Scene s && s == this; }
@@ -38,19 +36,8 @@ namespace UnityEngine.SceneManagement
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static event UnityAction<Scene> sceneUnloaded;
-        public static event UnityAction<Scene, Scene> activeSceneChanged;
 
-        public static int sceneCount { get { lock (s_lock) return s_loaded.Count; } }
         public static Scene GetActiveScene() { return new Scene(s_active); }
-        public static Scene GetSceneByName(string name) { return IsLoaded(name) ? new Scene(name) : default(Scene); }
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (!scene.isLoaded) return false;
-            Scene old = GetActiveScene();
-            s_active = scene.name;
-            activeSceneChanged?.Invoke(old, scene);
-            return true;
-        }
 
         /// <summary>As in Unity, the load completes at the start of the next frame.</summary>
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
@@ -122,11 +109,8 @@ namespace UnityEngine.SceneManagement
                 lock (s_lock) { old = new List<string>(s_loaded); s_loaded.Clear(); s_loaded.Add(name); }
                 foreach (var go in StandInPlayerLoop.AllGameObjects())
                     if (go.transform.m_parent == null && !go.m_destroyed && !go.m_asset && go.m_scene != DontDestroyOnLoadName) go.DestroyNow();
-                Scene before = GetActiveScene();
                 s_active = name;
-                Time.LevelLoaded();
                 foreach (var s in old) sceneUnloaded?.Invoke(new Scene(s));
-                activeSceneChanged?.Invoke(before, new Scene(name));
             }
             else lock (s_lock) if (!s_loaded.Contains(name)) s_loaded.Add(name);
             sceneLoaded?.Invoke(new Scene(name), mode);
@@ -147,7 +131,7 @@ namespace UnityEngine.SceneManagement
         {
             lock (s_lock) { s_pending.Clear(); s_loaded.Clear(); s_loaded.Add(FirstScene); }
             s_active = FirstScene;
-            sceneLoaded = null; sceneUnloaded = null; activeSceneChanged = null;
+            sceneLoaded = null; sceneUnloaded = null;
         }
     }
 }

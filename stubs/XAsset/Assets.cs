@@ -16,6 +16,12 @@ namespace XAsset
 
     public static class Bundles
     {
+        static Bundles()
+        {
+            // A stand-in reset (tests) forgets the manifest, as a restarted player would.
+            StandInPlayerLoop.Resetting += () => manifest = null;
+        }
+
         /// <summary>The bundle manifest; null until Assets.Initialize has run.</summary>
         public static object manifest { get; internal set; }
     }

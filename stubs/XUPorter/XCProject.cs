@@ -12,8 +12,7 @@ namespace UnityEditor.XCodeEditor
 {
     public class XCProject
     {
-        public string projectRootPath;
-        public string pbxprojPath;
+        private readonly string m_PbxprojPath;
 
         /// <summary>filePath: the .xcodeproj folder, or the folder holding one.</summary>
         public XCProject(string filePath)
@@ -29,11 +28,10 @@ namespace UnityEditor.XCodeEditor
                 Array.Sort(found, StringComparer.Ordinal);
                 xcodeproj = found[0];
             }
-            projectRootPath = Path.GetDirectoryName(xcodeproj.TrimEnd('/', '\\'));
-            pbxprojPath = Path.Combine(xcodeproj, "project.pbxproj");
-            if (!File.Exists(pbxprojPath))
+            m_PbxprojPath = Path.Combine(xcodeproj, "project.pbxproj");
+            if (!File.Exists(m_PbxprojPath))
             {
-                throw new FileNotFoundException("Missing " + pbxprojPath);
+                throw new FileNotFoundException("Missing " + m_PbxprojPath);
             }
         }
 
@@ -43,7 +41,7 @@ namespace UnityEditor.XCodeEditor
         /// </summary>
         public void overwriteBuildSetting(string settingName, string newValue, string buildConfigName)
         {
-            string text = File.ReadAllText(pbxprojPath);
+            string text = File.ReadAllText(m_PbxprojPath);
             Node root = new Parser(text).ParseRoot();
             List<Node> configs = new List<Node>();
             Collect(root, configs);
@@ -92,7 +90,7 @@ namespace UnityEditor.XCodeEditor
             {
                 sb.Remove(e.Key, e.Value.Key - e.Key).Insert(e.Key, e.Value.Value);
             }
-            File.WriteAllText(pbxprojPath, sb.ToString());
+            File.WriteAllText(m_PbxprojPath, sb.ToString());
             Debug.Log("XCProject " + settingName + " = " + newValue + " (" + buildConfigName + "): " + edits.Count + " configuration(s)");
         }
 

@@ -118,8 +118,10 @@ namespace StandInServers
                     stream.Write(answer, 0, answer.Length);
                     stream.Flush();
                 }
-                catch (IOException)
+                catch (Exception e)
                 {
+                    // A broken request must not end the process (an exception on this thread would).
+                    Console.WriteLine("[HotUpdateServer] " + e.Message);
                 }
             }
         }

@@ -39,7 +39,7 @@ namespace LuaInterface
         }
 
         /// <summary>The relative script path for a name: "a.b" and "a.b.lua" give "a/b.lua".</summary>
-        public static string ToScriptPath(string fileName)
+        static string ToScriptPath(string fileName)
         {
             string name = fileName.Replace('\\', '/');
             if (name.EndsWith(".lua")) name = name.Substring(0, name.Length - 4);

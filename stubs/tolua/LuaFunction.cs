@@ -46,8 +46,9 @@ namespace LuaInterface
             int top = l.GetTop();
             try
             {
-                Push(L);
                 int n = args == null ? 0 : args.Length;
+                l.CheckStack(n + 3);
+                Push(L);
                 for (int i = 0; i < n; i++) ToLua.PushVar(L, args[i]);
                 luaState.PCall(n, nresults);
                 int count = l.GetTop() - top;
@@ -115,9 +116,18 @@ namespace LuaInterface
 
         public object this[int index] { get { return Get(index); } set { Set(index, value); } }
 
+        /// <summary>The function stored under name, found through __index as well; null if it is no function.</summary>
         public LuaFunction GetLuaFunction(string name)
         {
-            return Get(name) as LuaFunction;
+            Lua l = luaState.lua;
+            int top = l.GetTop();
+            try
+            {
+                if (!IsAlive) throw new LuaException("the Lua reference was disposed");
+                luaState.GetField(reference, name);
+                return l.Type(-1) == LuaType.Function ? new LuaFunction(luaState, l.Handle, -1) : null;
+            }
+            finally { l.SetTop(top); }
         }
     }
 }

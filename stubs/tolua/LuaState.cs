@@ -88,6 +88,13 @@ function rt.getpath(path)
   end
   return v
 end
+function rt.get(t, k) return t[k] end
+local log, tostring, select, concat = rt.wrap(rt.log), tostring, select, table.concat
+function print(...)
+  local parts = {}
+  for i = 1, select('#', ...) do parts[i] = tostring((select(i, ...))) end
+  log(concat(parts, '\t'))
+end
 table.insert(package.searchers, 2, rt.wrap(rt.searcher))
 ";
 
@@ -95,7 +102,7 @@ table.insert(package.searchers, 2, rt.wrap(rt.searcher))
         // Every delegate handed to native Lua stays referenced here for the life of the process.
         static readonly List<Delegate> s_keep = new List<Delegate>();
         static readonly KeraLua.LuaFunction s_gc = Gc, s_tostr = ToLua.op_ToString, s_aget = ToLua.ArrayGet,
-            s_alen = ToLua.ArrayLen, s_atotable = ToLua.ArrayToTable, s_searcher = Searcher;
+            s_alen = ToLua.ArrayLen, s_atotable = ToLua.ArrayToTable, s_searcher = Searcher, s_log = Log;
 
         internal Lua lua;
         internal readonly Dictionary<Type, int> classRefs = new Dictionary<Type, int>();
@@ -104,7 +111,6 @@ table.insert(package.searchers, 2, rt.wrap(rt.searcher))
         int nextId = 1;
         internal int rtRef, errRef, uboxRef, arrayMetaRef, objMetaRef, wrapRef, tracebackRef;
         int beginDepth;
-        readonly Stack<Type> classTypes = new Stack<Type>();
 
         public LuaState()
         {
@@ -118,6 +124,7 @@ table.insert(package.searchers, 2, rt.wrap(rt.searcher))
             PushRaw(s_alen); lua.SetField(-2, "alen");
             PushRaw(s_atotable); lua.SetField(-2, "atotable");
             PushRaw(s_searcher); lua.SetField(-2, "searcher");
+            PushRaw(s_log); lua.SetField(-2, "log");
             lua.PushCopy(-1);
             rtRef = lua.Ref(LuaRegistry.Index);
             Load(lua, Encoding.UTF8.GetBytes(Boot), "tolua");
@@ -243,7 +250,6 @@ table.insert(package.searchers, 2, rt.wrap(rt.searcher))
             PCall(3, 1);
             lua.PushCopy(-1);
             classRefs[t] = lua.Ref(LuaRegistry.Index);
-            classTypes.Push(t);
             beginDepth++;
         }
 
@@ -252,7 +258,6 @@ table.insert(package.searchers, 2, rt.wrap(rt.searcher))
             GetRef(rtRef); lua.GetField(-1, "endclass"); lua.Remove(-2);
             lua.Insert(-2);
             PCall(1, 0);
-            classTypes.Pop();
             beginDepth--;
         }
 
@@ -446,6 +451,29 @@ table.insert(package.searchers, 2, rt.wrap(rt.searcher))
             {
                 return LuaDLL.toluaL_exception(L, e);
             }
+        }
+
+        // Lua's print goes to the Unity log (in order with the C# log lines).
+        static int Log(IntPtr L)
+        {
+            try
+            {
+                UnityEngine.Debug.Log(ToLua.ToStr(L, 1));
+                return 0;
+            }
+            catch (Exception e)
+            {
+                return LuaDLL.toluaL_exception(L, e);
+            }
+        }
+
+        /// <summary>t[key] with metamethods (__index), run protected; the value is left on the stack.</summary>
+        internal void GetField(int tableRef, string key)
+        {
+            GetRef(rtRef); lua.GetField(-1, "get"); lua.Remove(-2);
+            GetRef(tableRef);
+            lua.PushString(key);
+            PCall(2, 1);
         }
 
         sealed class BoxComparer : IEqualityComparer<object>

@@ -185,10 +185,12 @@ public class CoreTests
 
             string got = null;
             Action<string> onJson = s => got = s;
+            Action onPlain = () => got += "+";
             Messenger.AddListener("CORE_J19", onJson);
-            try { Util.Broadcast("CORE_J19", "{\"a\":1}"); }
-            finally { Messenger.RemoveListener("CORE_J19", onJson); }
-            Assert.Equal("{\"a\":1}", got);
+            Messenger.AddListener("CORE_J19", onPlain);
+            try { Util.Broadcast("CORE_J19", "{\"a\":1}"); Util.Broadcast("CORE_J19"); }
+            finally { Messenger.RemoveListener("CORE_J19", onJson); Messenger.RemoveListener("CORE_J19", onPlain); }
+            Assert.Equal("{\"a\":1}+", got);
 
             Assert.Equal(new byte[] { 0x0A, 0xFF }, ByteTool.HexStrToBytes("0aFF"));
             Assert.Equal("0aff", ByteTool.BytesToHexStr(new byte[] { 0x0A, 0xFF }, 0, 2));
@@ -259,28 +261,30 @@ public class CoreTests
         Action never = () => { };
         Messenger.RemoveListener("CORE_NOBODY", never);
 
-        // network.notReachable is sent both without and with the socket id: each listener gets its own form.
+        // network.notReachable is sent both without and with the socket id: each listener gets its own
+        // form (a name of this test's own, so listeners other tests leave behind cannot answer).
+        const string Evt = "CORE_notReachable";
         var calls = new List<string>();
         Action plain = () => calls.Add("plain");
         Action<int> withId = id => calls.Add("id" + id);
         Action selfRemoving = null;
-        selfRemoving = () => { calls.Add("once"); Messenger.RemoveListener(NetworkEvents.notReachableNet, selfRemoving); };
-        Messenger.AddListener(NetworkEvents.notReachableNet, plain);
-        Messenger.AddListener(NetworkEvents.notReachableNet, selfRemoving);
-        Messenger.AddListener(NetworkEvents.notReachableNet, withId);
+        selfRemoving = () => { calls.Add("once"); Messenger.RemoveListener(Evt, selfRemoving); };
+        Messenger.AddListener(Evt, plain);
+        Messenger.AddListener(Evt, selfRemoving);
+        Messenger.AddListener(Evt, withId);
         try
         {
-            Messenger.Broadcast(NetworkEvents.notReachableNet);
-            Messenger.Broadcast(NetworkEvents.notReachableNet, 7);
-            Messenger.Broadcast(NetworkEvents.notReachableNet);
+            Messenger.Broadcast(Evt);
+            Messenger.Broadcast(Evt, 7);
+            Messenger.Broadcast(Evt);
         }
         finally
         {
-            Messenger.RemoveListener(NetworkEvents.notReachableNet, plain);
-            Messenger.RemoveListener(NetworkEvents.notReachableNet, withId);
+            Messenger.RemoveListener(Evt, plain);
+            Messenger.RemoveListener(Evt, withId);
         }
         Assert.Equal(new[] { "plain", "once", "id7", "plain" }, calls);
-        Messenger.Broadcast(NetworkEvents.notReachableNet);
+        Messenger.Broadcast(Evt);
         Assert.Equal(4, calls.Count);
     }
 
@@ -572,7 +576,7 @@ public class CoreTests
             foreach (var r in new[] { own, world })
             {
                 r.rotationSpeedX = 45f;
-                r.transform.Rotate(0f, 90f, 0f);
+                r.transform.Rotate(new Vector3(0f, 90f, 0f));
             }
             StandInPlayerLoop.Tick(1f);
             Assert.Equal(new[] { 45f, 90f, 0f }, Euler(own.transform));

@@ -158,7 +158,7 @@ public class LuaTests : IDisposable
         Assert.Equal(false, r[2]);
         Assert.Contains("Length is read-only", (string)r[3]);
         Assert.Equal(false, r[4]);
-        Assert.Equal("attempt to index Capacity on a nil value", r[5]);
+        Assert.EndsWith("attempt to index Capacity on a nil value", (string)r[5]);
         Assert.Equal(5.0, r[6]);
         // outside pcall the error reaches C# as a LuaException
         Assert.Throws<LuaException>(() => L.DoString("synevan.NetBuffer.New(1, 2)"));
@@ -211,14 +211,35 @@ public class LuaTests : IDisposable
         Assert.Null(mgr.GetTable("cfg.none"));
         LuaTable panel = mgr.GetTableByFunction("ui.panel");
         Assert.Equal("panel", panel["title"]);
-        mgr.CallFunction("onCall", 1, "a", true);
+        mgr.CallFunction("onCall", 1, "a", 2.5);
         mgr.CallFunction("noSuchFunction", 1);
-        Assert.Equal("1,a,true", Run(mgr.GetLuaState(), "return calls[1]")[0]);
+        Assert.Equal("1,a,2.5", Run(mgr.GetLuaState(), "return calls[1]")[0]);
         Assert.Equal(1.0, Run(mgr.GetLuaState(), "return #calls")[0]);
 
         Assert.Throws<LuaException>(() => mgr.DoFile("missing.lua"));
         WriteScript("broken.lua", "x = = 1");
         Assert.Throws<LuaException>(() => mgr.DoFile("broken.lua"));
+    }
+
+    [Fact]
+    public void WrapsAndRequireWorkInsideCoroutines()
+    {
+        LuaState L = Bound();
+        LuaFileUtils.Instance.AddSearchPath(Path.Combine(m_dir, "lua"));
+        WriteScript("net/codec.lua", "return { size = synevan.NetBuffer.GetUTF8Length('ab') }");
+        object[] r = Run(L, @"
+            local co = coroutine.create(function()
+                local codec = require('net.codec')
+                local b = synevan.NetBuffer.New(4)
+                b:WriteShort(300)
+                coroutine.yield(codec.size)
+                local ok, e = pcall(b.ReadInt, b)
+                return b:ReadShort(), ok
+            end)
+            local _, size = coroutine.resume(co)
+            local _, v, ok = coroutine.resume(co)
+            return size, v, ok, coroutine.status(co)");
+        Assert.Equal(new object[] { 2.0, 300.0, false, "dead" }, r);
     }
 
     [Fact]

@@ -168,10 +168,18 @@ end
             net.SendMessage(0x22, body, 5);
             Assert.True(Pump(() => LuaList("received").Count > 0));
             Assert.Equal(new[] { "你好 server|-7" }, LuaList("received"));
+            net.Send(0x22, ((NetBuffer)Lua("makeBody").LazyCall("raw", 8)[0]).GetBytes(), 5);
+            Assert.True(Pump(() => LuaList("received").Count > 1));
+            Assert.Equal("raw|8", LuaList("received")[1]);
 
+            net.CreateTcpSocket("127.0.0.1", server.Port, Lua("onStatus"), 4);
+            Assert.True(Pump(() => net.IsConnected(4)));
             net.DeleteTcpSocket(5);
             Assert.False(net.IsConnected(5));
             Assert.Null(net.GetTcpSocket(5));
+            Assert.True(net.IsConnected(4));
+            net.Destory();
+            Assert.False(net.IsConnected(4));
         }
 
         [Fact]
@@ -193,9 +201,11 @@ end
             Assert.True(Pump(() => infos.Count >= 3, 0.25f));
 
             Assert.True(server.FrameCount >= 3);
-            Assert.InRange(net.NetDelay, 0.2f, 1f);
-            Assert.EndsWith("-" + net.NetDelay, infos[infos.Count - 1]);
-            Assert.InRange(Checker(1).GetCurrentNetLag(), 0.2f, 1f);
+            // game-time round trip: at least one frame, well below the heartbeat interval (500 marks a miss)
+            Assert.InRange(net.NetDelay, 0.2f, 4.9f);
+            Assert.Equal("2-" + net.NetDelay, infos[infos.Count - 1]);
+            // the checker's clock moves after routing, so a reply in the next frame counts as lag 0
+            Assert.InRange(Checker(1).GetCurrentNetLag(), 0f, 4.9f);
             Assert.Equal(-1, net.HallHeartSendTimes);
         }
 
@@ -288,18 +298,71 @@ end
 
         // ---- J8 connection health ----
 
+        /// <summary>
+        /// Watches the silent reconnects: the game time of each ReConnect (it logs on the main thread),
+        /// and frames that wait in real time, game clock stopped, until each attempt's result is routed,
+        /// so a slow machine does not stretch the intervals.
+        /// </summary>
+        class ReconnectWatch
+        {
+            public readonly List<float> Times = new List<float>();
+            public readonly List<int> Failed = new List<int>();
+            public int Results;
+            public Action<string, string, LogType> OnLog;
+            public Action<int> OnFail;
+
+            public ReconnectWatch(NetTests test)
+            {
+                OnLog = (condition, trace, type) =>
+                {
+                    if (condition.StartsWith("TcpSocket ReConnect"))
+                    {
+                        Times.Add(Time.time);
+                    }
+                };
+                OnFail = id => Failed.Add(id);
+                Application.LogCallback callback = new Application.LogCallback(OnLog);
+                Application.logMessageReceived += callback;
+                Messenger.AddListener(NetworkEvents.slienceConnectFail, OnFail);
+                test.m_cleanup.Add(() =>
+                {
+                    Application.logMessageReceived -= callback;
+                    Messenger.RemoveListener(NetworkEvents.slienceConnectFail, OnFail);
+                });
+            }
+
+            public bool Pump(NetTests test, Func<bool> done, int maxFrames = 3000)
+            {
+                return NetTests.Pump(() =>
+                {
+                    int results = test.Statuses.FindAll(x => x.StartsWith("TcpSocketEvent.ConnectedFail") || x.StartsWith("TcpSocketEvent.ReConnectOk")).Count;
+                    for (int i = 0; i < 2000 && results < Times.Count; i++)
+                    {
+                        Thread.Sleep(2);
+                        NetworkManager.Instance.Update(0);
+                        results = test.Statuses.FindAll(x => x.StartsWith("TcpSocketEvent.ConnectedFail") || x.StartsWith("TcpSocketEvent.ReConnectOk")).Count;
+                    }
+                    Results = results;
+                    return done();
+                }, 0.1f, maxFrames);
+            }
+        }
+
+        GameServer StartHeartServer(int port = 0)
+        {
+            GameServer server = StartServer(port);
+            server.HeartCmd = 0x10;
+            server.HeartReplyCmd = 0x11;
+            return server;
+        }
+
         [Fact]
         public void J8_MissedHeartbeatsLeadToSilentReconnectsThenFail()
         {
-            GameServer server = StartServer();
-            server.HeartCmd = 0x10;
-            server.HeartReplyCmd = 0x11;
+            GameServer server = StartHeartServer();
             new GameObject("CenterTimer").AddComponent<CenterTimer>();
             NetworkManager net = NetworkManager.Instance;
-            List<int> failed = new List<int>();
-            Action<int> onFail = id => failed.Add(id);
-            Messenger.AddListener(NetworkEvents.slienceConnectFail, onFail);
-            m_cleanup.Add(() => Messenger.RemoveListener(NetworkEvents.slienceConnectFail, onFail));
+            ReconnectWatch watch = new ReconnectWatch(this);
 
             net.CreateTcpSocket("127.0.0.1", server.Port, Lua("onStatus"), 2);
             Assert.True(Pump(() => Statuses.Count > 0));
@@ -307,62 +370,49 @@ end
             Assert.True(Pump(() => server.FrameCount >= 2, 0.25f));
 
             server.Stop();
-            List<float> failTimes = new List<float>();
-            int seen = 1;
-            Assert.True(Pump(() =>
-            {
-                List<string> s = Statuses;
-                for (; seen < s.Count; seen++)
-                {
-                    if (s[seen] == "TcpSocketEvent.ConnectedFail|2")
-                    {
-                        failTimes.Add(Time.time);
-                    }
-                }
-                return failed.Count > 0;
-            }, 0.1f, 2000));
+            float stopped = Time.time;
+            Assert.True(watch.Pump(this, () => watch.Failed.Count > 0));
 
-            Assert.Equal(new[] { 2 }, failed);
-            // first attempt after two missed heartbeats, then 3 s, 8 s and 13 s later (silence count 3)
-            Assert.Equal(4, failTimes.Count);
-            Assert.InRange(failTimes[1] - failTimes[0], 2.9f, 3.35f);
-            Assert.InRange(failTimes[2] - failTimes[1], 7.9f, 8.35f);
-            Assert.InRange(failTimes[3] - failTimes[2], 12.9f, 13.35f);
+            Assert.Equal(new[] { 2 }, watch.Failed);
             Assert.Equal("TcpSocketEvent.Close|2", Statuses[1]);
+            // two heartbeats unanswered (5 s apart) before the first attempt, then 3, 8 and 13 s
+            // between attempts: m_silenceReconnectTime is 3
+            Assert.Equal(4, watch.Times.Count);
+            Assert.InRange(watch.Times[0] - stopped, 5f, 15.1f);
+            Assert.InRange(watch.Times[1] - watch.Times[0], 2.95f, 3.15f);
+            Assert.InRange(watch.Times[2] - watch.Times[1], 7.95f, 8.15f);
+            Assert.InRange(watch.Times[3] - watch.Times[2], 12.95f, 13.15f);
+            Assert.Equal(4, watch.Results);
         }
 
         [Fact]
         public void J8_SilentReconnectThatSucceedsResetsTheCount()
         {
-            GameServer server = StartServer();
-            server.HeartCmd = 0x10;
-            server.HeartReplyCmd = 0x11;
+            GameServer server = StartHeartServer();
             int port = server.Port;
             new GameObject("CenterTimer").AddComponent<CenterTimer>();
             NetworkManager net = NetworkManager.Instance;
+            ReconnectWatch watch = new ReconnectWatch(this);
             net.CreateTcpSocket("127.0.0.1", port, Lua("onStatus"), 2);
             Assert.True(Pump(() => Statuses.Count > 0));
             net.AddHeartHandle(0x10, 0x11, 2);
             Assert.True(Pump(() => server.FrameCount >= 1, 0.25f));
 
             server.Stop();
-            Assert.True(Pump(() => Statuses.FindAll(s => s.StartsWith("TcpSocketEvent.ConnectedFail")).Count == 2, 0.1f, 2000));
-            GameServer again = StartServer(port);
-            again.HeartCmd = 0x10;
-            again.HeartReplyCmd = 0x11;
-            Assert.True(Pump(() => Statuses.Contains("TcpSocketEvent.ReConnectOk|2"), 0.1f, 2000));
+            Assert.True(watch.Pump(this, () => watch.Results == 2));
+            GameServer again = StartHeartServer(port);
+            Assert.True(watch.Pump(this, () => watch.Results == 3));
+            Assert.Equal("TcpSocketEvent.ReConnectOk|2", Statuses[Statuses.Count - 1]);
             Assert.True(net.IsConnected(2));
             Assert.True(Pump(() => again.FrameCount >= 1, 0.25f));
 
-            // lost again: the count starts over, so three more attempts fail before giving up
+            // lost again: the count starts over, so four attempts fail (3, 8, 13 s apart) before giving up
             again.Stop();
-            int before = Statuses.Count;
-            List<int> failed = new List<int>();
-            Action<int> onFail = id => failed.Add(id);
-            Messenger.AddListener(NetworkEvents.slienceConnectFail, onFail);
-            m_cleanup.Add(() => Messenger.RemoveListener(NetworkEvents.slienceConnectFail, onFail));
-            Assert.True(Pump(() => failed.Count > 0, 0.1f, 3000));
-            Assert.Equal(4, Statuses.GetRange(before, Statuses.Count - before).FindAll(s => s.StartsWith("TcpSocketEvent.ConnectedFail")).Count);
+            Assert.True(watch.Pump(this, () => watch.Failed.Count > 0));
+            Assert.Equal(7, watch.Times.Count);
+            Assert.InRange(watch.Times[4] - watch.Times[3], 2.95f, 3.15f);
+            Assert.InRange(watch.Times[5] - watch.Times[4], 7.95f, 8.15f);
+            Assert.InRange(watch.Times[6] - watch.Times[5], 12.95f, 13.15f);
         }
 
         // ---- J9 byte buffers for Lua ----
@@ -469,6 +519,38 @@ end");
             Assert.Equal(plain, framed.AsSpan(6).ToArray());
 
             Assert.Throws<FormatException>(() => BufferEncrypt.CrevasseBuffer(corrupt, 6, corrupt.Length, (byte)(code ^ 0x40), BufferEncrypt.recvMap));
+        }
+
+        [Fact]
+        public void MessageRouter_StatusesFromSocketThreadDeliveredOnceEach()
+        {
+            // statuses come from the socket thread while the main thread routes; console writes
+            // would slow Route enough to hide a lost or repeated status
+            bool logEnabled = Debug.logger.logEnabled;
+            Debug.logger.logEnabled = false;
+            m_cleanup.Add(() => Debug.logger.logEnabled = logEnabled);
+            const int count = 20000;
+            for (int round = 0; round < 20; round++)
+            {
+                MessageRouter router = new MessageRouter();
+                router.NetWorkStatusChecker = new NetWorkStatusChecker(3, new NetWorkStatusChecker.NetWorkStatusCheckerConfigs());
+                int delivered = 0;
+                router.statusNotice = (type, id, info) => delivered++;
+                Thread socketThread = new Thread(() =>
+                {
+                    for (int i = 0; i < count; i++)
+                    {
+                        router.AddStatus("TcpSocketEvent.Close", 3, "");
+                    }
+                });
+                socketThread.Start();
+                while (socketThread.IsAlive)
+                {
+                    router.Route();
+                }
+                router.Route();
+                Assert.Equal(count, delivered);
+            }
         }
 
         [Fact]

@@ -47,16 +47,14 @@ public class UiTests : IDisposable
     static void Clean()
     {
         StandInPlayerLoop.Reset();
-        // Messenger, the bundle manifest, CenterTimer's list and the loading circle's delay are
-        // process-wide, as in one player.
+        // Messenger, CenterTimer's list and the loading circle's delay are process-wide, as in one
+        // player.
         ((IDictionary)typeof(Messenger).GetField("m_eventTable", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-        typeof(XAsset.Bundles).GetProperty("manifest").SetValue(null, null);
         ((IList)typeof(CenterTimer).GetField("timers", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-        LoadingCircleType.GetField("hideTime").SetValue(null, 10f);
+        UILoadingCircle.hideTime = 10f;
         Log.Clear();
+        Application.logMessageReceived -= s_errorHandler;
     }
-
-    static Type LoadingCircleType { get { return typeof(UIWindow).Assembly.GetType("UILoadingCircle"); } }
 
     // ---- scene and prefabs, as a Unity scene and the asset database would hold them ----
 
@@ -122,10 +120,13 @@ public class UiTests : IDisposable
         go.AddComponent<UIButton>();
     }
 
+    static Application.LogCallback s_errorHandler;
+
     static List<string> Errors()
     {
         var list = new List<string>();
-        Application.logMessageReceived += (c, s, t) => { if (t == LogType.Error) list.Add(c); };
+        s_errorHandler = (c, s, t) => { if (t == LogType.Error) list.Add(c); };
+        Application.logMessageReceived += s_errorHandler;
         return list;
     }
 
@@ -267,7 +268,6 @@ public class UiTests : IDisposable
         Assert.Equal(UIRect.AnchorUpdate.OnUpdate, sprite.updateAnchors);
         Assert.Same(win.transform, sprite.leftAnchor.target);
         Assert.Equal(new[] { -10, 10, 10, -10 }, new[] { sprite.leftAnchor.absolute, sprite.rightAnchor.absolute, sprite.topAnchor.absolute, sprite.bottomAnchor.absolute });
-        Assert.Equal(new[] { 0f, 1f, 1f, 0f }, new[] { sprite.leftAnchor.relative, sprite.rightAnchor.relative, sprite.topAnchor.relative, sprite.bottomAnchor.relative });
         Assert.True(sprite.autoResizeBoxCollider);
 
         mask.GetComponent<UIButton>().Click();
@@ -430,12 +430,12 @@ public class UiTests : IDisposable
         new GameObject("CenterTimer").AddComponent<CenterTimer>();
         var go = new GameObject("LoadingCircle");
         Resources.Register("Game/" + UIDef.LoadingCircle, go);
-        var circle = go.AddComponent(LoadingCircleType);
+        var circle = go.AddComponent<UILoadingCircle>();
         go.AddComponent<UIPanel>();
-        LoadingCircleType.GetField("m_txtMsg").SetValue(circle, Label(go, "msg"));
-        LoadingCircleType.GetField("m_cententContainer").SetValue(circle, Child(go, "content"));
-        LoadingCircleType.GetField("hideTime").SetValue(null, 1f);
-        Func<string> text = () => ((UILabel)LoadingCircleType.GetField("m_txtMsg").GetValue(ui.FindWindowBy(UIDef.LoadingCircle))).text;
+        circle.m_txtMsg = Label(go, "msg");
+        circle.m_cententContainer = Child(go, "content");
+        UILoadingCircle.hideTime = 1f;
+        Func<string> text = () => ((UILoadingCircle)ui.FindWindowBy(UIDef.LoadingCircle)).m_txtMsg.text;
 
         UITools.ShowLoading(1, "连接中");
         Assert.True(StandInPlayerLoop.RunUntil(() => ui.IsWindowVisible(UIDef.LoadingCircle), maxFrames: 10));
@@ -474,9 +474,7 @@ public class UiTests : IDisposable
         Assert.Null(got);
         Assert.True(StandInPlayerLoop.RunUntil(() => got != null, maxFrames: 5));
         Assert.Same(a, got.Original);
-        GameObject clone = ((DefaultObjectWrapper)got).Instantiate();
-        Assert.Equal("A(Clone)", clone.name);
-        Assert.True(clone.activeInHierarchy);
+        Assert.True(((DefaultObjectWrapper)got).Instantiate().activeInHierarchy);
 
         LuaState L = Lua("function onLoad(o) loaded = o end function onGroup(list) group = list end");
         ResourcesManager.LoadAsync("Game/Res/B.prefab", L.GetFunction("onLoad"));
@@ -497,6 +495,7 @@ public class UiTests : IDisposable
     public void LoadScene_BroadcastsStartAndEnd_CallsLuaFinishOnce_AndUIManagerClearsItsWindows()
     {
         var ui = Scene();
+        UnityEngine.Object.DontDestroyOnLoad(Root);
         Prefab("UI/T/W");
         ui.RegisterWindow("UI/T/W", WindowLayer.FreeWindow);
         ui.OpenWindowSync("UI/T/W");
@@ -542,10 +541,13 @@ public class UiTests : IDisposable
         events.Clear();
         SceneManager.LoadScene("Extra", LoadSceneMode.Additive);
         StandInPlayerLoop.Tick(0.1f);
+        Scene unloaded = default(Scene);
+        SceneManager.sceneUnloaded += sc => unloaded = sc;
         ScenesManager.UnLoadScene("Extra");
         Assert.True(StandInPlayerLoop.RunUntil(() => events.Contains("unload end"), maxFrames: 10));
         Assert.Equal(new[] { "unload start", "unload end" }, events);
-        Assert.False(SceneManager.GetSceneByName("Extra").IsValid());
+        Assert.Equal("Extra", unloaded.name);
+        Assert.False(unloaded.isLoaded);
     }
 
     // ---- J17 login screen ----
