@@ -75,6 +75,7 @@ public class MessageBox : UIWindow
         }
         // The cast throws if _data is another type; a null _data makes the next line throw.
         m_msgData = (MessageBoxArgs)_data;
+        m_txtTitle.text = m_msgData.title;
         m_txtContent.text = m_msgData.content;
         m_txtLeft.text = m_msgData.txtBtnCancle;
         m_txtRight.text = m_msgData.txtBtnOk;

@@ -384,6 +384,7 @@ public class UiTests : IDisposable
         UITools.ShowMsgBox("内容", "t", "好", "不", () => ok++, () => cancel++, MessageStytle.BOTH);
         var box = (MessageBox)ui.FindWindowBy(UIDef.MessageBox);
         Assert.Equal("内容", box.m_txtContent.text);
+        Assert.Equal("t", box.m_txtTitle.text);
         Assert.Equal("好", box.m_txtRight.text);
         Assert.Equal("不", box.m_txtLeft.text);
         Assert.True(box.m_btnOk.gameObject.activeSelf);
