@@ -316,7 +316,7 @@ public class CoreTests
 
             int childId = 0;
             tm.ChildThread(() => childId = Thread.CurrentThread.ManagedThreadId);
-            Assert.True(StandInPlayerLoop.RunUntil(() => Volatile.Read(ref childId) != 0, 0.01f, 500));
+            Assert.True(SpinWait.SpinUntil(() => Volatile.Read(ref childId) != 0, 5000));
             Assert.NotEqual(mainId, childId);
 
             bool delayed = false;
@@ -472,7 +472,7 @@ public class CoreTests
             ThreadManager.Instance.StartCoroutine(Copy(new[] {
                 new[] { new Uri(src).AbsoluteUri, fromUrl }, new[] { src, fromPath },
                 new[] { new Uri(Path.Combine(dir, "none.png")).AbsoluteUri, fromMissing } }, () => done = true));
-            Assert.True(StandInPlayerLoop.RunUntil(() => done, 0.02f, 500));
+            Assert.True(StandInPlayerLoop.RunUntil(() => done, 0.02f));
             Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(fromUrl));
             Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(fromPath));
             Assert.False(File.Exists(fromMissing));

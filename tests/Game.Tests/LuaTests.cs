@@ -344,7 +344,7 @@ public class LuaTests : IDisposable
             SetGlobal(L, "img", go.AddComponent<LoadWebImage>());
             object[] r = Run(L, "LoadWebImage.SetHttpServer('http://127.0.0.1:" + port + "/') img:SetUrl('head/7.png') return img.m_url, img == img");
             Assert.Equal(new object[] { "head/7.png", true }, r);
-            Assert.True(StandInPlayerLoop.RunUntil(() => tex.mainTexture != null, 1 / 30f, 600));
+            Assert.True(StandInPlayerLoop.RunUntil(() => tex.mainTexture != null));
             Assert.Equal("/head/7.png", asked);
             Assert.Equal(1, tex.mainTexture.width);
         }
