@@ -164,6 +164,7 @@ public class DDZNetCardUtils {
         if (currentSelectCard.Count == 0)  // 滑动区间内无牌 直接返回
             return new List<int>();
 
+        LastSwipeOp = CurrentSwipeOp;
         CurrentSwipeOp = SwipeOp.Invalid;
 
         // Removes the first wildcard from the caller's list in place.

@@ -80,9 +80,10 @@ public class LuaTests : IDisposable
             local bigger = DDZNetCardUtils.CheckCardOut({ 0x14, 0x24 }, { 0x13, 0x23 })
             local invalid = DDZNetCardUtils.CheckCardOut({ 0x14, 0x25 })
             local up = DDZNetCardUtils.OperationCards(hand, {}, { ops[0] }, {})
+            local down = DDZNetCardUtils.OperationCards(hand, { ops[0] }, { ops[0] }, {})
             return hints.Length, hints[0][0], hints[0][1], table.concat(bigger:ToTable(), ','), invalid,
-                up[0], tostring(DDZNetCardUtils.CurrentSwipeOp), DDZNetCardUtils.LastSwipeOp");
-        Assert.Equal(new object[] { 1.0, 26.0, 42.0, "20,36", null, 20.0, "ClickUp", DDZNetCardUtils.SwipeOp.Invalid }, r);
+                up[0], down.Length, tostring(DDZNetCardUtils.CurrentSwipeOp), DDZNetCardUtils.LastSwipeOp");
+        Assert.Equal(new object[] { 1.0, 26.0, 42.0, "20,36", null, 20.0, 0.0, "ClickDown", DDZNetCardUtils.SwipeOp.ClickUp }, r);
     }
 
     [Fact]
