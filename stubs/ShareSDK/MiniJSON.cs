@@ -25,7 +25,7 @@ namespace cn.sharesdk.unity3d
             }
             else if (v is string || v is char || v is Enum)
             {
-                Quote(sb, v.ToString());
+                UnityEngine.JsonUtility.WriteString(sb, v.ToString());
             }
             else if (v is bool)
             {
@@ -39,7 +39,7 @@ namespace cn.sharesdk.unity3d
                 {
                     if (!first) sb.Append(',');
                     first = false;
-                    Quote(sb, e.Key.ToString());
+                    UnityEngine.JsonUtility.WriteString(sb, e.Key.ToString());
                     sb.Append(':');
                     Write(sb, e.Value);
                 }
@@ -64,36 +64,13 @@ namespace cn.sharesdk.unity3d
             }
             else
             {
-                Quote(sb, v.ToString());
+                UnityEngine.JsonUtility.WriteString(sb, v.ToString());
             }
         }
 
         private static bool IsNumber(TypeCode t)
         {
             return t >= TypeCode.SByte && t <= TypeCode.Decimal;
-        }
-
-        private static void Quote(StringBuilder sb, string s)
-        {
-            sb.Append('"');
-            foreach (char c in s)
-            {
-                switch (c)
-                {
-                    case '"': sb.Append("\\\""); break;
-                    case '\\': sb.Append("\\\\"); break;
-                    case '\n': sb.Append("\\n"); break;
-                    case '\r': sb.Append("\\r"); break;
-                    case '\t': sb.Append("\\t"); break;
-                    case '\b': sb.Append("\\b"); break;
-                    case '\f': sb.Append("\\f"); break;
-                    default:
-                        if (c < ' ') sb.Append("\\u").Append(((int)c).ToString("x4"));
-                        else sb.Append(c);
-                        break;
-                }
-            }
-            sb.Append('"');
         }
     }
 

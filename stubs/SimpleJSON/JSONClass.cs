@@ -29,35 +29,12 @@ namespace synevan.SimpleJSON
             for (int i = 0; i < m_Items.Count; i++)
             {
                 if (i > 0) sb.Append(',');
-                Quote(sb, m_Items[i].Key);
+                UnityEngine.JsonUtility.WriteString(sb, m_Items[i].Key ?? string.Empty);
                 sb.Append(':');
                 if (m_Items[i].Value == null) sb.Append("null");
-                else Quote(sb, m_Items[i].Value);
+                else UnityEngine.JsonUtility.WriteString(sb, m_Items[i].Value);
             }
             return sb.Append('}').ToString();
-        }
-
-        private static void Quote(StringBuilder sb, string s)
-        {
-            sb.Append('"');
-            foreach (char c in s ?? string.Empty)
-            {
-                switch (c)
-                {
-                    case '"': sb.Append("\\\""); break;
-                    case '\\': sb.Append("\\\\"); break;
-                    case '\n': sb.Append("\\n"); break;
-                    case '\r': sb.Append("\\r"); break;
-                    case '\t': sb.Append("\\t"); break;
-                    case '\b': sb.Append("\\b"); break;
-                    case '\f': sb.Append("\\f"); break;
-                    default:
-                        if (c < ' ') sb.Append("\\u").Append(((int)c).ToString("x4"));
-                        else sb.Append(c);
-                        break;
-                }
-            }
-            sb.Append('"');
         }
     }
 }

@@ -163,7 +163,8 @@ namespace UnityEngine
             sb.Append('\n').Append(' ', depth * 4);
         }
 
-        static void WriteString(StringBuilder sb, string s)
+        /// <summary>Writes s as a JSON string literal (also used by the MiniJSON and SimpleJSON stand-ins).</summary>
+        internal static void WriteString(StringBuilder sb, string s)
         {
             sb.Append('"');
             foreach (char c in s)
