@@ -171,8 +171,11 @@ public class MessageRouter
             if (message is MessageData)
             {
                 var _buffer = ((MessageData)message).body;
-                _buffer.Position = 0;
-                h(_buffer);
+                foreach (NetworkManager.NetworkMessageHandle handle in h.GetInvocationList())
+                {
+                    _buffer.Position = 0;
+                    handle(_buffer);
+                }
             }
             else
             {

@@ -481,6 +481,10 @@ public sealed class NetWorkStatusChecker
     {
         StopCheck();
         StopHeartBeat();
+        if (m_reconnectTimer != null)
+        {
+            m_reconnectTimer.Cancel();
+        }
     }
 }
 

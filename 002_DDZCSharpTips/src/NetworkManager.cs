@@ -215,6 +215,11 @@ public class NetworkManager
             pair.Value.Close();
         }
         m_dicSocket.Clear();
+        foreach (KeyValuePair<int, NetWorkStatusChecker> pair in m_dicNetCheker)
+        {
+            pair.Value.Dispose();
+        }
+        m_dicNetCheker.Clear();
     }
 
     public void SendMessage(int cmdId, NetBuffer message, int connectId)

@@ -38,6 +38,7 @@ class UILoadingCircle : UIWindow
 
         m_args = args;
         m_txtMsg.text = m_args.msg;
+        ShowContent();
         m_hideTimer.Cancel();
         m_hideTimer.Start();
     }

@@ -5,7 +5,7 @@
 // with an echo (same cmdid and body); a frame whose cmdid is HeartCmd is answered with an empty
 // frame of cmdid HeartReplyCmd (the heartbeat reply the client routes to its heart handler).
 // A frame whose length is below the head length or whose check code does not match closes that
-// connection. Started by the tests and by examples/Host: Start(), Port, Stop().
+// connection. Started by the tests: Start(), Port, Stop().
 using System;
 using System.Collections.Generic;
 using System.Net;

@@ -159,6 +159,8 @@ end
             LuaFunction onMessage = Lua("onMessage");
 
             net.CreateTcpSocket("127.0.0.1", server.Port, Lua("onStatus"), 5);
+            // two handlers for one message: each reads the body from its start
+            net.AddMessageCallBack(0x22, msg => onMessage.Call(msg), 5);
             net.AddMessageCallBack(0x22, msg => onMessage.Call(msg), 5);
             Assert.True(Pump(() => Statuses.Count > 0));
             Assert.Equal(new[] { "TcpSocketEvent.ok|5" }, Statuses);
@@ -166,20 +168,27 @@ end
 
             NetBuffer body = (NetBuffer)Lua("makeBody").LazyCall("你好 server", -7)[0];
             net.SendMessage(0x22, body, 5);
-            Assert.True(Pump(() => LuaList("received").Count > 0));
-            Assert.Equal(new[] { "你好 server|-7" }, LuaList("received"));
-            net.Send(0x22, ((NetBuffer)Lua("makeBody").LazyCall("raw", 8)[0]).GetBytes(), 5);
             Assert.True(Pump(() => LuaList("received").Count > 1));
-            Assert.Equal("raw|8", LuaList("received")[1]);
+            Assert.Equal(new[] { "你好 server|-7", "你好 server|-7" }, LuaList("received"));
+            net.Send(0x22, ((NetBuffer)Lua("makeBody").LazyCall("raw", 8)[0]).GetBytes(), 5);
+            Assert.True(Pump(() => LuaList("received").Count > 3));
+            Assert.Equal("raw|8", LuaList("received")[3]);
 
+            // heartbeats echoed on 4; closed by Destory, its checker must not reconnect it
             net.CreateTcpSocket("127.0.0.1", server.Port, Lua("onStatus"), 4);
             Assert.True(Pump(() => net.IsConnected(4)));
+            net.AddHeartHandle(0x12, 0x12, 4);
             net.DeleteTcpSocket(5);
             Assert.False(net.IsConnected(5));
             Assert.Null(net.GetTcpSocket(5));
             Assert.True(net.IsConnected(4));
+            Assert.True(Pump(() => server.FrameCount >= 3, 0.25f));
             net.Destory();
             Assert.False(net.IsConnected(4));
+            int frames = server.FrameCount;
+            Frames(100, 0.5f);
+            Assert.Equal(new[] { "TcpSocketEvent.ok|5", "TcpSocketEvent.ok|4" }, Statuses);
+            Assert.Equal(frames, server.FrameCount);
         }
 
         [Fact]
@@ -386,7 +395,7 @@ end
         }
 
         [Fact]
-        public void J8_SilentReconnectThatSucceedsResetsTheCount()
+        public void J8_SilentReconnectThatSucceeds_AndNoneOnceTheSocketIsDeleted()
         {
             GameServer server = StartHeartServer();
             int port = server.Port;
@@ -406,13 +415,14 @@ end
             Assert.True(net.IsConnected(2));
             Assert.True(Pump(() => again.FrameCount >= 1, 0.25f));
 
-            // lost again: the count starts over, so four attempts fail (3, 8, 13 s apart) before giving up
+            // lost again; the game deletes the socket while the next attempt is waited for
             again.Stop();
-            Assert.True(watch.Pump(this, () => watch.Failed.Count > 0));
-            Assert.Equal(7, watch.Times.Count);
-            Assert.InRange(watch.Times[4] - watch.Times[3], 2.95f, 3.15f);
-            Assert.InRange(watch.Times[5] - watch.Times[4], 7.95f, 8.15f);
-            Assert.InRange(watch.Times[6] - watch.Times[5], 12.95f, 13.15f);
+            Assert.True(watch.Pump(this, () => watch.Results == 4));
+            net.DeleteTcpSocket(2);
+            StartHeartServer(port);
+            Assert.False(watch.Pump(this, () => watch.Times.Count > 4, 300));
+            Assert.Equal(4, watch.Results);
+            Assert.Null(net.GetTcpSocket(2));
         }
 
         // ---- J9 byte buffers for Lua ----

@@ -437,17 +437,20 @@ public class UiTests : IDisposable
         circle.m_cententContainer = Child(go, "content");
         UILoadingCircle.hideTime = 1f;
         Func<string> text = () => ((UILoadingCircle)ui.FindWindowBy(UIDef.LoadingCircle)).m_txtMsg.text;
+        Func<bool> content = () => ((UILoadingCircle)ui.FindWindowBy(UIDef.LoadingCircle)).m_cententContainer.activeSelf;
 
         UITools.ShowLoading(1, "连接中");
         Assert.True(StandInPlayerLoop.RunUntil(() => ui.IsWindowVisible(UIDef.LoadingCircle), maxFrames: 10));
         Assert.Equal("连接中", text());
+        Assert.True(content());
         UITools.HideLoading(1);
         Assert.False(ui.IsWindowVisible(UIDef.LoadingCircle));
 
-        UITools.ShowLoading(1, "again");
+        UITools.ShowLoading(1, "again", false);
         StandInPlayerLoop.Tick(0.1f);
         Assert.True(ui.IsWindowVisible(UIDef.LoadingCircle));
         Assert.Equal("again", text());
+        Assert.False(content());
         StandInPlayerLoop.Tick(0.5f);
         Assert.True(ui.IsWindowVisible(UIDef.LoadingCircle));
         Assert.True(StandInPlayerLoop.RunUntil(() => !ui.IsWindowVisible(UIDef.LoadingCircle), 0.1f, 12));
