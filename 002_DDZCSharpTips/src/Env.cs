@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -32,14 +31,13 @@ public class Env
     }
 
     /// <summary>
-    /// 热更服务器下发的 cdnUrl（AssetUpdateManager 存入设置 HOTSERVERURL）；
-    /// 还没有时取同名环境变量
+    /// 热更服务器下发的 cdnUrl（AssetUpdateManager 存入设置 HOTSERVERURL）
     /// </summary>
     public static string RemoteAssetsUrl
     {
         get
         {
-            string url = UnitySetting.GetString("HOTSERVERURL", Environment.GetEnvironmentVariable("HOTSERVERURL"));
+            string url = UnitySetting.GetString("HOTSERVERURL", null);
             return Util.FixPathEndWithSlash(url);
         }
     }

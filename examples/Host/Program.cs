@@ -28,9 +28,8 @@ static class Program
         HotUpdateServer.WriteFileList(remote);
         var server = new HotUpdateServer(remote);
         server.Start();
-        // The code's fixed phpUrl host is reached through the proxy setting; HOTSERVERURL is the CDN until the server names one.
+        // The code's fixed phpUrl host is reached through the proxy setting.
         Environment.SetEnvironmentVariable("HTTP_PROXY", server.Url);
-        Environment.SetEnvironmentVariable("HOTSERVERURL", server.Url);
         Console.WriteLine("[host] hot-update stand-in at " + server.Url + " serving " + remote);
         Console.WriteLine("[host] store " + Application.persistentDataPath);
 

@@ -16,7 +16,7 @@ using Xunit;
 /// </summary>
 public class StartTests : IDisposable
 {
-    static readonly string[] EnvVars = { "UNITY_PERSISTENT_DATA_PATH", "UNITY_PLAYERPREFS_FILE", "UNITY_STREAMING_ASSETS_PATH", "HTTP_PROXY", "HOTSERVERURL" };
+    static readonly string[] EnvVars = { "UNITY_PERSISTENT_DATA_PATH", "UNITY_PLAYERPREFS_FILE", "UNITY_STREAMING_ASSETS_PATH", "HTTP_PROXY" };
 
     readonly string m_temp, m_app, m_store, m_remote;
     readonly HotUpdateServer m_server;
@@ -61,7 +61,6 @@ public class StartTests : IDisposable
         m_server = new HotUpdateServer(m_remote);
         m_server.Start();
         Environment.SetEnvironmentVariable("HTTP_PROXY", m_server.Url);
-        Environment.SetEnvironmentVariable("HOTSERVERURL", m_server.Url);
 
         Messenger.AddListener("SHOW_MSG_BOX", m_onPrompt = a => m_prompts.Add(a));
         Messenger.AddListener("UPDATE_EXTRACT", m_onExtract = (i, n) => m_events.Add("extract " + i + "/" + n));
