@@ -1,8 +1,8 @@
 // Stand-in for the Unity engine's AndroidJavaObject/AndroidJavaClass, written from the callers in this
 // repository. It stands for the Android device and the Java SDKs: every call is recorded (class,
 // method, arguments) so a run can read it back; a call returns a new stand-in object where an object
-// is asked for and the type's default otherwise. It never calls back and never reports a payment,
-// login or purchase as done.
+// is asked for, the answer a test has set in Answers, and the type's default otherwise. It never calls
+// back and never reports a payment, login or purchase as done.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -30,6 +30,9 @@ namespace UnityEngine
         /// <summary>A snapshot of every call made so far, oldest first.</summary>
         public static List<Record> Records { get { lock (s_records) return new List<Record>(s_records); } }
         public static void ClearRecords() { lock (s_records) s_records.Clear(); }
+
+        /// <summary>What the device answers, by member as "method()" or "field"; only a test sets it.</summary>
+        public static readonly Dictionary<string, object> Answers = new Dictionary<string, object>();
 
         readonly string m_className;
 
@@ -83,7 +86,8 @@ namespace UnityEngine
             string origin = m_className + "." + member;
             if (typeof(T) == typeof(AndroidJavaClass)) return (T)(object)new AndroidJavaClass(origin);
             if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject(origin, true);
-            return default(T);
+            object answer;
+            return Answers.TryGetValue(member, out answer) ? (T)answer : default(T);
         }
     }
 

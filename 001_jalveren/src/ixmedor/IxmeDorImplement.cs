@@ -49,8 +49,7 @@ namespace ixmedor
 
         public string GetRoot()
         {
-            IxmeDorAndroidSupport.Instance.getRoot();
-            return string.Empty;
+            return IxmeDorAndroidSupport.Instance.getRoot();
         }
 
         public string GetImsi()

@@ -125,8 +125,7 @@ namespace jalveren
 
 		public bool IsFunctionSupported(FuncType type)
 		{
-			JALVERENAndroidSupport.Instance.isFuncSupport(type);
-			return false;
+			return JALVERENAndroidSupport.Instance.isFuncSupport(type);
 		}
 
 		public void CallFunction(FuncType type)
@@ -146,8 +145,7 @@ namespace jalveren
 
 		public int ChannelType()
 		{
-			JALVERENAndroidSupport.Instance.getChannelType();
-			return 0;
+			return JALVERENAndroidSupport.Instance.getChannelType();
 		}
 
 		public bool IsChannelHasExitDialog()
