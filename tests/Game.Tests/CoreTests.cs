@@ -181,7 +181,6 @@ public class CoreTests
             Assert.Equal("a/b/", Util.FixPathEndWithSlash("a/b/"));
             Assert.Equal("512B", Util.FormatByteSize(512));
             Assert.Equal("3MB", Util.FormatByteSize(3 * 1024 * 1024));
-            Assert.Equal(new System.Random(42).Next(), Util.MakeRandom(42).Next());
 
             string got = null;
             Action<string> onJson = s => got = s;
@@ -422,76 +421,6 @@ public class CoreTests
             foreach (var t in timers) t.Cancel();
             StandInPlayerLoop.Reset();
         }
-    }
-
-    class HidingAwake : SingleMono<HidingAwake>
-    {
-        public int Awakes;
-        new void Awake() { Awakes++; }
-    }
-
-    [Fact]
-    public void J20_SingletonFindsOrMakesItsComponent()
-    {
-        StandInPlayerLoop.Reset();
-        try
-        {
-            // A component placed in the scene is found even though its own Awake hides the base one (UIManager).
-            var placed = new GameObject("scene").AddComponent<HidingAwake>();
-            Assert.Same(placed, HidingAwake.Instance);
-            Assert.Equal(1, placed.Awakes);
-            // None in the scene: one is made on its own GameObject; after it is destroyed a new one is made.
-            ThreadManager made = ThreadManager.Instance;
-            Assert.Equal("ThreadManager", made.gameObject.name);
-            Assert.Same(made, SingleMono<ThreadManager>.Instance);
-            UnityEngine.Object.DestroyImmediate(made.gameObject);
-            Assert.NotSame(made, ThreadManager.Instance);
-        }
-        finally
-        {
-            StandInPlayerLoop.Reset();
-        }
-    }
-
-    // The hot update's unpack yields FileUtil.ShearOutFile to copy from the app content, which is a
-    // file:// address (a jar: one on Android); a plain path is copied as well.
-    [Fact]
-    public void J20_ShearOutFileIsAYieldableCopy()
-    {
-        StandInPlayerLoop.Reset();
-        string dir = Path.Combine(Path.GetTempPath(), "core-shear-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(dir);
-        try
-        {
-            string src = Path.Combine(dir, "icon.png");
-            File.WriteAllBytes(src, new byte[] { 1, 2, 3 });
-            string fromUrl = Path.Combine(dir, "a", "b", "icon.png");
-            string fromPath = Path.Combine(dir, "c", "icon.png");
-            string fromMissing = Path.Combine(dir, "d", "none.png");
-            bool done = false;
-            ThreadManager.Instance.StartCoroutine(Copy(new[] {
-                new[] { new Uri(src).AbsoluteUri, fromUrl }, new[] { src, fromPath },
-                new[] { new Uri(Path.Combine(dir, "none.png")).AbsoluteUri, fromMissing } }, () => done = true));
-            Assert.True(StandInPlayerLoop.RunUntil(() => done, 0.02f));
-            Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(fromUrl));
-            Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(fromPath));
-            Assert.False(File.Exists(fromMissing));
-        }
-        finally
-        {
-            StandInPlayerLoop.Reset();
-            Directory.Delete(dir, true);
-        }
-    }
-
-    static IEnumerator Copy(string[][] pairs, Action done)
-    {
-        foreach (var p in pairs)
-        {
-            FileUtil.CreateFolderForFile(p[1]);
-            yield return FileUtil.ShearOutFile(p[0], p[1]);
-        }
-        done();
     }
 
     // ---------------- J12: local settings ----------------

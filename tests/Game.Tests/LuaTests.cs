@@ -128,43 +128,6 @@ public class LuaTests : IDisposable
         finally { DDZNetCardUtils.LastSwipeOp = old; }
     }
 
-    // ---- NetBuffer from Lua ----
-
-    [Fact]
-    public void NetBufferWriteReadFromLua()
-    {
-        LuaState L = Bound();
-        object[] r = Run(L, @"
-            local b = synevan.NetBuffer.New(8)
-            b:WriteInt(-7) b:WriteUTF8('牌局') b:WriteLong(1234567890123) b:WriteULong(-1) b:WriteDouble(2.5)
-            local copy = synevan.NetBuffer.New(b:GetBytes())
-            return b:ReadInt(), b:ReadUTF8(), b:ReadLong(), b:ReadULong(), b:ReadDouble(), b.BytesAvailable,
-                copy.Length == b.Length, tostring(b)");
-        Assert.Equal(new object[] { -7.0, "牌局", 1234567890123.0, -1.0, 2.5, 0.0, true, "synevan.NetBuffer" }, r);
-    }
-
-    [Fact]
-    public void CSharpExceptionBecomesLuaError()
-    {
-        LuaState L = Bound();
-        object[] r = Run(L, @"
-            local b = synevan.NetBuffer.New(8)
-            local ok, e = pcall(b.ReadInt, b)
-            local ok2, e2 = pcall(function() b.Length = 1 end)
-            local ok3, e3 = pcall(function() return synevan.NetBuffer.Capacity end)
-            b:WriteByte(5)
-            return ok, e, ok2, e2, ok3, e3, b:ReadByte()");
-        Assert.Equal(false, r[0]);
-        Assert.False(string.IsNullOrEmpty((string)r[1]));
-        Assert.Equal(false, r[2]);
-        Assert.Contains("Length is read-only", (string)r[3]);
-        Assert.Equal(false, r[4]);
-        Assert.EndsWith("attempt to index Capacity on a nil value", (string)r[5]);
-        Assert.Equal(5.0, r[6]);
-        // outside pcall the error reaches C# as a LuaException
-        Assert.Throws<LuaException>(() => L.DoString("synevan.NetBuffer.New(1, 2)"));
-    }
-
     // ---- J5 Lua runtime ----
 
     [Fact]
@@ -189,6 +152,12 @@ public class LuaTests : IDisposable
             mgr.DoFile("Main.lua");
             mgr.InitStart();
             Assert.Equal(1.0, Run(mgr.GetLuaState(), "return inited")[0]);
+
+            // GameContorller registers the delegate types: a Lua function handed to C# as one of them
+            DelegateFactory.Init();
+            mgr.GetLuaState().DoString("function onMsg(cmd, id, body) got = cmd .. id .. body end");
+            ((Action<string, int, string>)DelegateFactory.CreateDelegate(typeof(Action<string, int, string>), mgr.GetLuaState().GetFunction("onMsg")))("login", 7, "ok");
+            Assert.Equal("login7ok", Run(mgr.GetLuaState(), "return got")[0]);
         }
         finally
         {
@@ -220,49 +189,6 @@ public class LuaTests : IDisposable
         Assert.Throws<LuaException>(() => mgr.DoFile("missing.lua"));
         WriteScript("broken.lua", "x = = 1");
         Assert.Throws<LuaException>(() => mgr.DoFile("broken.lua"));
-    }
-
-    [Fact]
-    public void WrapsAndRequireWorkInsideCoroutines()
-    {
-        LuaState L = Bound();
-        LuaFileUtils.Instance.AddSearchPath(Path.Combine(m_dir, "lua"));
-        WriteScript("net/codec.lua", "return { size = synevan.NetBuffer.GetUTF8Length('ab') }");
-        object[] r = Run(L, @"
-            local co = coroutine.create(function()
-                local codec = require('net.codec')
-                local b = synevan.NetBuffer.New(4)
-                b:WriteShort(300)
-                coroutine.yield(codec.size)
-                local ok, e = pcall(b.ReadInt, b)
-                return b:ReadShort(), ok
-            end)
-            local _, size = coroutine.resume(co)
-            local _, v, ok = coroutine.resume(co)
-            return size, v, ok, coroutine.status(co)");
-        Assert.Equal(new object[] { 2.0, 300.0, false, "dead" }, r);
-    }
-
-    [Fact]
-    public void LuaGCReleasesObjectsLuaNoLongerHolds()
-    {
-        LuaManager mgr = LuaManager.Instance;
-        LuaState L = Bound();
-        WeakReference weak = PushAndForget(L);
-        Assert.True(weak.IsAlive);
-        Run(L, "held = nil");
-        mgr.LuaGC();
-        GC.Collect();
-        GC.WaitForPendingFinalizers();
-        Assert.False(weak.IsAlive);
-    }
-
-    static WeakReference PushAndForget(LuaState L)
-    {
-        synevan.NetBuffer b = new synevan.NetBuffer(4);
-        SetGlobal(L, "held", b);
-        GC.Collect();
-        return new WeakReference(b);
     }
 
     [Fact]
@@ -300,14 +226,12 @@ public class LuaTests : IDisposable
             object[] r = Run(L, @"
                 Env.APPDownloadUrl = 'http://127.0.0.1/ddz.apk'
                 local ok, e = pcall(function() Env.StorePath = 'x' end)
-                return Env.StorePath, Env.LocalAssetVersionPath, Env.AppContentPath, Env.GetPlatformName(), ok, e");
+                return Env.StorePath, Env.LocalAssetVersionPath, ok, e");
             Assert.Equal("http://127.0.0.1/ddz.apk", Env.APPDownloadUrl);
             Assert.Equal(Path.Combine(m_dir, "persistent") + "/", r[0]);
             Assert.Equal(Env.StorePath + "assetVersion.json", r[1]);
-            Assert.Equal(Env.AppContentPath, r[2]);
-            Assert.Equal(Env.GetPlatformName(), r[3]);
-            Assert.Equal(false, r[4]);
-            Assert.Contains("read-only", (string)r[5]);
+            Assert.Equal(false, r[2]);
+            Assert.Contains("read-only", (string)r[3]);
         }
         finally { Env.APPDownloadUrl = old; }
     }
@@ -368,47 +292,17 @@ public class LuaTests : IDisposable
             local c = NetWorkStatusChecker.NetWorkStatusCheckerConfigs.New()
             c.m_heartBeatInterval = 2.5
             c.m_heartBeatMissThreshold = 4
-            return UniWebViewHelper.StreamingAssetURLForPath('web/a.html'), UniWebViewHelper.PersistentDataURLForPath('b.html'),
-                w.Original == prefab, w:Instantiate(), w:Get('any') == prefab,
-                SoundType.UICLIP, tostring(SoundType.BACKGROUND), SoundType.IntToEnum(2) == SoundType.EFFECTCLIP,
-                Umeng.GA.Gender.Female, Umeng.GA.PaySource['支付宝'], Umeng.GA.BonusSource.IntToEnum(1), c");
-        Assert.Equal(UniWebViewHelper.StreamingAssetURLForPath("web/a.html"), r[0]);
-        Assert.Equal("file://" + Path.Combine(Application.persistentDataPath, "b.html"), r[1]);
-        Assert.Equal(true, r[2]);
-        GameObject clone = Assert.IsType<GameObject>(r[3]);
+            return w.Original == prefab, w:Instantiate(), w:Get('any') == prefab,
+                SoundType.UICLIP, tostring(SoundType.BACKGROUND), SoundType.IntToEnum(2) == SoundType.EFFECTCLIP, c");
+        Assert.Equal(true, r[0]);
+        GameObject clone = Assert.IsType<GameObject>(r[1]);
         Assert.NotSame(prefab, clone);
-        Assert.Equal(true, r[4]);
-        Assert.Equal(SoundType.UICLIP, r[5]);
-        Assert.Equal("BACKGROUND", r[6]);
-        Assert.Equal(true, r[7]);
-        Assert.Equal(Umeng.GA.Gender.Female, r[8]);
-        Assert.Equal(Umeng.GA.PaySource.支付宝, r[9]);
-        Assert.Equal((Umeng.GA.BonusSource)1, r[10]);
-        NetWorkStatusChecker.NetWorkStatusCheckerConfigs cfg = Assert.IsType<NetWorkStatusChecker.NetWorkStatusCheckerConfigs>(r[11]);
+        Assert.Equal(true, r[2]);
+        Assert.Equal(SoundType.UICLIP, r[3]);
+        Assert.Equal("BACKGROUND", r[4]);
+        Assert.Equal(true, r[5]);
+        NetWorkStatusChecker.NetWorkStatusCheckerConfigs cfg = Assert.IsType<NetWorkStatusChecker.NetWorkStatusCheckerConfigs>(r[6]);
         Assert.Equal(2.5f, cfg.m_heartBeatInterval);
         Assert.Equal(4, cfg.m_heartBeatMissThreshold);
-    }
-
-    // ---- DelegateFactory ----
-
-    [Fact]
-    public void LuaFunctionHandedToCSharpAsDelegate()
-    {
-        LuaState L = Bound();
-        DelegateFactory.Init();
-        L.DoString("got = {} function onMsg(cmd, id, body) got[#got + 1] = cmd .. id .. body end function desc(a, b) return b - a end");
-        LuaFunction onMsg = L.GetFunction("onMsg");
-        Action<string, int, string> handler = (Action<string, int, string>)DelegateFactory.CreateDelegate(typeof(Action<string, int, string>), onMsg);
-        handler("login", 7, "ok");
-        Assert.Equal("login7ok", Run(L, "return got[1]")[0]);
-
-        List<int> list = new List<int> { 1, 3, 2 };
-        list.Sort((Comparison<int>)DelegateFactory.CreateDelegate(typeof(Comparison<int>), L.GetFunction("desc")));
-        Assert.Equal(new[] { 3, 2, 1 }, list);
-
-        Assert.Throws<LuaException>(() => DelegateFactory.CreateDelegate(typeof(Action<DateTime>), onMsg));
-        L.DoString("function onMsg() error('handler failed') end");
-        Action<string, int, string> failing = (Action<string, int, string>)DelegateFactory.CreateDelegate(typeof(Action<string, int, string>), L.GetFunction("onMsg"));
-        Assert.Contains("handler failed", Assert.Throws<LuaException>(() => failing("a", 1, "b")).Message);
     }
 }

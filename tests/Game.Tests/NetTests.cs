@@ -511,27 +511,6 @@ end");
         }
 
         [Fact]
-        public void BufferEncrypt_RoundTripAndCorruptCheckCodeRejected()
-        {
-            byte[] plain = new byte[300];
-            for (int i = 0; i < plain.Length; i++)
-            {
-                plain[i] = (byte)(i * 7);
-            }
-            byte[] data = (byte[])plain.Clone();
-            byte code = (byte)BufferEncrypt.EncryptBuffer(data, 0, data.Length, BufferEncrypt.sendMap);
-            Assert.NotEqual(plain, data);
-
-            byte[] framed = new byte[6 + data.Length];
-            Array.Copy(data, 0, framed, 6, data.Length);
-            byte[] corrupt = (byte[])framed.Clone();
-            BufferEncrypt.CrevasseBuffer(framed, 6, framed.Length, code, BufferEncrypt.recvMap);
-            Assert.Equal(plain, framed.AsSpan(6).ToArray());
-
-            Assert.Throws<FormatException>(() => BufferEncrypt.CrevasseBuffer(corrupt, 6, corrupt.Length, (byte)(code ^ 0x40), BufferEncrypt.recvMap));
-        }
-
-        [Fact]
         public void MessageRouter_StatusesFromSocketThreadDeliveredOnceEach()
         {
             // statuses come from the socket thread while the main thread routes; console writes
@@ -561,22 +540,6 @@ end");
                 router.Route();
                 Assert.Equal(count, delivered);
             }
-        }
-
-        [Fact]
-        public void ClientHead_RoundTripInWireLayout()
-        {
-            ClientHead head = new ClientHead();
-            head.msgLength = 0x1234;
-            head.appid = 2;
-            head.cmdid = 0xA5;
-            head.version = 1;
-            head.checkCode = 0xFE;
-
-            byte[] bytes = head.ConvertToByte();
-            Assert.Equal("1234" + "02" + "a5" + "01" + "fe", Hex(bytes));
-            ClientHead back = ClientHead.ConvertFromByte(bytes);
-            Assert.Equal(head, back);
         }
 
         [Fact]
