@@ -9,7 +9,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         public sealed class Record
         {
@@ -17,7 +17,7 @@ namespace UnityEngine
             public string Method { get; internal set; }
             public object[] Args { get; internal set; }
             public bool IsStatic { get; internal set; }
-            /// <summary>"new", "call", "callStatic", "get", "getStatic", "set" or "setStatic".</summary>
+            /// <summary>"new", "call", "callStatic" or "getStatic".</summary>
             public string Kind { get; internal set; }
             public override string ToString()
             {
@@ -41,35 +41,23 @@ namespace UnityEngine
         /// <summary>A class handle or an object handed back by a call (not a "new").</summary>
         internal AndroidJavaObject(string className, bool unrecorded) { m_className = className; }
 
-        /// <summary>The Java class name, or for an object handed back by a call where it came from (e.g. "com.unity3d.player.UnityPlayer.currentActivity").</summary>
-        public string ClassName { get { return m_className; } }
-
         public void Call(string methodName, params object[] args) { Add("call", methodName, args, false); }
         public ReturnType Call<ReturnType>(string methodName, params object[] args)
         {
             Add("call", methodName, args, false);
             return Answer<ReturnType>(methodName + "()");
         }
-        public void CallStatic(string methodName, params object[] args) { Add("callStatic", methodName, args, true); }
         public ReturnType CallStatic<ReturnType>(string methodName, params object[] args)
         {
             Add("callStatic", methodName, args, true);
             return Answer<ReturnType>(methodName + "()");
-        }
-        public FieldType Get<FieldType>(string fieldName)
-        {
-            Add("get", fieldName, null, false);
-            return Answer<FieldType>(fieldName);
         }
         public FieldType GetStatic<FieldType>(string fieldName)
         {
             Add("getStatic", fieldName, null, true);
             return Answer<FieldType>(fieldName);
         }
-        public void Set<FieldType>(string fieldName, FieldType val) { Add("set", fieldName, new object[] { val }, false); }
-        public void SetStatic<FieldType>(string fieldName, FieldType val) { Add("setStatic", fieldName, new object[] { val }, true); }
 
-        public void Dispose() { }
         public override string ToString() { return m_className; }
 
         void Add(string kind, string method, object[] args, bool isStatic)

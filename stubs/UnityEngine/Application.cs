@@ -39,7 +39,6 @@ namespace UnityEngine
 
         const NetworkReachability DefaultReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         static volatile int s_reachability = (int)DefaultReachability;
-        static readonly List<string> s_openedUrls = new List<string>();
 
         public static event LogCallback logMessageReceived;
 
@@ -51,7 +50,6 @@ namespace UnityEngine
 
         public static string persistentDataPath { get { return Env("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "ddz-unity", "persistent")); } }
         public static string streamingAssetsPath { get { return Env("UNITY_STREAMING_ASSETS_PATH", Path.Combine(AppContext.BaseDirectory, "StreamingAssets")); } }
-        public static string dataPath { get { return Env("UNITY_DATA_PATH", AppContext.BaseDirectory.TrimEnd('/', '\\')); } }
         public static string version { get { return Env("UNITY_APP_VERSION", "1.0.0"); } }
         public static string identifier { get { return Env("UNITY_APP_IDENTIFIER", "com.DefaultCompany.DDZ"); } }
         public static RuntimePlatform platform
@@ -63,7 +61,6 @@ namespace UnityEngine
             }
         }
         public static bool isMobilePlatform { get { var p = platform; return p == RuntimePlatform.Android || p == RuntimePlatform.IPhonePlayer; } }
-        public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
 
         /// <summary>Stand-in: settable so the host or a test can change the network the device is on.</summary>
@@ -81,11 +78,8 @@ namespace UnityEngine
             Debug.Log("Application.Quit");
         }
 
-        /// <summary>Stand-in record of the URLs handed to the device's browser.</summary>
-        public static string[] OpenedURLs { get { lock (s_openedUrls) return s_openedUrls.ToArray(); } }
         public static void OpenURL(string url)
         {
-            lock (s_openedUrls) s_openedUrls.Add(url);
             Debug.Log("Application.OpenURL " + url);
         }
 
@@ -99,7 +93,6 @@ namespace UnityEngine
         {
             internetReachability = DefaultReachability;
             QuitRequested = false;
-            lock (s_openedUrls) s_openedUrls.Clear();
         }
     }
 
@@ -209,18 +202,14 @@ namespace UnityEngine
         }
         static void Set(string key, object value) { lock (s_lock) Values[key] = value; }
 
-        public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
         public static void SetInt(string key, int value) { Set(key, value); }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
         public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
         public static void SetFloat(string key, float value) { Set(key, value); }
-        public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
         public static bool HasKey(string key) { lock (s_lock) return Values.ContainsKey(key); }
         public static void DeleteKey(string key) { lock (s_lock) Values.Remove(key); }
-        public static void DeleteAll() { lock (s_lock) Values.Clear(); }
 
         public static void Save()
         {

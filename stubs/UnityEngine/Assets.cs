@@ -112,8 +112,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly byte[] m_bytes;
-        public TextAsset() : this("") { }
-        public TextAsset(string text) { m_bytes = Encoding.UTF8.GetBytes(text ?? ""); }
         /// <summary>Stand-in: a text asset over raw bytes (as an imported .bytes file).</summary>
         public TextAsset(byte[] bytes) { m_bytes = bytes ?? new byte[0]; }
         public byte[] bytes { get { return (byte[])m_bytes.Clone(); } }
@@ -155,7 +153,6 @@ namespace UnityEngine
             catch (InvalidDataException) { Debug.LogError("AssetBundle.LoadFromMemory: the data is not a bundle"); return null; }
         }
 
-        public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
         public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }
         public Object LoadAsset(string name, Type type)
         {
@@ -164,7 +161,6 @@ namespace UnityEngine
             var asset = new TextAsset(bytes) { name = Path.GetFileNameWithoutExtension(name) };
             return type.IsInstanceOfType(asset) ? asset : null;
         }
-        public void Unload(bool unloadAllLoadedObjects) { m_destroyed = true; }
     }
 
     public class Shader : Object { }
@@ -231,8 +227,6 @@ namespace UnityEngine
     public class Renderer : Component
     {
         Material m_shared, m_instance;
-        public bool enabled { get; set; } = true;
-        public Material sharedMaterial { get { return m_shared; } set { m_shared = value; m_instance = null; } }
         /// <summary>As in Unity, the first read makes the renderer its own copy of the shared material.</summary>
         public Material material
         {
@@ -249,13 +243,11 @@ namespace UnityEngine
     {
         public delegate void PCMReaderCallback(float[] data);
         public delegate void PCMSetPositionCallback(int position);
-        public float length { get; set; }
     }
 
     /// <summary>Plays nothing: keeps its settings and whether it is playing.</summary>
     public class AudioSource : Behaviour
     {
-        public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = true; }

@@ -40,13 +40,6 @@ namespace UnityEngine
             return target;
         }
 
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (string.IsNullOrEmpty(json)) return;
-            if (objectToOverwrite == null) throw new ArgumentNullException("objectToOverwrite");
-            Overwrite(json, ref objectToOverwrite, objectToOverwrite.GetType());
-        }
-
         static void Overwrite(string json, ref object target, Type type)
         {
             JsonDocument doc;

@@ -15,16 +15,13 @@ using System.Threading.Tasks;
 
 namespace UnityEngine.Networking
 {
-    public class DownloadHandler : IDisposable
+    public class DownloadHandler
     {
         volatile byte[] m_data;
-        volatile bool m_done;
         internal DownloadHandler() { }
-        public bool isDone { get { return m_done; } }
         public byte[] data { get { return m_data; } }
         public string text { get { return m_data == null ? null : DecodeText(m_data); } }
-        internal void Deliver(byte[] bytes) { m_data = bytes; m_done = true; }
-        public void Dispose() { }
+        internal void Deliver(byte[] bytes) { m_data = bytes; }
 
         internal static string DecodeText(byte[] b)
         {
@@ -38,12 +35,11 @@ namespace UnityEngine.Networking
         public DownloadHandlerBuffer() { }
     }
 
-    public class UploadHandler : IDisposable
+    public class UploadHandler
     {
         internal UploadHandler() { }
         public byte[] data { get; protected set; }
         public string contentType { get; set; }
-        public void Dispose() { }
     }
 
     public sealed class UploadHandlerRaw : UploadHandler
@@ -53,7 +49,7 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequest : IDisposable
     {
-        public const string kHttpVerbGET = "GET", kHttpVerbPOST = "POST", kHttpVerbPUT = "PUT", kHttpVerbHEAD = "HEAD", kHttpVerbDELETE = "DELETE";
+        public const string kHttpVerbGET = "GET";
 
         readonly Dictionary<string, string> m_requestHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         readonly CancellationTokenSource m_abort = new CancellationTokenSource();
@@ -64,7 +60,6 @@ namespace UnityEngine.Networking
         long m_responseCode;
         volatile float m_downloadProgress;
 
-        public UnityWebRequest() { }
         public UnityWebRequest(string url) { this.url = url; }
         public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
         public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
@@ -85,7 +80,6 @@ namespace UnityEngine.Networking
         public long responseCode { get { return Interlocked.Read(ref m_responseCode); } }
         public float downloadProgress { get { return m_downloadProgress; } }
 
-        public void SetRequestHeader(string name, string value) { m_requestHeaders[name] = value; }
         public string GetRequestHeader(string name) { string v; return m_requestHeaders.TryGetValue(name, out v) ? v : null; }
 
         /// <summary>Starts the request; the operation turns done when the answer is in (or the request failed).</summary>
@@ -235,7 +229,7 @@ namespace UnityEngine
 {
     /// <summary>The older web request: a GET (or a POST with data) that a coroutine can yield on.
     /// Unlike UnityWebRequest, an HTTP error status is reported in error (e.g. "404 Not Found").</summary>
-    public class WWW : IDisposable, IEnumerator
+    public class WWW : IEnumerator
     {
         readonly Networking.UnityWebRequest m_request;
 
@@ -250,7 +244,6 @@ namespace UnityEngine
 
         public string url { get; private set; }
         public bool isDone { get { return m_request.isDone; } }
-        public float progress { get { return m_request.downloadProgress; } }
         public string error
         {
             get
@@ -261,9 +254,7 @@ namespace UnityEngine
                 return code >= 400 ? code + " " + m_request.m_reason : null;
             }
         }
-        public byte[] bytes { get { return isDone ? m_request.downloadHandler.data ?? new byte[0] : new byte[0]; } }
         public string text { get { return isDone && m_request.downloadHandler.data != null ? Networking.DownloadHandler.DecodeText(m_request.downloadHandler.data) : ""; } }
-        public void Dispose() { m_request.Dispose(); }
 
         // yieldable: a coroutine waits until the request is done
         object IEnumerator.Current { get { return null; } }

@@ -40,7 +40,6 @@ namespace UnityEngine.SceneManagement
         public static Scene GetActiveScene() { return new Scene(s_active); }
 
         /// <summary>As in Unity, the load completes at the start of the next frame.</summary>
-        public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
         public static void LoadScene(string sceneName, LoadSceneMode mode)
         {
             lock (s_lock) s_pending.Add(new Pending { name = sceneName, mode = mode });
@@ -55,7 +54,6 @@ namespace UnityEngine.SceneManagement
             return op;
         }
 
-        public static AsyncOperation UnloadSceneAsync(Scene scene) { return UnloadSceneAsync(scene.name); }
         public static AsyncOperation UnloadSceneAsync(string sceneName)
         {
             lock (s_lock)

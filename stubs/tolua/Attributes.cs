@@ -35,12 +35,7 @@ namespace LuaInterface
     /// <summary>The lua_gc options (same numbers as Lua's LUA_GC*).</summary>
     public enum LuaGCOptions
     {
-        LUA_GCSTOP = 0,
-        LUA_GCRESTART = 1,
         LUA_GCCOLLECT = 2,
-        LUA_GCCOUNT = 3,
-        LUA_GCCOUNTB = 4,
-        LUA_GCSTEP = 5,
     }
 
     /// <summary>An error raised by Lua code run from C# (DoString, DoFile, a LuaFunction call) or

@@ -63,8 +63,6 @@ namespace LuaInterface
 
         public void Call<T1>(T1 arg1) { PCall(new object[] { arg1 }, 0); }
 
-        public void Call<T1, T2>(T1 arg1, T2 arg2) { PCall(new object[] { arg1, arg2 }, 0); }
-
         public void Call<T1, T2, T3>(T1 arg1, T2 arg2, T3 arg3) { PCall(new object[] { arg1, arg2, arg3 }, 0); }
 
         public R1 Invoke<R1>()
