@@ -3,7 +3,6 @@
 // method, arguments) so a run can read it back; a call returns a new stand-in object where an object
 // is asked for, the answer a test has set in Answers, and the type's default otherwise. It never calls
 // back and never reports a payment, login or purchase as done.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 

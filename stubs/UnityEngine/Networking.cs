@@ -51,7 +51,6 @@ namespace UnityEngine.Networking
     {
         public const string kHttpVerbGET = "GET";
 
-        readonly Dictionary<string, string> m_requestHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         readonly CancellationTokenSource m_abort = new CancellationTokenSource();
         AsyncOperation m_operation;
         volatile bool m_done, m_isError;
@@ -79,8 +78,6 @@ namespace UnityEngine.Networking
         public string error { get { return m_error; } }
         public long responseCode { get { return Interlocked.Read(ref m_responseCode); } }
         public float downloadProgress { get { return m_downloadProgress; } }
-
-        public string GetRequestHeader(string name) { string v; return m_requestHeaders.TryGetValue(name, out v) ? v : null; }
 
         /// <summary>Starts the request; the operation turns done when the answer is in (or the request failed).</summary>
         public AsyncOperation Send()
@@ -135,12 +132,9 @@ namespace UnityEngine.Networking
                 if (uploadHandler != null && uploadHandler.data != null)
                 {
                     request.Content = new ByteArrayContent(uploadHandler.data);
-                    string type = uploadHandler.contentType ?? GetRequestHeader("Content-Type") ?? "application/octet-stream";
+                    string type = uploadHandler.contentType ?? "application/octet-stream";
                     request.Content.Headers.TryAddWithoutValidation("Content-Type", type);
                 }
-                foreach (var h in m_requestHeaders)
-                    if (!request.Headers.TryAddWithoutValidation(h.Key, h.Value) && request.Content != null && !h.Key.Equals("Content-Type", StringComparison.OrdinalIgnoreCase))
-                        request.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
                 using (var timeoutCts = timeout > 0 ? new CancellationTokenSource(TimeSpan.FromSeconds(timeout)) : new CancellationTokenSource())
                 using (var cts = CancellationTokenSource.CreateLinkedTokenSource(timeoutCts.Token, m_abort.Token))
                 using (var response = await StandInHttp.Client.SendAsync(request, HttpCompletionOption.ResponseHeadersRead, cts.Token))
