@@ -134,31 +134,25 @@ namespace LuaInterface
         /// <summary>A Lua table of numbers (read from 1 to #t), or a T[] userdata.</summary>
         public static T[] CheckNumberArray<T>(IntPtr L, int stackPos)
         {
-            Lua l = Lua.FromIntPtr(L);
-            LuaType lt = l.Type(stackPos);
-            if (lt == LuaType.Nil) return null;
-            if (lt == LuaType.Table)
+            return CheckArray<T>(L, stackPos, (l, index) =>
             {
-                int n = (int)l.RawLen(stackPos);
-                T[] a = new T[n];
-                for (int i = 0; i < n; i++)
-                {
-                    l.RawGetInteger(stackPos, i + 1);
-                    bool ok = l.Type(-1) == LuaType.Number;
-                    double d = l.ToNumber(-1);
-                    l.Pop(1);
-                    if (!ok) throw new LuaException(string.Format("bad argument #{0} (element {1} of the array is not a number)", stackPos, i + 1));
-                    a[i] = (T)Convert.ChangeType(d, typeof(T));
-                }
-                return a;
-            }
-            T[] arr = ToObject(L, stackPos) as T[];
-            if (arr == null) throw ArgError(L, stackPos, typeof(T).Name + "[]");
-            return arr;
+                if (l.Type(-1) != LuaType.Number) throw new LuaException(string.Format("bad argument #{0} (element {1} of the array is not a number)", stackPos, index));
+                return (T)Convert.ChangeType(l.ToNumber(-1), typeof(T));
+            });
         }
 
         /// <summary>A Lua table whose elements are T values (userdata), or a T[] userdata.</summary>
         public static T[] CheckObjectArray<T>(IntPtr L, int stackPos)
+        {
+            return CheckArray<T>(L, stackPos, (l, index) =>
+            {
+                try { return (T)CheckObject(L, l.GetTop(), typeof(T)); }
+                catch (LuaException) { throw new LuaException(string.Format("bad argument #{0} (element {1} of the array is not a {2})", stackPos, index, typeof(T).Name)); }
+            });
+        }
+
+        /// <summary>nil as null; a table read from 1 to #t, each value pushed for element(l, index); or a T[] userdata.</summary>
+        static T[] CheckArray<T>(IntPtr L, int stackPos, Func<Lua, int, T> element)
         {
             Lua l = Lua.FromIntPtr(L);
             LuaType lt = l.Type(stackPos);
@@ -170,8 +164,7 @@ namespace LuaInterface
                 for (int i = 0; i < n; i++)
                 {
                     l.RawGetInteger(stackPos, i + 1);
-                    try { a[i] = (T)CheckObject(L, l.GetTop(), typeof(T)); }
-                    catch (LuaException) { throw new LuaException(string.Format("bad argument #{0} (element {1} of the array is not a {2})", stackPos, i + 1, typeof(T).Name)); }
+                    try { a[i] = element(l, i + 1); }
                     finally { l.Pop(1); }
                 }
                 return a;
