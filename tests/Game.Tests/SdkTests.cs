@@ -103,8 +103,9 @@ public class SdkTests : IDisposable
             "requestUpdateRole(1, s1, 张三, r7, 100, 2, 9, p, 1700000000, , , , , , , , , True)",
             "requestUpdateRole(1, s1, 张三, , , , , , , , , , , , , , , False)" }, TakeCalls());
 
-        Assert.Equal(0, sdk.showToolBar(ToolbarPlace.QUICK_SDK_TOOLBAR_TOP_LEFT));
-        Assert.Equal(0, sdk.hideToolBar());
+        AndroidJavaObject.Answers["callFunc()"] = 1;
+        Assert.Equal(1, sdk.showToolBar(ToolbarPlace.QUICK_SDK_TOOLBAR_TOP_LEFT));
+        Assert.Equal(1, sdk.hideToolBar());
         AndroidJavaObject.Answers["isFuncSupport()"] = true;
         foreach (FuncType f in Enum.GetValues(typeof(FuncType)))
         {

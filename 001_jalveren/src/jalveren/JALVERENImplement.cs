@@ -108,19 +108,14 @@ namespace jalveren
 			JALVERENAndroidSupport.Instance.updateRoleInfo(gameRoleInfo, false);
 		}
 
-		/// <summary>
-		/// The native result is dropped, so callers always get 0.
-		/// </summary>
 		public int ShowToolBar(ToolbarPlace place)
 		{
-			JALVERENAndroidSupport.Instance.callFunc(FuncType.QUICK_SDK_FUNC_TYPE_SHOW_TOOLBAR);
-			return 0;
+			return JALVERENAndroidSupport.Instance.callFunc(FuncType.QUICK_SDK_FUNC_TYPE_SHOW_TOOLBAR);
 		}
 
 		public int HideToolBar()
 		{
-			JALVERENAndroidSupport.Instance.callFunc(FuncType.QUICK_SDK_FUNC_TYPE_HIDE_TOOLBAR);
-			return 0;
+			return JALVERENAndroidSupport.Instance.callFunc(FuncType.QUICK_SDK_FUNC_TYPE_HIDE_TOOLBAR);
 		}
 
 		public bool IsFunctionSupported(FuncType type)
