@@ -100,7 +100,7 @@ public class SdkTests : IDisposable
         sdk.createRole(role); sdk.enterGame(Role); sdk.updateRole(role);
         Assert.Equal(new[] {
             "requestUpdateRole(1, s1, 张三, , , , , , , , , , , , , , , True)",
-            "requestUpdateRole(1, s1, 张三, r7, 100, 2, 9, p, 1700000000, , , , , , , , , True)",
+            "requestUpdateRole(1, s1, 张三, r7, 100, 2, 9, p, 1700000000, , , , , , , , , False)",
             "requestUpdateRole(1, s1, 张三, , , , , , , , , , , , , , , False)" }, TakeCalls());
 
         AndroidJavaObject.Answers["callFunc()"] = 1;

@@ -100,7 +100,7 @@ namespace jalveren
 
 		public void EnterGame(GameRoleInfo gameRoleInfo)
 		{
-			JALVERENAndroidSupport.Instance.updateRoleInfo(gameRoleInfo, true);
+			JALVERENAndroidSupport.Instance.updateRoleInfo(gameRoleInfo, false);
 		}
 
 		public void UpdateRole(GameRoleInfo gameRoleInfo)
