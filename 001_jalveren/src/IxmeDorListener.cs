@@ -16,7 +16,12 @@ public class IxmeDorListener : MonoBehaviour
         {
             if (null == _instance)
             {
-                _instance = new IxmeDorListener();
+                _instance = FindObjectOfType(typeof(IxmeDorListener)) as IxmeDorListener;
+            }
+            if (null == _instance)
+            {
+                // Named "IxmeDorListener", the receiver name the Java side sends callbacks to.
+                _instance = new GameObject(typeof(IxmeDorListener).Name).AddComponent<IxmeDorListener>();
             }
 
             return _instance;

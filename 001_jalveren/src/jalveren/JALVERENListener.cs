@@ -15,8 +15,8 @@ namespace jalveren
         static private JALVERENListener _instance;
 
         /// <summary>
-        /// The scene's listener (the one that woke last). Without one in the scene a bare
-        /// listener is made, whose handlers only log.
+        /// The scene's listener (the one that woke last). Without one in the scene a listener
+        /// object is made, whose handlers only log.
         /// </summary>
         static public JALVERENListener Instance
         {
@@ -28,7 +28,8 @@ namespace jalveren
                 }
                 if (null == _instance)
                 {
-                    _instance = new JALVERENListener();
+                    // Named "JALVERENListener", the object the Java side sends its answers to.
+                    _instance = new GameObject(typeof(JALVERENListener).Name).AddComponent<JALVERENListener>();
                 }
 
                 return _instance;
