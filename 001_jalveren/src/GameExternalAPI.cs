@@ -75,11 +75,12 @@ public class GameExternalAPI : MonoBehaviour
 
     public void OnNative2Unity(string result)
     {
-        if (result != null && result.Length > 3)
+        int id;
+        if (result != null && result.Length > 3 && int.TryParse(result, out id))
         {
-            // Only strings longer than 3 characters are parsed. For example, "123456" gives 123456
-            // and "123" is ignored. int.Parse throws on non-digits or values beyond the int range.
-            roomId = int.Parse(result);
+            // Only strings longer than 3 characters that read as an int are taken. For example,
+            // "123456" gives 123456; "123", non-digits and values beyond the int range are ignored.
+            roomId = id;
             // The id is reset to -1 only after delivery. With no subscriber, a positive id stays
             // in roomId.
             if (roomId > 0 && onReceiveInvitationAndEnterRoom != null)

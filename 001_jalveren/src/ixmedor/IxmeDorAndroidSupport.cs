@@ -162,7 +162,7 @@ namespace ixmedor
 
             string EXTRA_SUBJECT = intentClass.GetStatic<string>("EXTRA_SUBJECT");
             string EXTRA_TEXT = intentClass.GetStatic<string>("EXTRA_TEXT");
-            intentObject.Call<AndroidJavaObject>("putExtra", EXTRA_SUBJECT, "分享");
+            intentObject.Call<AndroidJavaObject>("putExtra", EXTRA_SUBJECT, title);
             intentObject.Call<AndroidJavaObject>("putExtra", EXTRA_TEXT, description + "\n" + urlpath);
 
             AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");

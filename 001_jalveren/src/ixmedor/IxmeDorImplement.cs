@@ -69,8 +69,8 @@ namespace ixmedor
 
         /// <summary>
         /// First tries .NET's interface list and returns the address of the first interface
-        /// enumerated. If that list is empty or throws, it asks the Java side. If both fail, it
-        /// returns an empty string, so callers never receive an exception.
+        /// enumerated that is not the loopback. If that list holds no other or throws, it asks the
+        /// Java side. If both fail, it returns an empty string, so callers never receive an exception.
         /// </summary>
         public string GetMacAddress()
         {
@@ -79,7 +79,8 @@ namespace ixmedor
                 NetworkInterface[] networkInterfaces = NetworkInterface.GetAllNetworkInterfaces();
                 foreach (NetworkInterface adapter in networkInterfaces)
                 {
-                    return adapter.GetPhysicalAddress().ToString();
+                    if (adapter.NetworkInterfaceType != NetworkInterfaceType.Loopback)
+                        return adapter.GetPhysicalAddress().ToString();
                 }
             }
             catch (System.Exception)
