@@ -374,7 +374,7 @@ public sealed class NetWorkStatusChecker
         {
             // Three short sessions totalling at most the unusable threshold (60s by default) mean
             // no automatic retry, only a netUnusable broadcast. A sum above the unstable threshold
-            // falls through with no action.
+            // is a normal loss and gets a silent reconnect.
             if (GetConnectionTimeSum() <= m_configs.m_networkUnusableThreshold)
             {
                 Messenger.Broadcast(NetworkEvents.netUnusable, m_socketID);
@@ -383,6 +383,10 @@ public sealed class NetWorkStatusChecker
             {
                 TrySilenceReconnect();
                 Messenger.Broadcast(NetworkEvents.netUnstable, m_socketID);
+            }
+            else
+            {
+                TrySilenceReconnect();
             }
         }
         else

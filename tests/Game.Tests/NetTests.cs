@@ -392,6 +392,20 @@ end
             Assert.InRange(watch.Times[2] - watch.Times[1], 7.95f, 8.15f);
             Assert.InRange(watch.Times[3] - watch.Times[2], 12.95f, 13.15f);
             Assert.Equal(4, watch.Results);
+
+            // a fourth loss after sessions of 150 s each (last three 450 s, above the unstable
+            // 300 s) is an ordinary loss: it reconnects silently too
+            NetWorkStatusChecker checker = new NetWorkStatusChecker(3, new NetWorkStatusChecker.NetWorkStatusCheckerConfigs());
+            int silent = 0;
+            checker.AddSilenceReconenct(() => silent++);
+            checker.StartCheck();
+            for (int i = 0; i < 4; i++)
+            {
+                checker.OnReconnectResult(true);
+                checker.Update(150);
+                checker.OnSocketClose();
+            }
+            Assert.Equal(4, silent);
         }
 
         [Fact]
