@@ -136,8 +136,7 @@ public class NetworkManager
             AddMessageCallBack(reciveCmdId, tcpSocket.HandleHeart, connectId);
         }
         // Channel 1 is the hall connection, which also feeds HandHallHeart lag reporting.
-        // tcpSocket must exist here or this line throws.
-        if(connectId == 1)
+        if(connectId == 1 && tcpSocket != null)
         {
             AddMessageCallBack(reciveCmdId, tcpSocket.ReciverHallHeart, connectId);
         }
@@ -156,6 +155,10 @@ public class NetworkManager
         if (tcpSocket != null)
         {
             RemoveMessageCallBack(reciveCmdId, tcpSocket.HandleHeart, connectId);
+            if (connectId == 1)
+            {
+                RemoveMessageCallBack(reciveCmdId, tcpSocket.ReciverHallHeart, connectId);
+            }
         }
         NetWorkStatusChecker checker = GetNetWorkStatusChecker(connectId);
         // Throws KeyNotFoundException if AddHeartHandle was never called for this connectId.

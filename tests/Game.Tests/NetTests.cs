@@ -216,6 +216,13 @@ end
             // the checker's clock moves after routing, so a reply in the next frame counts as lag 0
             Assert.InRange(Checker(1).GetCurrentNetLag(), 0f, 4.9f);
             Assert.Equal(-1, net.HallHeartSendTimes);
+
+            // removed and added again: one hall handler per reply, so the count stays balanced
+            net.RemoveHeartHandle(0x10, 0x11, 1);
+            net.AddHeartHandle(0x10, 0x11, 1);
+            int seen = infos.Count;
+            Assert.True(Pump(() => infos.Count >= seen + 2, 0.25f));
+            Assert.Equal(-1, net.HallHeartSendTimes);
         }
 
         [Fact]
