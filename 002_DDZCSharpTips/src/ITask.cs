@@ -4,4 +4,7 @@
 public interface ITask
 {
     void Start();
+
+    /// <summary>action 已执行完（抛出异常也算）</summary>
+    bool IsDone { get; }
 }

@@ -87,7 +87,7 @@ public class ThreadManager : SingleMono<ThreadManager>
             return;
         }
 
-        if (childThreadTask == null)
+        if (childThreadTask == null || childThreadTask.IsDone)
         {
             childThreadTask = new ThreadRuner().Task(action);
             childThreadTask.Start();

@@ -22,6 +22,12 @@ public class ThreadRuner
     {
         private readonly Action m_action;
         private Thread m_thread;
+        private volatile bool m_done;
+
+        public bool IsDone
+        {
+            get { return m_done; }
+        }
 
         public ThreadTask(Action action)
         {
@@ -47,6 +53,10 @@ public class ThreadRuner
             catch (Exception e)
             {
                 Debug.LogError(e.ToString());
+            }
+            finally
+            {
+                m_done = true;
             }
         }
     }

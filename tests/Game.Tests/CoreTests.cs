@@ -317,6 +317,10 @@ public class CoreTests
             tm.ChildThread(() => childId = Thread.CurrentThread.ManagedThreadId);
             Assert.True(SpinWait.SpinUntil(() => Volatile.Read(ref childId) != 0, 5000));
             Assert.NotEqual(mainId, childId);
+            // once the first task has finished, a later one runs too
+            int second = 0;
+            SpinWait.SpinUntil(() => { tm.ChildThread(() => second = 1); return Volatile.Read(ref second) != 0; }, 5000);
+            Assert.Equal(1, second);
 
             bool delayed = false;
             tm.DealyCall(0.5f, () => delayed = true);
