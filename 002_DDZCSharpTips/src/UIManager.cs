@@ -761,6 +761,8 @@ public class UIManager : SingleMono<UIManager> {
 		}
 		UIWindow win = layerWins[title];
 		
+		RemoveFromStack(title);
+		
 		if(win == null){
 			layerWins.Remove(title);
 			return;

@@ -331,6 +331,8 @@ public class UiTests : IDisposable
         Assert.Null(ui.FindWindowBy("UI/T/D"));
         StandInPlayerLoop.Tick(0.1f);
         Assert.Equal(0, Root.transform.childCount);
+        // A, hidden when destroyed, left the stack with the rest
+        Assert.False(ui.CloselastWindow());
     }
 
     [Fact]
