@@ -25,7 +25,7 @@ public sealed class NetWorkStatusChecker
         Pause,
         Stop
     }
-    private CheckStatus m_checkStatus = new CheckStatus();
+    private CheckStatus m_checkStatus = CheckStatus.Stop;
     private string id;
     private NetWorkStatusCheckerConfigs m_configs;
     private float m_currentReconnectInterval = 0;
@@ -248,6 +248,7 @@ public sealed class NetWorkStatusChecker
             time.m_connectedTime = m_currentTime;
             m_netWorkTimeList.Add(time);
             m_repeatSilenceConnectFailTime = 0;
+            m_isSlienceReconnect = false;
         }
         else
         {
