@@ -30,8 +30,9 @@ class RC4Encypt
 
     public byte[] GenKey(string key)
     {
-        if (m_keystream == null)
+        if (m_keystream == null || m_key != key)
         {
+            m_key = key;
             byte[] _key = Encoding.UTF8.GetBytes(key == null ? string.Empty : key);
             m_keystream = new byte[256];
             for (int i = 0; i < 256; i++)
