@@ -86,8 +86,9 @@ public class LoginConfig : MonoBehaviour
 				}
 			}
 		}
-		catch (System.Exception)
+		catch (System.Exception e)
 		{
+			Debug.LogException(e);
 		}
 	}
 }
