@@ -53,6 +53,11 @@ public class UITools
                 sureCall.Dispose();
                 sureCall = null;
             }
+            if (cancleCall != null)
+            {
+                cancleCall.Dispose();
+                cancleCall = null;
+            }
         };
         temp.btnCancleCall = () =>
         {
@@ -61,6 +66,11 @@ public class UITools
                 cancleCall.Call();
                 cancleCall.Dispose();
                 cancleCall = null;
+            }
+            if (sureCall != null)
+            {
+                sureCall.Dispose();
+                sureCall = null;
             }
         };
 
