@@ -25,7 +25,7 @@ public sealed class NetWorkStatusChecker
         Pause,
         Stop
     }
-    private CheckStatus m_checkStatus = new CheckStatus();
+    private CheckStatus m_checkStatus = CheckStatus.Stop;
     private string id;
     private NetWorkStatusCheckerConfigs m_configs;
     private float m_currentReconnectInterval = 0;
@@ -248,6 +248,7 @@ public sealed class NetWorkStatusChecker
             time.m_connectedTime = m_currentTime;
             m_netWorkTimeList.Add(time);
             m_repeatSilenceConnectFailTime = 0;
+            m_isSlienceReconnect = false;
         }
         else
         {
@@ -374,7 +375,7 @@ public sealed class NetWorkStatusChecker
         {
             // Three short sessions totalling at most the unusable threshold (60s by default) mean
             // no automatic retry, only a netUnusable broadcast. A sum above the unstable threshold
-            // falls through with no action.
+            // is a normal loss and gets a silent reconnect.
             if (GetConnectionTimeSum() <= m_configs.m_networkUnusableThreshold)
             {
                 Messenger.Broadcast(NetworkEvents.netUnusable, m_socketID);
@@ -383,6 +384,10 @@ public sealed class NetWorkStatusChecker
             {
                 TrySilenceReconnect();
                 Messenger.Broadcast(NetworkEvents.netUnstable, m_socketID);
+            }
+            else
+            {
+                TrySilenceReconnect();
             }
         }
         else

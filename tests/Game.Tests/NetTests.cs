@@ -216,6 +216,13 @@ end
             // the checker's clock moves after routing, so a reply in the next frame counts as lag 0
             Assert.InRange(Checker(1).GetCurrentNetLag(), 0f, 4.9f);
             Assert.Equal(-1, net.HallHeartSendTimes);
+
+            // removed and added again: one hall handler per reply, so the count stays balanced
+            net.RemoveHeartHandle(0x10, 0x11, 1);
+            net.AddHeartHandle(0x10, 0x11, 1);
+            int seen = infos.Count;
+            Assert.True(Pump(() => infos.Count >= seen + 2, 0.25f));
+            Assert.Equal(-1, net.HallHeartSendTimes);
         }
 
         [Fact]
@@ -392,6 +399,20 @@ end
             Assert.InRange(watch.Times[2] - watch.Times[1], 7.95f, 8.15f);
             Assert.InRange(watch.Times[3] - watch.Times[2], 12.95f, 13.15f);
             Assert.Equal(4, watch.Results);
+
+            // a fourth loss after sessions of 150 s each (last three 450 s, above the unstable
+            // 300 s) is an ordinary loss: it reconnects silently too
+            NetWorkStatusChecker checker = new NetWorkStatusChecker(3, new NetWorkStatusChecker.NetWorkStatusCheckerConfigs());
+            int silent = 0;
+            checker.AddSilenceReconenct(() => silent++);
+            checker.StartCheck();
+            for (int i = 0; i < 4; i++)
+            {
+                checker.OnReconnectResult(true);
+                checker.Update(150);
+                checker.OnSocketClose();
+            }
+            Assert.Equal(4, silent);
         }
 
         [Fact]
