@@ -43,6 +43,9 @@ public class AssetUpdater {
     private WorkState state;
     private Coroutine cDoLoadCDNFiles;
     private Coroutine cOnUpdate;
+    private Coroutine cCheckDo;
+    private Coroutine cUnPack;
+    private Coroutine cUpdate;
 
     /// <summary>
     /// Retry passes after the first download pass; not reset per run.
@@ -55,7 +58,7 @@ public class AssetUpdater {
         gameName = ganeName;
         this.onFinish = onFinish;
         state = WorkState.WORKING;
-        SingleMono<ThreadManager>.Instance.StartCoroutine(CheckDo());
+        cCheckDo = SingleMono<ThreadManager>.Instance.StartCoroutine(CheckDo());
     }
 
     public bool IsWoring { get { return state == WorkState.WORKING; } }
@@ -100,7 +103,7 @@ public class AssetUpdater {
 
     public virtual void UnPack()
     {
-        SingleMono<ThreadManager>.Instance.StartCoroutine(UnPack(true));
+        cUnPack = SingleMono<ThreadManager>.Instance.StartCoroutine(UnPack(true));
     }
 
     public virtual IEnumerator UnPack(bool isOverride)
@@ -156,7 +159,7 @@ public class AssetUpdater {
     public virtual void Update()
     {
         state = WorkState.WORKING;
-        SingleMono<ThreadManager>.Instance.StartCoroutine(Update(true));
+        cUpdate = SingleMono<ThreadManager>.Instance.StartCoroutine(Update(true));
     }
 
     public virtual void OptionalUpdate()
@@ -529,12 +532,10 @@ public class AssetUpdater {
     public virtual void Stop()
     {
         state = WorkState.FREE;
-        SingleMono<ThreadManager>.Instance.StopCoroutine(CheckDo());
-        SingleMono<ThreadManager>.Instance.StopCoroutine(UnPack(true));
-        SingleMono<ThreadManager>.Instance.StopCoroutine(Update(true));
-        SingleMono<ThreadManager>.Instance.StopCoroutine(Update(false));
-        SingleMono<ThreadManager>.Instance.StopCoroutine(AssetConfigHandle.ReadRemoteFileList());
-        SingleMono<ThreadManager>.Instance.StopCoroutine(SingleMono<AssetUpdateManager>.Instance.RequestPHPGameInfo());
+        // The reads these steps wait on (versions, server config, file list) run to their end on their own.
+        if (cCheckDo != null) SingleMono<ThreadManager>.Instance.StopCoroutine(cCheckDo);
+        if (cUnPack != null) SingleMono<ThreadManager>.Instance.StopCoroutine(cUnPack);
+        if (cUpdate != null) SingleMono<ThreadManager>.Instance.StopCoroutine(cUpdate);
         NetworkMonitor.Stop();
         StopCoroutineOnUpdate();
         StopCoroutineDoLoadCDNFiles();

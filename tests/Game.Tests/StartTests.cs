@@ -432,6 +432,10 @@ public class StartTests : IDisposable
     {
         bool ran = false;
         GameManager.RunGame("ddz2", () => ran = true);
+        AssetUpdateManager.Instance.RemoveUpdater("ddz2");
+        Assert.False(Run(() => ran || m_events.Contains("complete")));
+        Assert.Empty(Requests());
+        GameManager.RunGame("ddz2", () => ran = true);
         Assert.True(Run(() => ran));
 
         Assert.Equal("ddz2", GameManager.CurrentGameName);
