@@ -60,7 +60,7 @@ public sealed class AssetConfigHandle
         }
         var request = UnityWebRequest.Get(Env.RemoteAssetVersionPath);
         yield return request.Send();
-        if (request.isDone && !request.isError)
+        if (request.isDone && !request.isError && request.responseCode == 200)
         {
             RemoteVersion = JsonUtility.FromJson<AssetGameVersions>(request.downloadHandler.text);
             if (call != null)
@@ -102,7 +102,7 @@ public sealed class AssetConfigHandle
         }
         var request = UnityWebRequest.Get(Env.RemoteAssetListPath);
         yield return request.Send();
-        if (request.isDone && !request.isError)
+        if (request.isDone && !request.isError && request.responseCode == 200)
         {
             try
             {

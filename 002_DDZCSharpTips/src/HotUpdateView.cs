@@ -284,7 +284,7 @@ public class HotUpdateView : MonoBehaviour
 
 		yield return ThreadManager.Instance.StartCoroutine(ShowDownloadProgress(request, operation));
 
-		if (request.isDone && !request.isError)
+		if (request.isDone && !request.isError && request.responseCode == 200)
 		{
 			File.WriteAllBytes(Env.StorePath+ packName, request.downloadHandler.data);
 			DownLoadEnd(Env.StorePath + packName);
@@ -301,6 +301,10 @@ public class HotUpdateView : MonoBehaviour
         {
             FileUtil.DeleteFolder(Env.StorePath + "game");
             ThreadManager.Instance.DealyCall(0.2f, GameContorller.Quit);
+        }
+        else
+        {
+            DownloadClientMsg("安装失败,是否重试？");
         }
     }
 

@@ -265,7 +265,7 @@ public class Util
         var operation = request.Send();
         yield return SingleMono<ThreadManager>.Instance.StartCoroutine(ShowDownloadProgress(request, operation, progressCallBack));
 
-        if (request.isDone && !request.isError)
+        if (request.isDone && !request.isError && request.responseCode == 200)
         {
             File.WriteAllBytes(Env.StorePath + packName, request.downloadHandler.data);
             DownLoadEnd(Env.StorePath + packName, finishCallBack);

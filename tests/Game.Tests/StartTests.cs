@@ -384,11 +384,25 @@ public class StartTests : IDisposable
         MessageBoxArgs prompt = WaitPrompt("确定下载");
         Assert.Equal("请下载新版本", prompt.content);
         Assert.Equal("退出游戏", prompt.txtBtnCancle);
+        string apk = StoreFile("game.apk");
+        byte[] package = File.ReadAllBytes(Path.Combine(m_remote, "game.apk"));
+        File.Delete(Path.Combine(m_remote, "game.apk"));
+        Click(true);
+
+        // 404: nothing is saved or installed, the download is offered again
+        Assert.Equal("下载失败,是否重新下载？", WaitPrompt("确定下载").content);
+        Assert.False(File.Exists(apk));
+        File.WriteAllBytes(Path.Combine(m_remote, "game.apk"), package);
+        AndroidJavaObject.Answers["FLAG_ACTIVITY_NEW_TASK"] = "none"; // starting the installer throws
+        Click(true);
+
+        Assert.Equal("安装失败,是否重试？", WaitPrompt("确定下载").content);
+        AndroidJavaObject.Answers.Remove("FLAG_ACTIVITY_NEW_TASK");
+        Assert.False(Application.QuitRequested);
         Click(true);
 
         Assert.True(Run(() => Application.QuitRequested));
-        string apk = StoreFile("game.apk");
-        Assert.Equal(File.ReadAllBytes(Path.Combine(m_remote, "game.apk")), File.ReadAllBytes(apk));
+        Assert.Equal(package, File.ReadAllBytes(apk));
         var records = AndroidJavaObject.Records.ToList();
         Assert.Contains(records, r => r.ClassName == "java.io.File" && r.Kind == "new" && (string)r.Args[0] == apk);
         Assert.Contains(records, r => r.Method == "setDataAndType" && (string)r.Args[1] == "application/vnd.android.package-archive");
@@ -418,6 +432,10 @@ public class StartTests : IDisposable
         L.DoString("calls = 0 finished = false function onProgress(p) calls = calls + 1 last = p end function onFinish() finished = true end " +
                    "function state() return tostring(finished) .. ' ' .. tostring(calls > 0) end");
         AndroidJavaObject.ClearRecords();
+        Util.DownloadClient(m_server.Url + "missing.apk", null, null);
+        Assert.True(Run(() => m_prompts.Count > 0 || Application.QuitRequested));
+        Assert.Equal("下载失败,是否重新下载？", m_prompts.Last().content);
+        Assert.False(File.Exists(StoreFile("missing.apk")));
 
         Util.DownloadClient(m_server.Url + "game.apk", L.GetFunction("onProgress"), L.GetFunction("onFinish"));
 
