@@ -66,6 +66,7 @@ public sealed class AssetConfigHandle
             if (call != null)
                 call();
         }
+        request.Dispose();
     }
 
     public static IEnumerator ReadAppFileList(Action call = null)
@@ -119,6 +120,7 @@ public sealed class AssetConfigHandle
         {
             Debug.LogError(request.error);
         }
+        request.Dispose();
     }
 
     public static void SetLocalVersion(string gameName,string version)

@@ -115,6 +115,7 @@ public class AssetUpdateManager : SingleMono<AssetUpdateManager>
         if (Global.IS_EDITOR)
             yield break;
 
+        isRequesting = true;
         yield return ThreadManager.Instance.StartCoroutine(AssetConfigHandle.ReadAPPVersion(null));
 
         byte[] bytes = CollectGameInfo();
@@ -128,6 +129,8 @@ public class AssetUpdateManager : SingleMono<AssetUpdateManager>
         {
             Debug.LogError("未能请求到php的游戏信息");
             Messenger.Broadcast<string, bool>("UPDATE_MESSAGE", "暂时连接不上版本服务器，请稍后重试", false);
+            isRequesting = false;
+            request.Dispose();
             yield break;
         }
         if (request.isDone)
@@ -150,9 +153,11 @@ public class AssetUpdateManager : SingleMono<AssetUpdateManager>
             catch (Exception e)
             {
                 assetGameRoot = null;
+                isRequesting = false;
                 Debug.LogException(e);
             }
         }
+        request.Dispose();
     }
 
     IEnumerator RequestStaticGameInfo()

@@ -328,6 +328,7 @@ public class AssetUpdater {
         if (dicDownloadFails.Count > 0)
         {
             //更新失败
+            NetworkMonitor.Stop();
             Messenger.Broadcast("UPDATE_FAIL");
             yield break;
         }
@@ -397,6 +398,7 @@ public class AssetUpdater {
             if (request.isError || request.responseCode != 200)
             {
                 Debug.LogError(string.Format("request download fail {0}", remoteFilePath));
+                request.Dispose();
                 AddLoadFailFile(kv.Value);
                 continue;
             }
@@ -405,12 +407,14 @@ public class AssetUpdater {
             if (!IsInsideStorePath(kv.Value.fileName))
             {
                 Debug.LogError(string.Format("request download invalid file name {0}", remoteFilePath));
+                request.Dispose();
                 AddLoadFailFile(kv.Value);
                 continue;
             }
             string localFilePath = Path.Combine(Env.StorePath, kv.Value.fileName);
             FileUtil.CreateFolderForFile(Env.StorePath + kv.Value.fileName);
             File.WriteAllBytes(localFilePath, request.downloadHandler.data);
+            request.Dispose();
             // The hash is checked after writing; on a mismatch the file is deleted so a later
             // check sees it as missing, not as current.
             if (kv.Value.md5 != Util.MD5File(localFilePath))

@@ -64,7 +64,7 @@ public sealed class GameManager
             string[] dirs = Directory.GetDirectories(Env.StorePath, "*", SearchOption.TopDirectoryOnly);
             foreach (string s in dirs)
             {
-                var gameName = Path.GetFileNameWithoutExtension(s);
+                var gameName = Path.GetFileName(s);
                 AddGameRunner(gameName);
             }
         }

@@ -39,6 +39,8 @@ public class HotUpdateView : MonoBehaviour
 
     private Coroutine m_processCoroutine;
 
+    private Coroutine m_downloadCoroutine;
+
     private bool m_tipsMove;
 
     private string m_srcmsg;
@@ -227,8 +229,9 @@ public class HotUpdateView : MonoBehaviour
 			Application.OpenURL (AssetUpdateManager.Instance.assetGameRoot.appUrl);
 		} else {
 			lastDownProgress = 0;
-			StopCoroutine(OnDownloadClient());
-			StartCoroutine(OnDownloadClient());
+			lastDownTime = Time.realtimeSinceStartup;
+			if (m_downloadCoroutine != null) StopCoroutine(m_downloadCoroutine);
+			m_downloadCoroutine = StartCoroutine(OnDownloadClient());
 		}
     }
 
@@ -293,6 +296,7 @@ public class HotUpdateView : MonoBehaviour
 		{
 			DownloadClientMsg("下载失败,是否重新下载？");
 		}
+		request.Dispose();
 	}
 
     private void DownLoadEnd(string path)
@@ -342,7 +346,7 @@ public class HotUpdateView : MonoBehaviour
     {
         while (!request.isDone && !request.isError)
         {
-            if (lastDownProgress > 0 && Time.realtimeSinceStartup - lastDownTime > 8)
+            if (Time.realtimeSinceStartup - lastDownTime > 8)
             {
                 yield break;
             }
@@ -444,7 +448,7 @@ public class HotUpdateView : MonoBehaviour
         if(AssetUpdateManager.Instance.assetGameRoot != null)
         {
             title = AssetUpdateManager.Instance.assetGameRoot.title;
-            msg = AssetUpdateManager.Instance.assetGameRoot.content;
+            if (!string.IsNullOrEmpty(AssetUpdateManager.Instance.assetGameRoot.content)) msg = AssetUpdateManager.Instance.assetGameRoot.content;
         }
         MessageStytle stytle = MessageStytle.OK;
         UITools.ShowMsgBox(msg, title, "立即下载", "退出游戏", AssetUpdateManager.Instance.ContinueUpdate, GameContorller.Quit,stytle);
