@@ -60,12 +60,13 @@ public sealed class AssetConfigHandle
         }
         var request = UnityWebRequest.Get(Env.RemoteAssetVersionPath);
         yield return request.Send();
-        if (request.isDone && !request.isError)
+        if (request.isDone && !request.isError && request.responseCode == 200)
         {
             RemoteVersion = JsonUtility.FromJson<AssetGameVersions>(request.downloadHandler.text);
             if (call != null)
                 call();
         }
+        request.Dispose();
     }
 
     public static IEnumerator ReadAppFileList(Action call = null)
@@ -102,7 +103,7 @@ public sealed class AssetConfigHandle
         }
         var request = UnityWebRequest.Get(Env.RemoteAssetListPath);
         yield return request.Send();
-        if (request.isDone && !request.isError)
+        if (request.isDone && !request.isError && request.responseCode == 200)
         {
             try
             {
@@ -119,6 +120,7 @@ public sealed class AssetConfigHandle
         {
             Debug.LogError(request.error);
         }
+        request.Dispose();
     }
 
     public static void SetLocalVersion(string gameName,string version)

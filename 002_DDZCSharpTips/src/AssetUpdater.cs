@@ -43,6 +43,9 @@ public class AssetUpdater {
     private WorkState state;
     private Coroutine cDoLoadCDNFiles;
     private Coroutine cOnUpdate;
+    private Coroutine cCheckDo;
+    private Coroutine cUnPack;
+    private Coroutine cUpdate;
 
     /// <summary>
     /// Retry passes after the first download pass; not reset per run.
@@ -55,7 +58,7 @@ public class AssetUpdater {
         gameName = ganeName;
         this.onFinish = onFinish;
         state = WorkState.WORKING;
-        SingleMono<ThreadManager>.Instance.StartCoroutine(CheckDo());
+        cCheckDo = SingleMono<ThreadManager>.Instance.StartCoroutine(CheckDo());
     }
 
     public bool IsWoring { get { return state == WorkState.WORKING; } }
@@ -100,7 +103,7 @@ public class AssetUpdater {
 
     public virtual void UnPack()
     {
-        SingleMono<ThreadManager>.Instance.StartCoroutine(UnPack(true));
+        cUnPack = SingleMono<ThreadManager>.Instance.StartCoroutine(UnPack(true));
     }
 
     public virtual IEnumerator UnPack(bool isOverride)
@@ -156,7 +159,7 @@ public class AssetUpdater {
     public virtual void Update()
     {
         state = WorkState.WORKING;
-        SingleMono<ThreadManager>.Instance.StartCoroutine(Update(true));
+        cUpdate = SingleMono<ThreadManager>.Instance.StartCoroutine(Update(true));
     }
 
     public virtual void OptionalUpdate()
@@ -325,6 +328,7 @@ public class AssetUpdater {
         if (dicDownloadFails.Count > 0)
         {
             //更新失败
+            NetworkMonitor.Stop();
             Messenger.Broadcast("UPDATE_FAIL");
             yield break;
         }
@@ -394,6 +398,7 @@ public class AssetUpdater {
             if (request.isError || request.responseCode != 200)
             {
                 Debug.LogError(string.Format("request download fail {0}", remoteFilePath));
+                request.Dispose();
                 AddLoadFailFile(kv.Value);
                 continue;
             }
@@ -402,12 +407,14 @@ public class AssetUpdater {
             if (!IsInsideStorePath(kv.Value.fileName))
             {
                 Debug.LogError(string.Format("request download invalid file name {0}", remoteFilePath));
+                request.Dispose();
                 AddLoadFailFile(kv.Value);
                 continue;
             }
             string localFilePath = Path.Combine(Env.StorePath, kv.Value.fileName);
             FileUtil.CreateFolderForFile(Env.StorePath + kv.Value.fileName);
             File.WriteAllBytes(localFilePath, request.downloadHandler.data);
+            request.Dispose();
             // The hash is checked after writing; on a mismatch the file is deleted so a later
             // check sees it as missing, not as current.
             if (kv.Value.md5 != Util.MD5File(localFilePath))
@@ -529,12 +536,10 @@ public class AssetUpdater {
     public virtual void Stop()
     {
         state = WorkState.FREE;
-        SingleMono<ThreadManager>.Instance.StopCoroutine(CheckDo());
-        SingleMono<ThreadManager>.Instance.StopCoroutine(UnPack(true));
-        SingleMono<ThreadManager>.Instance.StopCoroutine(Update(true));
-        SingleMono<ThreadManager>.Instance.StopCoroutine(Update(false));
-        SingleMono<ThreadManager>.Instance.StopCoroutine(AssetConfigHandle.ReadRemoteFileList());
-        SingleMono<ThreadManager>.Instance.StopCoroutine(SingleMono<AssetUpdateManager>.Instance.RequestPHPGameInfo());
+        // The reads these steps wait on (versions, server config, file list) run to their end on their own.
+        if (cCheckDo != null) SingleMono<ThreadManager>.Instance.StopCoroutine(cCheckDo);
+        if (cUnPack != null) SingleMono<ThreadManager>.Instance.StopCoroutine(cUnPack);
+        if (cUpdate != null) SingleMono<ThreadManager>.Instance.StopCoroutine(cUpdate);
         NetworkMonitor.Stop();
         StopCoroutineOnUpdate();
         StopCoroutineDoLoadCDNFiles();

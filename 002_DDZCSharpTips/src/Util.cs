@@ -15,7 +15,7 @@ public class Util
     {
         try
         {
-            using (FileStream fs = new FileStream(file, FileMode.Open))
+            using (FileStream fs = new FileStream(file, FileMode.Open, FileAccess.Read))
             {
                 System.Security.Cryptography.MD5 md5 = new MD5CryptoServiceProvider();
                 byte[] retVal = md5.ComputeHash(fs);
@@ -265,7 +265,7 @@ public class Util
         var operation = request.Send();
         yield return SingleMono<ThreadManager>.Instance.StartCoroutine(ShowDownloadProgress(request, operation, progressCallBack));
 
-        if (request.isDone && !request.isError)
+        if (request.isDone && !request.isError && request.responseCode == 200)
         {
             File.WriteAllBytes(Env.StorePath + packName, request.downloadHandler.data);
             DownLoadEnd(Env.StorePath + packName, finishCallBack);
