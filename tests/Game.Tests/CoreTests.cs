@@ -45,11 +45,19 @@ public class CoreTests
         Assert.Equal(new[] { 0x1F, 0x5F }, DDZNetCardUtils.Hints(HandWild, new[] { 0x1E, 0x2E })[0]);
 
         Assert.Equal(new[] { 0x13, 0x14, 0x15, 0x16, 0x17, 0x18 }, DDZNetCardUtils.GetMaxCardsVal(Hand));
+        // A plane takes one pair per triple from outside it; a triple takes the pair of another rank.
+        int[] plane45 = { 0x14, 0x24, 0x34, 0x15, 0x25, 0x35, 0x19, 0x29, 0x1B, 0x2B };
+        Assert.Equal(plane45, DDZNetCardUtils.GetMaxCardsVal(plane45.Concat(new[] { 0x1D, 0x2D, 0x1E }).ToArray()));
+        Assert.Equal(new[] { 0x13, 0x23, 0x33, 0x19, 0x29 }, DDZNetCardUtils.GetMaxCardsVal(new[] { 0x13, 0x23, 0x33, 0x19, 0x29, 0x1D }));
 
         Assert.Equal(new[] { 0x18, 0x28 }, DDZNetCardUtils.CheckCardOut(new[] { 0x18, 0x28 }, Pair5));
         Assert.Null(DDZNetCardUtils.CheckCardOut(new[] { 0x13, 0x23 }, Pair5));
         Assert.Equal(new[] { 0x18, 0x58 }, DDZNetCardUtils.CheckCardOut(new[] { 0x18, 80 }, Pair5));
         Assert.Equal(new[] { 0x13, 0x14, 0x15, 0x17, 0x56 }, DDZNetCardUtils.CheckCardOut(new[] { 0x13, 0x14, 0x15, 0x17, 80 }));
+        // The wildcard fills the 10 below J Q K A; 33 44 55 with a stray 9, or 333 44 55 9, is no play with one wildcard.
+        Assert.Equal(new[] { 0x1B, 0x1C, 0x1D, 0x1E, 0x5A }, DDZNetCardUtils.CheckCardOut(new[] { 0x1B, 0x1C, 0x1D, 0x1E, 80 }));
+        Assert.Null(DDZNetCardUtils.CheckCardOut(new[] { 0x13, 0x23, 0x14, 0x24, 0x15, 0x25, 0x19, 80 }));
+        Assert.Null(DDZNetCardUtils.CheckCardOut(new[] { 0x13, 0x23, 0x33, 0x14, 0x24, 0x15, 0x25, 0x19, 80 }));
 
         Assert.True(DDZNetCardUtils.IsValidStyle(Straight3To7.ToList()));
         Assert.False(DDZNetCardUtils.IsValidStyle(new List<int> { 0x13, 0x14 }));
@@ -86,6 +94,12 @@ public class CoreTests
         Assert.Equal(new[] { new[] { 0x14, 0x15, 0x16, 0x17, 0x18 } }, DDZNetCardUtils.Hints(Hand, Straight3To7));
         // Only one answer that uses no wildcard: its top card is offered as the wildcard instead.
         Assert.Equal(new[] { new[] { 0x59, 0x29 } }, DDZNetCardUtils.Hints(new[] { 0x19, 0x29, 80 }, Pair5));
+        // A low bomb beats a longer straight that starts above it.
+        int[] fours = { 0x14, 0x24, 0x34, 0x44 };
+        Assert.Equal(new[] { fours }, DDZNetCardUtils.Hints(fours, new[] { 0x18, 0x19, 0x1A, 0x1B, 0x1C }));
+        // A plane 444555666 with one spare single takes the pair of Js for its other two wings.
+        int[] plane = { 0x14, 0x24, 0x34, 0x15, 0x25, 0x35, 0x16, 0x26, 0x36, 0x19, 0x1B, 0x2B };
+        Assert.Equal(new[] { plane }, DDZNetCardUtils.Hints(plane, new[] { 0x13, 0x23, 0x33, 0x14, 0x24, 0x34, 0x15, 0x25, 0x35, 0x17, 0x18, 0x19 }));
         // Forsee gives nothing when the previous play is no chain.
         Assert.Empty(DDZNetCardUtils.Forsee(Hand, Pair5, new[] { 0x18 }));
     }
@@ -98,7 +112,10 @@ public class CoreTests
         Assert.Equal(ECardStyle.Invalid, style(new[] { 0x1D, 0x1E, 0x1F, 0x13, 0x14 }).Style);
         Assert.Equal(ECardStyle.Invalid, style(new[] { 0x1D, 0x2D, 0x1E, 0x2E, 0x1F, 0x2F }).Style);
         Assert.Equal(ECardStyle.Double_Chain, style(new[] { 0x1C, 0x2C, 0x1D, 0x2D, 0x1E, 0x2E }).Style);
-        Assert.Equal(ECardStyle.Quad_Double, style(new[] { 0x15, 0x25, 0x35, 0x45, 0x19, 0x29, 0x1A, 0x2A }).Style);
+        var quad = style(new[] { 0x15, 0x25, 0x35, 0x45, 0x19, 0x29, 0x1A, 0x2A });
+        Assert.Equal(ECardStyle.Quad_Double, quad.Style);
+        Assert.Equal(new[] { 2, 2, 2, 2, 6, 7, 6, 7 }, quad.Index());
+        Assert.Equal(new[] { 13, 14 }, CardStyle.JokerBoom.Index());
         Assert.Equal(ECardStyle.Triple_Chain_Two, style(new[] { 0x13, 0x23, 0x33, 0x14, 0x24, 0x34, 0x19, 0x29, 0x1A, 0x2A }).Style);
         // Five triples 3..7 with five single wings: a plane with singles, 20 cards.
         var plane = new List<int>();
@@ -108,6 +125,23 @@ public class CoreTests
         Assert.Equal(ECardStyle.Triple_Chain_One, s.Style);
         Assert.Equal(20, s.GetCardsCount());
         Assert.Equal(20, s.Index().Count);
+        // With the wildcard the fourth 4 of 4444 555 is a wing, and 999 beside 444 555 gives two pairs.
+        int lz = 0;
+        Assert.Equal(new[] { 1 }, CardStyle.FromCardsValueWithLaizi(new List<int> { 0x14, 0x24, 0x34, 0x44, 0x15, 0x25, 0x35, 80 }, ref lz, ECardStyle.Invalid).Extra);
+        Assert.Equal(new[] { 6, 6 }, CardStyle.FromCardsValueWithLaizi(new List<int> { 0x14, 0x24, 0x34, 0x15, 0x25, 0x35, 0x19, 0x29, 0x39, 80 }, ref lz, ECardStyle.Invalid).Extra);
+        // A joker read from ToCardValues goes back into a flag table and out again.
+        var flags = new HandCardsFlag();
+        flags.AddCards(new HandCards(new List<int> { 0x13, 0x01 }).ToCardValues());
+        flags.RemoveCard(0x01);
+        Assert.Equal(new[] { 0x13 }, flags.ToCardValues());
+        // A two-triple plane and one single take two plays; with a second single it is the last play.
+        var split = new SplitType();
+        split.AddTripleChain(0, 1);
+        split.AddSingle(5);
+        Assert.Equal(2, split.MinStepCount());
+        split.AddSingle(6);
+        Assert.True(split.GetLastShotCardStyle(out CardStyle last));
+        Assert.Equal(ECardStyle.Triple_Chain_One, last.Style);
     }
 
     // ---------------- J2: card selection by tap and swipe ----------------

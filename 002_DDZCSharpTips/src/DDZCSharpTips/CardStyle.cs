@@ -102,10 +102,30 @@ namespace DDZCSharpTips
                     vals.Add(StartValue);
                     break;
                 case ECardStyle.Boom:
+                    // 王炸是两张王 13 和 14
+                    if (StartValue == CardIndex_JokerBoom)
+                    {
+                        vals.Add(13);
+                        vals.Add(14);
+                        break;
+                    }
                     vals.Add(StartValue);
                     vals.Add(StartValue);
                     vals.Add(StartValue);
                     vals.Add(StartValue);
+                    break;
+                case ECardStyle.Quad_Single:
+                case ECardStyle.Quad_Double:
+                    vals.Add(StartValue);
+                    vals.Add(StartValue);
+                    vals.Add(StartValue);
+                    vals.Add(StartValue);
+                    // Quad_Double lists each pair rank once in Extra, so it is added twice here.
+                    vals.AddRange(Extra);
+                    if (Style == ECardStyle.Quad_Double)
+                    {
+                        vals.AddRange(Extra);
+                    }
                     break;
                 case ECardStyle.Triple_Zero:
                 case ECardStyle.Triple_One:
@@ -866,7 +886,7 @@ namespace DDZCSharpTips
             int searchEnd = searchStart + searchLen - 1;
             // A start of 8 is moved back to 7 so a 5-long chain can still end at index 11. Chains
             // never reach index 12 or above.
-            if (searchStart == 8) { searchStart = 7; }
+            if (searchStart == 8) { searchStart = 7; searchEnd--; }
             if (searchStart >= 0 && searchStart <= 7 && searchEnd <= 11)
             {
                 int singleCount = 0;
@@ -897,14 +917,16 @@ namespace DDZCSharpTips
             if (searchStart >= 0 && searchStart <= 9 && searchEnd <= 11)
             {
                 int doubleCount = 0;
+                int singleCount = 0;
                 for (int i = searchStart; i < searchStart + searchLen; i++)
                 {
                     if (cardCount[i] == 2)
                     { doubleCount++; }
                     if (cardCount[i] == 1)
-                    { laiZi = i; }
+                    { laiZi = i; singleCount++; }
                 }
-                if (doubleCount == searchLen - 1)
+                // The single must lie in the window, so no real card is left outside the chain.
+                if (doubleCount == searchLen - 1 && singleCount == 1)
                 { return DoubleChainStyle(searchStart, searchStart + searchLen - 1); }
             }
             return Invalid;
@@ -913,13 +935,14 @@ namespace DDZCSharpTips
         public static CardStyle CheckIfLaiziTripleChainZero(List<int> cardCount, List<int> cards, ref int laiZi)
         {
             // The window length is (real cards + 1) / 3. One rank may hold only 2 cards, and the
-            // wild card completes it. A rank that holds 2 is counted as a triple.
+            // wild card completes it. That rank is counted as a triple; a second one is not allowed.
             int searchStart = cardCount.FindIndex(x => x == 2 || x == 3);
             int searchLen = (cards.Count + 1) / 3;
             int searchEnd = searchStart + searchLen - 1;
             if (searchStart >= 0 && searchStart <= 10 && searchEnd <= 11)
             {
                 int tripleCount = 0;
+                int pairCount = 0;
                 for (int i = searchStart; i < searchStart + searchLen; i++)
                 {
                     if (cardCount[i] == 3)
@@ -928,9 +951,10 @@ namespace DDZCSharpTips
                     {
                         laiZi = i;
                         tripleCount++;
+                        pairCount++;
                     }
                 }
-                if (tripleCount == searchLen)
+                if (tripleCount == searchLen && pairCount == 1)
                 { return TripleChainZeroStyle(searchStart, searchStart + searchLen - 1); }
             }
             return Invalid;
@@ -964,8 +988,8 @@ namespace DDZCSharpTips
                         { pairs.Add(i); }
                         if (cardCount[i] == 4)
                         {
-                            // Four of a kind counts as a triple. Its fourth card stays in the
-                            // cards that are not removed, so it becomes a wing.
+                            // Four of a kind counts as a triple. The chain's ranks are removed
+                            // below, and its fourth card is added back to the extras as a wing.
                             tripleCount++;
                             boom.Add(i);
                         }
@@ -987,6 +1011,7 @@ namespace DDZCSharpTips
                         {
                             extra.Add(HandCardsFlag.CardValueToIndex(ret));
                         }
+                        extra.AddRange(boom);
                         return TripleChainOneStyle(searchStart, searchStart + chainLen - 1, extra);
                     }
                     else if (tripleCount == (chainLen - 1) && pairs.Count == 1)
@@ -1001,6 +1026,7 @@ namespace DDZCSharpTips
                         {
                             extra.Add(HandCardsFlag.CardValueToIndex(ret));
                         }
+                        extra.AddRange(boom);
                         laiZi = pairs[0];
                         return TripleChainOneStyle(searchStart, searchStart + chainLen - 1, extra);
                     }
@@ -1055,12 +1081,11 @@ namespace DDZCSharpTips
                             { extraPair.Add(i); extraPair.Add(i); }
                         }
                         // Full triples with exactly one lone single: the wild card pairs that
-                        // single. Union drops duplicate ranks, so the extra list can be shorter
-                        // than chainLen.
+                        // single. Each pair is kept, so a rank that gives two pairs is listed twice.
                         if (extraSingle.Count == 1 && extraPair.Count == chainLen - 1)
                         {
                             laiZi = extraSingle[0];
-                            return TripleChainTwoStyle(searchStart, searchStart + chainLen - 1, extraSingle.Union(extraPair).ToList());
+                            return TripleChainTwoStyle(searchStart, searchStart + chainLen - 1, extraSingle.Concat(extraPair).ToList());
                         }
                     }
                     // 例如 9910 99 55 44737877  44555537

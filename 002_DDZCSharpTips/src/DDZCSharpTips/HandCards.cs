@@ -1349,23 +1349,25 @@ namespace DDZCSharpTips
         {
             var result = new List<CardStyle>();
             List<int> booms;
+            // Only a bomb must start above the previous play; any bomb beats another style.
+            int boomAbove = lastStyle.Style == ECardStyle.Boom ? lastStyle.StartValue : -1;
 
             if (hasLaiZi)
             {
-                // With the wild card, any triple can become a bomb and either joker can pair with
-                // the wild card, so those count as bombs too.
-                booms = AvailableBoom(true, lastStyle.StartValue);
-                booms.AddRange(AvailableTriple(true, lastStyle.StartValue));
+                // With the wild card, any triple can become a bomb and a lone joker can pair with
+                // the wild card, so those count as bombs too. Both jokers are already listed.
+                booms = AvailableBoom(true, boomAbove);
+                booms.AddRange(AvailableTriple(true, boomAbove));
                 booms = booms.Distinct().ToList();
 
-                if (CardCount[14] + CardCount[13] >= 1)
+                if (CardCount[14] + CardCount[13] == 1)
                 {
                     booms.Add(13);
                 }
             }
             else
             {
-                booms = AvailableBoom(true, lastStyle.StartValue);
+                booms = AvailableBoom(true, boomAbove);
             }
 
             if (lastStyle.Style != ECardStyle.Invalid && booms.Count == 0)
@@ -1562,7 +1564,7 @@ namespace DDZCSharpTips
 
                             var xx = new List<int>();
                             xx.AddRange(chains);
-                            xx.AddRange(tmp);
+                            xx.AddRange(tmp.Except(chains));
 
                             foreach (var i in xx)
                             {
@@ -1623,7 +1625,7 @@ namespace DDZCSharpTips
 
                                 if (len == 3)
                                 {
-                                    var rest = FindBestTripleExtra(false, new CardRange(i, i + len - 1), false);
+                                    var rest = FindBestTripleExtra(true, new CardRange(i, i + len - 1), false);
                                     if (extra.Count > 0)
                                     {
                                         foreach (var r in rest)
@@ -2519,9 +2521,7 @@ namespace DDZCSharpTips
 
                 if (matches.Count > 0)
                 {
-                    // Dictionary order is insertion order, so Last() is the most recently added
-                    // cover count, not necessarily the largest.
-                    return matches.Last().Value;
+                    return matches[matches.Keys.Max()];
                 }
             }
             return CardStyle.Invalid;
@@ -2585,15 +2585,16 @@ namespace DDZCSharpTips
             if (longestTripleRange != null)
             {
                 var count = longestTripleRange.Length();
+                // One pair or single per triple, from ranks outside the chain.
+                doubles.RemoveAll(longestTripleRange.In);
+                singles.RemoveAll(longestTripleRange.In);
                 if (doubles.Count >= count)
                 {
-                    // TrimList is given the full count here, so every pair or single is attached,
-                    // not just one per triple.
-                    return CardStyle.TripleChainTwoStyle(longestTripleRange.Start, longestTripleRange.End, TrimList(doubles, 0, doubles.Count));
+                    return CardStyle.TripleChainTwoStyle(longestTripleRange.Start, longestTripleRange.End, TrimList(doubles, 0, count));
                 }
                 else if (singles.Count >= count)
                 {
-                    return CardStyle.TripleChainOneStyle(longestTripleRange.Start, longestTripleRange.End, TrimList(singles, 0, singles.Count));
+                    return CardStyle.TripleChainOneStyle(longestTripleRange.Start, longestTripleRange.End, TrimList(singles, 0, count));
                 }
                 else
                 {
@@ -2614,6 +2615,9 @@ namespace DDZCSharpTips
                     return CardStyle.BoomStyle(triples.Last());
                 }
 
+                // The triple's own rank is no attachment.
+                doubles.Remove(triples[0]);
+                singles.Remove(triples[0]);
                 if (doubles.Count > 0)
                 {
                     if (singles.Count > 0)

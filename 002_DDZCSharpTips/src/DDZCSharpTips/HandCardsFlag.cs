@@ -128,9 +128,9 @@ namespace DDZCSharpTips
                 index = (cardValue & 15) - 3;
             }
 
-            // A value with a high nibble of 0 gives color -1, which throws IndexOutOfRange when it
-            // is used as a Flags index.
-            color = ((cardValue & 0xF0) >> 4) - 1;
+            // A joker value has no color nibble; both jokers live in color 0, as the HandCards
+            // constructor stores them.
+            color = index > 12 ? 0 : ((cardValue & 0xF0) >> 4) - 1;
         }
 
         /// <summary>
@@ -141,8 +141,8 @@ namespace DDZCSharpTips
         /// <returns>扑克值</returns>
         public static int CardColorIndexToValue(int color, int index)
         {
-            // Joker rows drop the color, so a joker value loses its high nibble and cannot be fed
-            // back through CardValueToColorIndex unchanged.
+            // Joker rows drop the color, so a joker value has no high nibble; CardValueToColorIndex
+            // maps it back to color 0.
             if (index > 12)
             {
                 return (index - 12);
@@ -181,13 +181,11 @@ namespace DDZCSharpTips
                 for (int j = 0; j < 4; j++)
                 {
                     sb.Append("[ ");
-                    // Adding 48 to an int appends a number, not a character. Row 1 prints as 49,
-                    // so each printed figure is 48 above the real row, color or flag.
-                    sb.Append(i + 48);
+                    sb.Append(i);
                     sb.Append(',');
-                    sb.Append(j + 48);
+                    sb.Append(j);
                     sb.Append('=');
-                    sb.Append(Flags[i, j] + 48);
+                    sb.Append(Flags[i, j]);
                     sb.Append(" ]");
                 }
                 sb.Append("\n");

@@ -181,7 +181,7 @@ namespace DDZCSharpTips
                 {
                     doubleCount -= tripleLen;
                 }
-                else if (tripleLen == 2)
+                else if (tripleLen == 2 && doubleCount > 0)
                 {
                     doubleCount--;
                 }
@@ -208,7 +208,7 @@ namespace DDZCSharpTips
         }
 
         //最后打牌的牌型
-        public bool GetLastShotCardStyle(CardStyle r)
+        public bool GetLastShotCardStyle(out CardStyle r)
         {
             if (MinStepCount() == 1)
             {
@@ -294,6 +294,7 @@ namespace DDZCSharpTips
                 }
             }
 
+            r = CardStyle.Invalid;
             return false;
         }
     }
