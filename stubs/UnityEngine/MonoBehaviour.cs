@@ -277,15 +277,15 @@ namespace UnityEngine
             foreach (var o in due) if (o) o.DestroyNow();
         }
 
-        /// <summary>Ticks until done() (checked before each frame); sleeps a little between frames only
-        /// while a real background wait (HTTP, file read, socket) is pending.</summary>
+        /// <summary>Ticks until done() (checked before each frame). While a real background wait (HTTP,
+        /// file read) is pending, a frame takes its real time, so the clock does not outrun that work.</summary>
         public static bool RunUntil(Func<bool> done, float dt = 1f / 30f, int maxFrames = 10000)
         {
             for (int i = 0; i < maxFrames; i++)
             {
                 if (done()) return true;
                 Tick(dt);
-                if (Volatile.Read(ref s_background) > 0) Thread.Sleep(1);
+                if (Volatile.Read(ref s_background) > 0) Thread.Sleep((int)(dt * 1000));
             }
             return done();
         }

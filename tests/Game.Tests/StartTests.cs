@@ -78,6 +78,7 @@ public class StartTests : IDisposable
         Messenger.RemoveListener("UPDATE_COMPLETE", m_onComplete);
         Messenger.RemoveListener("UPDATE_FAIL", m_onFail);
         Application.logMessageReceived -= m_onLog;
+        AndroidJavaObject.Answers.Clear();
         m_server.Stop();
         ResetStatics();
         StandInPlayerLoop.Reset();
