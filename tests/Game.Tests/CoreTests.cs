@@ -45,10 +45,11 @@ public class CoreTests
         Assert.Equal(new[] { 0x1F, 0x5F }, DDZNetCardUtils.Hints(HandWild, new[] { 0x1E, 0x2E })[0]);
 
         Assert.Equal(new[] { 0x13, 0x14, 0x15, 0x16, 0x17, 0x18 }, DDZNetCardUtils.GetMaxCardsVal(Hand));
-        // A plane takes one pair per triple from outside it; a triple takes the pair of another rank.
+        // A plane takes one pair per triple from outside it; a triple takes the pair of another rank, or its lowest single.
         int[] plane45 = { 0x14, 0x24, 0x34, 0x15, 0x25, 0x35, 0x19, 0x29, 0x1B, 0x2B };
         Assert.Equal(plane45, DDZNetCardUtils.GetMaxCardsVal(plane45.Concat(new[] { 0x1D, 0x2D, 0x1E }).ToArray()));
         Assert.Equal(new[] { 0x13, 0x23, 0x33, 0x19, 0x29 }, DDZNetCardUtils.GetMaxCardsVal(new[] { 0x13, 0x23, 0x33, 0x19, 0x29, 0x1D }));
+        Assert.Equal(new[] { 0x13, 0x1B, 0x2B, 0x3B }, DDZNetCardUtils.GetMaxCardsVal(new[] { 0x1B, 0x2B, 0x3B, 0x13, 0x1D, 0x1E }));
 
         Assert.Equal(new[] { 0x18, 0x28 }, DDZNetCardUtils.CheckCardOut(new[] { 0x18, 0x28 }, Pair5));
         Assert.Null(DDZNetCardUtils.CheckCardOut(new[] { 0x13, 0x23 }, Pair5));

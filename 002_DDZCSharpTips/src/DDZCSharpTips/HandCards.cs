@@ -2618,12 +2618,12 @@ namespace DDZCSharpTips
                 // The triple's own rank is no attachment.
                 doubles.Remove(triples[0]);
                 singles.Remove(triples[0]);
-                if (doubles.Count > 0)
+                if (doubles.Count > 0 || singles.Count > 0)
                 {
                     if (singles.Count > 0)
                     {
                         // Attaches whichever of the lowest single and the lowest pair ranks lower.
-                        if (doubles[0] > singles[0])
+                        if (doubles.Count == 0 || doubles[0] > singles[0])
                         {
                             return CardStyle.TripleOneStyle(triples[0], new List<int> { singles[0] });
                         }
