@@ -8,7 +8,7 @@ using UnityEngine;
 public class UmengPlugin : MonoBehaviour
 {
     private static UmengPlugin _instance;
-    public static UmengPlugin Instance { get { if (null == _instance) { _instance = FindObjectOfType(typeof(UmengPlugin)) as UmengPlugin; } if (null == _instance) { _instance = new GameObject(typeof(UmengPlugin).Name).AddComponent<UmengPlugin>(); } return _instance; } }
+    public static UmengPlugin Instance { get { if (null == _instance) { _instance = SingleMono<UmengPlugin>.Instance; } return _instance; } }
 
     /// <summary>
     /// JsonUtility matches these field names to the JSON keys. Each handler reads only the fields
