@@ -36,23 +36,23 @@ namespace jalveren
 
 		public void init()
 		{
-			this.ao.Call("requestInit", new object[0]);
+			this.ao.Call("requestInit");
 		}
 
 		public void exit()
 		{
-			this.ao.Call("requestExit", new object[0]);
+			this.ao.Call("requestExit");
 		}
 
 		public void login()
 		{
 			Debug.LogError("Login called!");
-			this.ao.Call("requestLogin", new object[0]);
+			this.ao.Call("requestLogin");
 		}
 
 		public void logout()
 		{
-			this.ao.Call("requestLogout", new object[0]);
+			this.ao.Call("requestLogout");
 		}
 
 		/// <summary>
@@ -76,9 +76,9 @@ namespace jalveren
 				orderInfo.cpOrderID,
 				orderInfo.callbackUrl,
 				orderInfo.extrasParams,
-				string.Concat(orderInfo.price, string.Empty),
-				string.Concat(orderInfo.amount, string.Empty),
-				string.Concat(orderInfo.count, string.Empty),
+				orderInfo.price + string.Empty,
+				orderInfo.amount + string.Empty,
+				orderInfo.count + string.Empty,
 				gameRoleInfo.serverName,
 				gameRoleInfo.serverID,
 				gameRoleInfo.gameRoleName,
@@ -93,10 +93,7 @@ namespace jalveren
 
 		public void wxPay(string jsonStr)
 		{
-			this.ao.Call("WXPay", new object[]
-			{
-				jsonStr
-			});
+			this.ao.Call("WXPay", jsonStr);
 		}
 
 		/// <summary>
@@ -115,7 +112,7 @@ namespace jalveren
 
 		public string getUserId()
 		{
-			return this.ao.Call<string>("getUserId", new object[0]);
+			return this.ao.Call<string>("getUserId");
 		}
 
 		public void updateRoleInfo(GameRoleInfo gameRoleInfo, bool isCreate)
@@ -127,44 +124,44 @@ namespace jalveren
 			}
 			// Null fields are turned into empty strings, so Java never receives null; an empty
 			// value stays empty.
-			string text = string.IsNullOrEmpty(gameRoleInfo.serverName) ? string.Empty : gameRoleInfo.serverName;
-			string text2 = string.IsNullOrEmpty(gameRoleInfo.serverID) ? string.Empty : gameRoleInfo.serverID;
-			string text3 = string.IsNullOrEmpty(gameRoleInfo.gameRoleName) ? string.Empty : gameRoleInfo.gameRoleName;
-			string text4 = string.IsNullOrEmpty(gameRoleInfo.gameRoleID) ? string.Empty : gameRoleInfo.gameRoleID;
-			string text5 = string.IsNullOrEmpty(gameRoleInfo.gameRoleBalance) ? string.Empty : gameRoleInfo.gameRoleBalance;
-			string text6 = string.IsNullOrEmpty(gameRoleInfo.vipLevel) ? string.Empty : gameRoleInfo.vipLevel;
-			string text7 = string.IsNullOrEmpty(gameRoleInfo.gameRoleLevel) ? string.Empty : gameRoleInfo.gameRoleLevel;
-			string text8 = string.IsNullOrEmpty(gameRoleInfo.partyName) ? string.Empty : gameRoleInfo.partyName;
-			string text9 = string.IsNullOrEmpty(gameRoleInfo.roleCreateTime) ? string.Empty : gameRoleInfo.roleCreateTime;
-			string text10 = string.IsNullOrEmpty(gameRoleInfo.gameRoleGender) ? string.Empty : gameRoleInfo.gameRoleGender;
-			string text11 = string.IsNullOrEmpty(gameRoleInfo.gameRolePower) ? string.Empty : gameRoleInfo.gameRolePower;
-			string text12 = string.IsNullOrEmpty(gameRoleInfo.partyId) ? string.Empty : gameRoleInfo.partyId;
-			string text13 = string.IsNullOrEmpty(gameRoleInfo.professionId) ? string.Empty : gameRoleInfo.professionId;
-			string text14 = string.IsNullOrEmpty(gameRoleInfo.profession) ? string.Empty : gameRoleInfo.profession;
-			string text15 = string.IsNullOrEmpty(gameRoleInfo.partyRoleId) ? string.Empty : gameRoleInfo.partyRoleId;
-			string text16 = string.IsNullOrEmpty(gameRoleInfo.partyRoleName) ? string.Empty : gameRoleInfo.partyRoleName;
-			string text17 = string.IsNullOrEmpty(gameRoleInfo.friendlist) ? string.Empty : gameRoleInfo.friendlist;
+			string serverName = string.IsNullOrEmpty(gameRoleInfo.serverName) ? string.Empty : gameRoleInfo.serverName;
+			string serverID = string.IsNullOrEmpty(gameRoleInfo.serverID) ? string.Empty : gameRoleInfo.serverID;
+			string gameRoleName = string.IsNullOrEmpty(gameRoleInfo.gameRoleName) ? string.Empty : gameRoleInfo.gameRoleName;
+			string gameRoleID = string.IsNullOrEmpty(gameRoleInfo.gameRoleID) ? string.Empty : gameRoleInfo.gameRoleID;
+			string gameRoleBalance = string.IsNullOrEmpty(gameRoleInfo.gameRoleBalance) ? string.Empty : gameRoleInfo.gameRoleBalance;
+			string vipLevel = string.IsNullOrEmpty(gameRoleInfo.vipLevel) ? string.Empty : gameRoleInfo.vipLevel;
+			string gameRoleLevel = string.IsNullOrEmpty(gameRoleInfo.gameRoleLevel) ? string.Empty : gameRoleInfo.gameRoleLevel;
+			string partyName = string.IsNullOrEmpty(gameRoleInfo.partyName) ? string.Empty : gameRoleInfo.partyName;
+			string roleCreateTime = string.IsNullOrEmpty(gameRoleInfo.roleCreateTime) ? string.Empty : gameRoleInfo.roleCreateTime;
+			string gameRoleGender = string.IsNullOrEmpty(gameRoleInfo.gameRoleGender) ? string.Empty : gameRoleInfo.gameRoleGender;
+			string gameRolePower = string.IsNullOrEmpty(gameRoleInfo.gameRolePower) ? string.Empty : gameRoleInfo.gameRolePower;
+			string partyId = string.IsNullOrEmpty(gameRoleInfo.partyId) ? string.Empty : gameRoleInfo.partyId;
+			string professionId = string.IsNullOrEmpty(gameRoleInfo.professionId) ? string.Empty : gameRoleInfo.professionId;
+			string profession = string.IsNullOrEmpty(gameRoleInfo.profession) ? string.Empty : gameRoleInfo.profession;
+			string partyRoleId = string.IsNullOrEmpty(gameRoleInfo.partyRoleId) ? string.Empty : gameRoleInfo.partyRoleId;
+			string partyRoleName = string.IsNullOrEmpty(gameRoleInfo.partyRoleName) ? string.Empty : gameRoleInfo.partyRoleName;
+			string friendlist = string.IsNullOrEmpty(gameRoleInfo.friendlist) ? string.Empty : gameRoleInfo.friendlist;
 			// Positional order: serverID goes before serverName. The last argument is the bool as
 			// text, "True" or "False".
 			this.ao.Call("requestUpdateRole", new object[]
 			{
-				text2,
-				text,
-				text3,
-				text4,
-				text5,
-				text6,
-				text7,
-				text8,
-				text9,
-				text10,
-				text11,
-				text12,
-				text13,
-				text14,
-				text15,
-				text16,
-				text17,
+				serverID,
+				serverName,
+				gameRoleName,
+				gameRoleID,
+				gameRoleBalance,
+				vipLevel,
+				gameRoleLevel,
+				partyName,
+				roleCreateTime,
+				gameRoleGender,
+				gameRolePower,
+				partyId,
+				professionId,
+				profession,
+				partyRoleId,
+				partyRoleName,
+				friendlist,
 				isCreate + string.Empty
 			});
 			Debug.LogWarning("updateRoleInfo executed");
@@ -180,86 +177,80 @@ namespace jalveren
 		/// </summary>
 		public int callFunc(FuncType funcType)
 		{
-			int funcType2 = 0;
+			int funcCode = 0;
 			switch (funcType)
 			{
 			case FuncType.QUICK_SDK_FUNC_TYPE_UNDEFINED:
 				break;
 			case FuncType.QUICK_SDK_FUNC_TYPE_ENTER_BBS:
-				funcType2 = 101;
+				funcCode = 101;
 				break;
 			case FuncType.QUICK_SDK_FUNC_TYPE_ENTER_USER_CENTER:
-				funcType2 = 102;
+				funcCode = 102;
 				break;
 			case FuncType.QUICK_SDK_FUNC_TYPE_SHOW_TOOLBAR:
-				funcType2 = 103;
+				funcCode = 103;
 				break;
 			case FuncType.QUICK_SDK_FUNC_TYPE_HIDE_TOOLBAR:
-				funcType2 = 104;
+				funcCode = 104;
 				break;
 			case FuncType.QUICK_SDK_FUNC_TYPE_REAL_NAME_REGISTER:
-				funcType2 = 105;
+				funcCode = 105;
 				break;
 			case FuncType.QUICK_SDK_FUNC_TYPE_ANTI_ADDICTION_QUERY:
-				funcType2 = 106;
+				funcCode = 106;
 				break;
 			}
-			return this.ao.Call<int>("callFunc", new object[]
-			{
-				funcType2
-			});
+			return this.ao.Call<int>("callFunc", funcCode);
 		}
 
 		public bool isFuncSupport(FuncType funcType)
 		{
-			int funcType2 = 0;
+			int funcCode = 0;
 			switch (funcType)
 			{
 			case FuncType.QUICK_SDK_FUNC_TYPE_UNDEFINED:
 				break;
 			case FuncType.QUICK_SDK_FUNC_TYPE_ENTER_BBS:
-				funcType2 = 101;
+				funcCode = 101;
 				break;
 			case FuncType.QUICK_SDK_FUNC_TYPE_ENTER_USER_CENTER:
-				funcType2 = 102;
+				funcCode = 102;
 				break;
 			case FuncType.QUICK_SDK_FUNC_TYPE_SHOW_TOOLBAR:
-				funcType2 = 103;
+				funcCode = 103;
 				break;
 			case FuncType.QUICK_SDK_FUNC_TYPE_HIDE_TOOLBAR:
-				funcType2 = 104;
+				funcCode = 104;
 				break;
 			case FuncType.QUICK_SDK_FUNC_TYPE_REAL_NAME_REGISTER:
-				funcType2 = 105;
+				funcCode = 105;
 				break;
 			case FuncType.QUICK_SDK_FUNC_TYPE_ANTI_ADDICTION_QUERY:
-				funcType2 = 106;
+				funcCode = 106;
 				break;
 			}
-			return this.ao.Call<bool>("isFuncSupport", new object[]
-			{
-				funcType2
-			});
+			return this.ao.Call<bool>("isFuncSupport", funcCode);
 		}
 
 		public string getChannelName()
 		{
-			return this.ao.Call<string>("getChannelName", new object[0]);
+			return this.ao.Call<string>("getChannelName");
 		}
 
 		public string getChannelVersion()
 		{
-			return this.ao.Call<string>("getChannelVersion", new object[0]);
+			return this.ao.Call<string>("getChannelVersion");
 		}
 
 		public int getChannelType()
 		{
-			return this.ao.Call<int>("getChannelType", new object[0]);
+			return this.ao.Call<int>("getChannelType");
 		}
 
 		public string getSDKVersion()
 		{
-			return this.ao.Call<string>("getSDKVersion", new object[0]);
+			return this.ao.Call<string>("getSDKVersion");
 		}
 
 		/// <summary>
@@ -271,20 +262,17 @@ namespace jalveren
 			{
 				return null;
 			}
-			return this.ao.Call<string>("getConfigValue", new object[]
-			{
-				key
-			});
+			return this.ao.Call<string>("getConfigValue", key);
 		}
 
 		public bool isChannelHasExitDialog()
 		{
-			return this.ao.Call<bool>("isChannelHasExitDialog", new object[0]);
+			return this.ao.Call<bool>("isChannelHasExitDialog");
 		}
 
 		public void exitGame()
 		{
-			this.ao.Call("exitGame", new object[0]);
+			this.ao.Call("exitGame");
 		}
 
 		public void shareUrl(string title, string description, string urlpath, string iconpath, int scene)
@@ -317,12 +305,12 @@ namespace jalveren
 		{
 			if ("QQ".Equals(arg))
 			{
-				this.ao.Call("QQLogin", new object[0]);
+				this.ao.Call("QQLogin");
 				return;
 			}
 			if ("WX".Equals(arg))
 			{
-				this.ao.Call("WXLogin", new object[0]);
+				this.ao.Call("WXLogin");
 			}
 		}
 	}
