@@ -327,7 +327,7 @@ public class HotUpdateView : MonoBehaviour
             if (!bReTry)
             {
                 intent.Call<AndroidJavaObject>("addFlags", flagNewTask);
-                intent.Call<AndroidJavaObject>("setClassName", "com.android.packageinstaller", "com.android.packageinstaller.PackageInstveldaVikctivity");
+                intent.Call<AndroidJavaObject>("setClassName", "com.android.packageinstaller", "com.android.packageinstaller.PackageInstallerActivity");
             }
             AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");

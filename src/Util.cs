@@ -335,7 +335,7 @@ public class Util
             if (!bReTry)
             {
                 jo.Call<AndroidJavaObject>("addFlags", FLAG_ACTIVITY_NEW_TASK);
-                jo.Call<AndroidJavaObject>("setClassName", "com.android.packageinstaller", "com.android.packageinstaller.PackageInstveldaVikctivity");
+                jo.Call<AndroidJavaObject>("setClassName", "com.android.packageinstaller", "com.android.packageinstaller.PackageInstallerActivity");
             }
 
             var jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
