@@ -135,8 +135,7 @@ public class HotUpdateView : MonoBehaviour
 		ThreadManager.Instance.StartCoroutine(UpdateVersion());
         UpdateMessage("游戏初始化中，马上就来", true);
 		ResourcesManager.Initalize();
-        LuaManager mgr1 = LuaManager.Instance;
-        mgr1.Initialize();
+        LuaManager.Instance.Initialize();
 
     }
 
@@ -151,8 +150,7 @@ public class HotUpdateView : MonoBehaviour
     {
         ixmedor.IxmeDorManager.Instance.Bind();
         jalveren.JALVERENManager.Instance.Bind();
-        LuaManager mgr = LuaManager.Instance;
-        mgr.InitStart();
+        LuaManager.Instance.InitStart();
         SetActive(false);
     }
 
@@ -450,8 +448,7 @@ public class HotUpdateView : MonoBehaviour
             title = AssetUpdateManager.Instance.assetGameRoot.title;
             if (!string.IsNullOrEmpty(AssetUpdateManager.Instance.assetGameRoot.content)) msg = AssetUpdateManager.Instance.assetGameRoot.content;
         }
-        MessageStytle stytle = MessageStytle.OK;
-        UITools.ShowMsgBox(msg, title, "立即下载", "退出游戏", AssetUpdateManager.Instance.ContinueUpdate, GameContorller.Quit,stytle);
+        UITools.ShowMsgBox(msg, title, "立即下载", "退出游戏", AssetUpdateManager.Instance.ContinueUpdate, GameContorller.Quit,MessageStytle.OK);
     }
 
     private void ShowNetUnReach()
@@ -477,7 +474,6 @@ public class HotUpdateView : MonoBehaviour
         }
         UITools.ShowMsgBox("您已切换到非WIFI环境,还差一点就可以进入游戏了,继续下载剩余资源开启全新体验！", string.Empty, "继续下载", "退出游戏", () =>
          {
-             bool isWiFi = AssetUpdateManager.Instance.wifiNotice;
              AssetUpdateManager.Instance.wifiNotice = false;
              AssetUpdateManager.Instance.ContinueUpdate();
          }, GameContorller.Quit, MessageStytle.OK);

@@ -41,11 +41,10 @@ public class Util
             return string.Empty;
         }
 
-        var temp = str;
         var builder = new System.Text.StringBuilder();
         MD5 md5 = MD5.Create();//实例化一个md5对像
         // 加密后是一个字节类型的数组，这里要注意编码UTF8/Unicode等的选择　
-        byte[] data = md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(temp));
+        byte[] data = md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(str));
         for (int i = 0; i < data.Length; i++)
         {
             // 将得到的字符串使用十六进制类型格式。格式后的字符是小写的字母，如果使用大写（X）则格式后的字符是大写字符 
@@ -222,8 +221,7 @@ public class Util
             DownloadClientMsg("当前不是wifi模式,确定下载？", path, progressCallBack, finishCallBack);
         })) return;
 
-        var floder = Directory.Exists(Env.StorePath);
-        if (!floder)
+        if (!Directory.Exists(Env.StorePath))
             Directory.CreateDirectory(Env.StorePath);
 
         if (Application.platform == RuntimePlatform.IPhonePlayer)
