@@ -197,11 +197,11 @@ public class AssetUpdater {
         if(subGameUpType == UpdateType.UPDATESTOPED && SingleMono<AssetUpdateManager>.Instance.assetGameRoot != null)
         {
             //弹出提示维护说明 
-            string message = SingleMono<AssetUpdateManager>.Instance.assetGameRoot.title;
-            string messageConten = SingleMono<AssetUpdateManager>.Instance.assetGameRoot.content;
-            if (!string.IsNullOrEmpty(message) && !string.IsNullOrEmpty(messageConten) && subGameUpType == UpdateType.UPDATESTOPED )
+            string title = SingleMono<AssetUpdateManager>.Instance.assetGameRoot.title;
+            string content = SingleMono<AssetUpdateManager>.Instance.assetGameRoot.content;
+            if (!string.IsNullOrEmpty(title) && !string.IsNullOrEmpty(content) && subGameUpType == UpdateType.UPDATESTOPED )
             {
-                UITools.ShowMsgBox(messageConten, message, "稍候再来", string.Empty, GameContorller.Quit, null, MessageStytle.OK); //退出游戏
+                UITools.ShowMsgBox(content, title, "稍候再来", string.Empty, GameContorller.Quit, null, MessageStytle.OK); //退出游戏
                 yield break;
             }
         }
