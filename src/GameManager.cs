@@ -54,7 +54,7 @@ public sealed class GameManager
            GameRunner gameRunner = new GameRunner(gameName);
             dicGameRunner.Add(gameName,gameRunner);
         }
-        return dicGameRunner[gameName]; ;
+        return dicGameRunner[gameName];
     }
 
     public static void LoadGameRunner()

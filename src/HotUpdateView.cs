@@ -24,7 +24,7 @@ public class HotUpdateView : MonoBehaviour
 
     private float m_dotMax = 3f;
 
-    private string[] m_dotStr = new string[4]
+    private string[] m_dotStr = new string[]
     {
         string.Empty,
         ".",
