@@ -134,7 +134,7 @@ public sealed class ScenesManager
     {
         // Runs for both synchronous and asynchronous loads; the stored callback runs once and is
         // then cleared.
-        UITools.HideLoading(1);
+        UITools.HideLoading((int)UILoadType.LoadingCircle);
         Messenger.Broadcast("END_LOADSCENE");
         SceneManager.sceneLoaded -= LoadSceneEnd;
         try

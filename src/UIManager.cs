@@ -119,10 +119,10 @@ public class UIManager : SingleMono<UIManager> {
 	/// </summary>
 	public void AddToStack(string title, int winLayer) {
 		switch(winLayer){
-		case 1:
-		case 2:
-		case 3:
-		case 5:
+		case WindowLayer.FullScreenWindow:
+		case WindowLayer.MessageBoxWindow:
+		case WindowLayer.FreeWindow:
+		case WindowLayer.TopMessageBox:
 			if(m_excludeStackWindows.Contains(title)) {
 				Debug.Log(string.Format("调用AddToStack时, 发现了排除窗口: {0}", title));
 				return;

@@ -5,7 +5,7 @@ using LuaInterface;
 
 public class UITools
 {
-    public static void ShowLoading(int type = 1,object msg = null,bool isShowContent = true)
+    public static void ShowLoading(int type = (int)UILoadType.LoadingCircle,object msg = null,bool isShowContent = true)
     {
         switch ((UILoadType)type)
         {
@@ -24,7 +24,7 @@ public class UITools
         }
     }
 
-    public static void HideLoading(int type = 1)
+    public static void HideLoading(int type = (int)UILoadType.LoadingCircle)
     {
         switch ((UILoadType)type)
         {
@@ -41,7 +41,7 @@ public class UITools
     }
 
     public static void LuaShowMsgBox(string content, string title = "", string btnSureTxt = "确 定", string btnCancleTxt = "取 消",
-        LuaFunction sureCall = null, LuaFunction cancleCall = null, int style = 5)
+        LuaFunction sureCall = null, LuaFunction cancleCall = null, int style = (int)MessageStytle.ALL)
     {
         var temp = new MessageBoxArgs();
         temp.content = content;
