@@ -33,8 +33,7 @@ public static class CommonExtendtion
 		}
 		// An absent key throws KeyNotFoundException. Only a null or empty dictionary, or a null
 		// key, yields default.
-		V v = dic[key];
-		return v;
+		return dic[key];
 	}
 
     /// <summary>

@@ -84,8 +84,7 @@ public class ProfilerTool
         long gcMem = 0;
         dicWatchMems.TryGetValue(sw, out gcMem);
         sw.Stop();
-        TimeSpan time = sw.Elapsed;
-        double microseconds = time.TotalMilliseconds;
+        double microseconds = sw.Elapsed.TotalMilliseconds;
         // Converts milliseconds to seconds, so 1500 ms gives 1.5.
         decimal seconds = (decimal)microseconds / 1000;
         string log = "[Watcher] {0}, Time: {1}s, MemDiff: {2}KB";

@@ -56,8 +56,7 @@ public class ResourcesManager
 
     public static IObject Load(string path, Type type)
     {
-        IObject obj = new DefaultObjectWrapper(XAsset.Assets.Load(path, type).asset);
-        return obj;
+        return new DefaultObjectWrapper(XAsset.Assets.Load(path, type).asset);
     }
 
     public static void LoadAsync(string path, LuaInterface.LuaFunction callback)
