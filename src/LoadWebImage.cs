@@ -26,15 +26,15 @@ public class LoadWebImage : MonoBehaviour
     }
 
     /// <summary>
-    /// n：最多尝试下载的次数（失败后重试），少于 1 按 1 次算。
+    /// times：最多尝试下载的次数（失败后重试），少于 1 按 1 次算。
     /// </summary>
-    public void SetUrl(string url, int n)
+    public void SetUrl(string url, int times)
     {
         m_url = url;
         if (m_loading != null) StopCoroutine(m_loading);
         m_loading = null;
         if (string.IsNullOrEmpty(url)) return;
-        m_loading = StartCoroutine(Load(GetFullUrl(url), Mathf.Max(1, n)));
+        m_loading = StartCoroutine(Load(GetFullUrl(url), Mathf.Max(1, times)));
     }
 
     /// <summary>

@@ -84,9 +84,9 @@ public class ProfilerTool
         long gcMem = 0;
         dicWatchMems.TryGetValue(sw, out gcMem);
         sw.Stop();
-        double microseconds = sw.Elapsed.TotalMilliseconds;
+        double milliseconds = sw.Elapsed.TotalMilliseconds;
         // Converts milliseconds to seconds, so 1500 ms gives 1.5.
-        decimal seconds = (decimal)microseconds / 1000;
+        decimal seconds = (decimal)milliseconds / 1000;
         string log = "[Watcher] {0}, Time: {1}s, MemDiff: {2}KB";
         long memDiff = GC.GetTotalMemory(false) - gcMem;
         UnityEngine.Debug.Log(string.Format(log, string.IsNullOrEmpty(name) ? key : name, seconds, memDiff / 1024));

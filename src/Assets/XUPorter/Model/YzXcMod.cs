@@ -167,14 +167,14 @@ namespace Assets.XUPorter.Model
         private void EditorYzCode(string filePath)
         {
 
-            XClass yzAppcontroller = new XClass(filePath + "/Classes/UnityAppController.h");
-            yzAppcontroller.WriteBelow("#include \"PluginBase/RenderPluginDelegate.h\"", "#include \"Unity-iPhone-Bridging-Header.h\"\n#import \"" + PRODUCT_NAME + "-Swift.h\"");
+            XClass yzAppControllerH = new XClass(filePath + "/Classes/UnityAppController.h");
+            yzAppControllerH.WriteBelow("#include \"PluginBase/RenderPluginDelegate.h\"", "#include \"Unity-iPhone-Bridging-Header.h\"\n#import \"" + PRODUCT_NAME + "-Swift.h\"");
 
-            XClass yzAppcontController = new XClass(filePath+"/Classes/UnityAppController.mm");
-            yzAppcontController.Replace("AppController_SendNotificationWithArg(kUnityOnOpenURL, notifData);\n    return YES;","AppController_SendNotificationWithArg(kUnityOnOpenURL, notifData);\n WiXinUtil* wu = [WiXinUtil instance];\n return [WXApi handleOpenURL: url delegate:wu]; ");
-            yzAppcontController.Replace("- (BOOL)application:(UIApplication*)application willFinishLaunchingWithOptions:(NSDictionary*)launchOptions",
+            XClass yzAppControllerMm = new XClass(filePath+"/Classes/UnityAppController.mm");
+            yzAppControllerMm.Replace("AppController_SendNotificationWithArg(kUnityOnOpenURL, notifData);\n    return YES;","AppController_SendNotificationWithArg(kUnityOnOpenURL, notifData);\n WiXinUtil* wu = [WiXinUtil instance];\n return [WXApi handleOpenURL: url delegate:wu]; ");
+            yzAppControllerMm.Replace("- (BOOL)application:(UIApplication*)application willFinishLaunchingWithOptions:(NSDictionary*)launchOptions",
                 "- (BOOL)application:(UIApplication *)application handleOpenURL:(NSURL *)url\n{\n\tWiXinUtil* wu = [WiXinUtil instance];\n\treturn [WXApi handleOpenURL:url delegate:wu];\n}\n- (BOOL)application:(UIApplication*)application willFinishLaunchingWithOptions:(NSDictionary*)launchOptions");
-            yzAppcontController.Replace("[KeyboardDelegate Initialize];",
+            yzAppControllerMm.Replace("[KeyboardDelegate Initialize];",
                 "[KeyboardDelegate Initialize];\n\tWiXinUtil* wu = [WiXinUtil instance];\n\t[wu regist] ;\n");
 
             XClass yzNative2UnityCon = new XClass(filePath + "/Libraries/XUPorter/Mods/JalveRen/lib/Native2UnityController.mm");
