@@ -142,8 +142,7 @@ public class UILabelHelper
 
     public static void SetCoin(UILabel txtLabel, long coin, int type = 0)
     {
-        string tempStr = GetCoinStr(coin, type);
-        SetCoinEffectStype(txtLabel, coin, tempStr);
+        SetCoinEffectStype(txtLabel, coin, GetCoinStr(coin, type));
     }
 
     public static void TweenLabel(UILabel txtLabel,float duration,Vector3 pos)
