@@ -791,14 +791,14 @@ public class UIManager : SingleMono<UIManager> {
 		
 		int winLayer = dicWinLayerResister[title];
 		
-		Dictionary<string, UIWindow> dicTmp = dicWinLayer[winLayer];
+		Dictionary<string, UIWindow> layerWins = dicWinLayer[winLayer];
 		// Prunes an entry whose window has been destroyed.
-		if(dicTmp.ContainsKey(title) && dicTmp[title] == null) {
+		if(layerWins.ContainsKey(title) && layerWins[title] == null) {
 			Debug.LogWarning($"调用IsWindowVisible时, 引用了不存在的窗口对象: {title}");
-			dicTmp.Remove(title);
+			layerWins.Remove(title);
 			return false;
 		}
-		return dicTmp.ContainsKey(title) && NGUITools.GetActive(dicTmp[title].gameObject);
+		return layerWins.ContainsKey(title) && NGUITools.GetActive(layerWins[title].gameObject);
 	}
 	
 	/// <summary>
