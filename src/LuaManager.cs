@@ -93,12 +93,12 @@ public class LuaManager : SingleMono<LuaManager>
 
     public LuaTable GetTableByFunction(string path)
     {       
-        LuaFunction m_Func=LuaClient.GetMainState().Require<LuaFunction>(path);
+        LuaFunction func=LuaClient.GetMainState().Require<LuaFunction>(path);
         // The module is expected to return a function that builds the table; the caller owns the
         // returned table.
-        LuaTable m_Table= m_Func.Invoke<LuaTable>();
-        m_Func.Dispose();
-        return m_Table;
+        LuaTable table= func.Invoke<LuaTable>();
+        func.Dispose();
+        return table;
     }
 
     /************************************
