@@ -83,7 +83,7 @@ public class yz_NetBufferWrap
 			ToLua.CheckArgsCount(L, 1);
 			byte[] source = ToLua.CheckByteBuffer(L, 1);
 			byte[] array = synevan.NetBuffer.ReverseOrder(source);
-			ToLua.Push(L, (Array)array);
+			ToLua.Push(L, array);
 			result = 1;
 		}
 		catch (Exception e)
@@ -171,7 +171,7 @@ public class yz_NetBufferWrap
 			ToLua.CheckArgsCount(L, 1);
 			synevan.NetBuffer netBuffer = (synevan.NetBuffer)ToLua.CheckObject<synevan.NetBuffer>(L, 1);
 			byte[] array = netBuffer.GetBytes();
-			ToLua.Push(L, (Array)array);
+			ToLua.Push(L, array);
 			result = 1;
 		}
 		catch (Exception e)
@@ -883,7 +883,7 @@ public class yz_NetBufferWrap
 				synevan.NetBuffer netBuffer = (synevan.NetBuffer)ToLua.CheckObject<synevan.NetBuffer>(L, 1);
 				int length = (int)LuaDLL.luaL_checknumber(L, 2);
 				byte[] array = netBuffer.ReadBytes(length);
-				ToLua.Push(L, (Array)array);
+				ToLua.Push(L, array);
 				result = 1;
 			}
 			else
