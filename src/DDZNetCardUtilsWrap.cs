@@ -15,25 +15,25 @@ public class DDZNetCardUtilsWrap
 	public static void Register(LuaInterface.LuaState L)
 	{
 		L.BeginClass(typeof(DDZNetCardUtils), typeof(System.Object), null);
-		L.RegFunction("ToCardValueList", new LuaCSFunction(ToCardValueList));
-		L.RegFunction("ReSwipeUp", new LuaCSFunction(ReSwipeUp));
-		L.RegFunction("ClickUp", new LuaCSFunction(ClickUp));
-		L.RegFunction("FillLaiZi", new LuaCSFunction(FillLaiZi));
-		L.RegFunction("Reset", new LuaCSFunction(Reset));
-		L.RegFunction("SwipeUpDown", new LuaCSFunction(SwipeUpDown));
-		L.RegFunction("Swipe", new LuaCSFunction(Swipe));
-		L.RegFunction("Hints", new LuaCSFunction(Hints));
-		L.RegFunction("GetMaxCardsVal", new LuaCSFunction(GetMaxCardsVal));
-		L.RegFunction("Forsee", new LuaCSFunction(Forsee));
-		L.RegFunction("CheckCardOut", new LuaCSFunction(CheckCardOut));
-		L.RegFunction("IsValidStyle", new LuaCSFunction(IsValidStyle));
-		L.RegFunction("OperationCards", new LuaCSFunction(OperationCards));
-		L.RegFunction("New", new LuaCSFunction(_CreateDDZNetCardUtils));
-		L.RegFunction("__tostring", new LuaCSFunction(ToLua.op_ToString));
+		L.RegFunction("ToCardValueList", ToCardValueList);
+		L.RegFunction("ReSwipeUp", ReSwipeUp);
+		L.RegFunction("ClickUp", ClickUp);
+		L.RegFunction("FillLaiZi", FillLaiZi);
+		L.RegFunction("Reset", Reset);
+		L.RegFunction("SwipeUpDown", SwipeUpDown);
+		L.RegFunction("Swipe", Swipe);
+		L.RegFunction("Hints", Hints);
+		L.RegFunction("GetMaxCardsVal", GetMaxCardsVal);
+		L.RegFunction("Forsee", Forsee);
+		L.RegFunction("CheckCardOut", CheckCardOut);
+		L.RegFunction("IsValidStyle", IsValidStyle);
+		L.RegFunction("OperationCards", OperationCards);
+		L.RegFunction("New", _CreateDDZNetCardUtils);
+		L.RegFunction("__tostring", ToLua.op_ToString);
 		// The swipe operations are static state shared by every caller. A write from Lua changes
 		// them for all later C# and Lua code until the next write.
-		L.RegVar("LastSwipeOp", new LuaCSFunction(get_LastSwipeOp), new LuaCSFunction(set_LastSwipeOp));
-		L.RegVar("CurrentSwipeOp", new LuaCSFunction(get_CurrentSwipeOp), new LuaCSFunction(set_CurrentSwipeOp));
+		L.RegVar("LastSwipeOp", get_LastSwipeOp, set_LastSwipeOp);
+		L.RegVar("CurrentSwipeOp", get_CurrentSwipeOp, set_CurrentSwipeOp);
 		L.EndClass();
 	}
 

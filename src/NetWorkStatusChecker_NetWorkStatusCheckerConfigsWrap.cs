@@ -44,21 +44,21 @@ public class NetWorkStatusChecker_NetWorkStatusCheckerConfigsWrap
 		// The type is registered with System.Object as its base and with no parent wrapper. The
 		// class table therefore only has what is registered between BeginClass and EndClass.
 		L.BeginClass(typeof(NetWorkStatusChecker.NetWorkStatusCheckerConfigs), typeof(System.Object), null);
-		L.RegFunction("New", new LuaInterface.LuaCSFunction(_CreateNetWorkStatusChecker_NetWorkStatusCheckerConfigs));
+		L.RegFunction("New", _CreateNetWorkStatusChecker_NetWorkStatusCheckerConfigs);
 		// __tostring lets print() and tostring() in scripts show the object's ToString result.
-		L.RegFunction("__tostring", new LuaInterface.LuaCSFunction(LuaInterface.ToLua.op_ToString));
+		L.RegFunction("__tostring", LuaInterface.ToLua.op_ToString);
 		// The first string is the key scripts use. It must match exactly, including spellings such
 		// as m_reconnectInvervalMin, or existing scripts will read nil and writes will fail.
-		L.RegVar("m_heartBeatInterval", new LuaInterface.LuaCSFunction(get_m_heartBeatInterval), new LuaInterface.LuaCSFunction(set_m_heartBeatInterval));
-		    L.RegVar("m_heartBeatMissThreshold", new LuaInterface.LuaCSFunction(get_m_heartBeatMissThreshold), new LuaInterface.LuaCSFunction(set_m_heartBeatMissThreshold));
-		L.RegVar("m_intervalTime", new LuaInterface.LuaCSFunction(get_m_intervalTime), new LuaInterface.LuaCSFunction(set_m_intervalTime));
-		L.RegVar("m_reconnectInvervalMin", new LuaInterface.LuaCSFunction(get_m_reconnectInvervalMin), new LuaInterface.LuaCSFunction(set_m_reconnectInvervalMin));
-		L.RegVar("m_reconnectIntervalMax", new LuaInterface.LuaCSFunction(get_m_reconnectIntervalMax), new LuaInterface.LuaCSFunction(set_m_reconnectIntervalMax));
-		L.RegVar("m_reconnectIntervalAddPerTime", new LuaInterface.LuaCSFunction(get_m_reconnectIntervalAddPerTime), new LuaInterface.LuaCSFunction(set_m_reconnectIntervalAddPerTime));
-		L.RegVar("m_silenceReconnectTime", new LuaInterface.LuaCSFunction(get_m_silenceReconnectTime), new LuaInterface.LuaCSFunction(set_m_silenceReconnectTime));
-		L.RegVar("m_networkUnusableThreshold", new LuaInterface.LuaCSFunction(get_m_networkUnusableThreshold), new LuaInterface.LuaCSFunction(set_m_networkUnusableThreshold));
-		L.RegVar("m_networkUnstableThreshold", new LuaInterface.LuaCSFunction(get_m_networkUnstableThreshold), new LuaInterface.LuaCSFunction(set_m_networkUnstableThreshold));
-		L.RegVar("m_networkBackToNormalThreshold", new LuaInterface.LuaCSFunction(get_m_networkBackToNormalThreshold), new LuaInterface.LuaCSFunction(set_m_networkBackToNormalThreshold));
+		L.RegVar("m_heartBeatInterval", get_m_heartBeatInterval, set_m_heartBeatInterval);
+		    L.RegVar("m_heartBeatMissThreshold", get_m_heartBeatMissThreshold, set_m_heartBeatMissThreshold);
+		L.RegVar("m_intervalTime", get_m_intervalTime, set_m_intervalTime);
+		L.RegVar("m_reconnectInvervalMin", get_m_reconnectInvervalMin, set_m_reconnectInvervalMin);
+		L.RegVar("m_reconnectIntervalMax", get_m_reconnectIntervalMax, set_m_reconnectIntervalMax);
+		L.RegVar("m_reconnectIntervalAddPerTime", get_m_reconnectIntervalAddPerTime, set_m_reconnectIntervalAddPerTime);
+		L.RegVar("m_silenceReconnectTime", get_m_silenceReconnectTime, set_m_silenceReconnectTime);
+		L.RegVar("m_networkUnusableThreshold", get_m_networkUnusableThreshold, set_m_networkUnusableThreshold);
+		L.RegVar("m_networkUnstableThreshold", get_m_networkUnstableThreshold, set_m_networkUnstableThreshold);
+		L.RegVar("m_networkBackToNormalThreshold", get_m_networkBackToNormalThreshold, set_m_networkBackToNormalThreshold);
 		// EndClass closes the class table opened by BeginClass. Registrations must stay between
 		// the two calls.
 		L.EndClass();
