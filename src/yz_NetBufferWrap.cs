@@ -83,7 +83,7 @@ public class yz_NetBufferWrap
 			ToLua.CheckArgsCount(L, 1);
 			byte[] source = ToLua.CheckByteBuffer(L, 1);
 			byte[] array = synevan.NetBuffer.ReverseOrder(source);
-			ToLua.Push(L, (Array)array);
+			ToLua.Push(L, array);
 			result = 1;
 		}
 		catch (Exception e)
@@ -171,7 +171,7 @@ public class yz_NetBufferWrap
 			ToLua.CheckArgsCount(L, 1);
 			synevan.NetBuffer netBuffer = (synevan.NetBuffer)ToLua.CheckObject<synevan.NetBuffer>(L, 1);
 			byte[] array = netBuffer.GetBytes();
-			ToLua.Push(L, (Array)array);
+			ToLua.Push(L, array);
 			result = 1;
 		}
 		catch (Exception e)
@@ -883,7 +883,7 @@ public class yz_NetBufferWrap
 				synevan.NetBuffer netBuffer = (synevan.NetBuffer)ToLua.CheckObject<synevan.NetBuffer>(L, 1);
 				int length = (int)LuaDLL.luaL_checknumber(L, 2);
 				byte[] array = netBuffer.ReadBytes(length);
-				ToLua.Push(L, (Array)array);
+				ToLua.Push(L, array);
 				result = 1;
 			}
 			else
@@ -1307,50 +1307,50 @@ public class yz_NetBufferWrap
 	public static void Register(LuaState L)
 	{
 		L.BeginClass(typeof(synevan.NetBuffer), typeof(object), null);
-		L.RegFunction("ReverseOrder", new LuaCSFunction(yz_NetBufferWrap.ReverseOrder));
-		L.RegFunction("Attach", new LuaCSFunction(yz_NetBufferWrap.Attach));
-		L.RegFunction("Clear", new LuaCSFunction(yz_NetBufferWrap.Clear));
-		L.RegFunction("AdjustCapacity", new LuaCSFunction(yz_NetBufferWrap.AdjustCapacity));
-		L.RegFunction("GetBytes", new LuaCSFunction(yz_NetBufferWrap.GetBytes));
-		L.RegFunction("SetPositionToLength", new LuaCSFunction(yz_NetBufferWrap.SetPositionToLength));
-		L.RegFunction("Arrangement", new LuaCSFunction(yz_NetBufferWrap.Arrangement));
-		L.RegFunction("AddBytes", new LuaCSFunction(yz_NetBufferWrap.AddBytes));
-		L.RegFunction("AddBuffer", new LuaCSFunction(yz_NetBufferWrap.AddBuffer));
-		L.RegFunction("AddLength", new LuaCSFunction(yz_NetBufferWrap.AddLength));
-		L.RegFunction("WriteByte", new LuaCSFunction(yz_NetBufferWrap.WriteByte));
-		L.RegFunction("WriteShort", new LuaCSFunction(yz_NetBufferWrap.WriteShort));
-		L.RegFunction("WriteInt", new LuaCSFunction(yz_NetBufferWrap.WriteInt));
-		L.RegFunction("WriteUShort", new LuaCSFunction(yz_NetBufferWrap.WriteUShort));
-		L.RegFunction("WriteUInt", new LuaCSFunction(yz_NetBufferWrap.WriteUInt));
-		L.RegFunction("WriteBytes", new LuaCSFunction(yz_NetBufferWrap.WriteBytes));
-		L.RegFunction("WriteDouble", new LuaCSFunction(yz_NetBufferWrap.WriteDouble));
-		L.RegFunction("WriteFloat", new LuaCSFunction(yz_NetBufferWrap.WriteFloat));
-		L.RegFunction("WriteLong", new LuaCSFunction(yz_NetBufferWrap.WriteLong));
-		L.RegFunction("WriteULong", new LuaCSFunction(yz_NetBufferWrap.WriteULong));
-		L.RegFunction("WriteUTF8", new LuaCSFunction(yz_NetBufferWrap.WriteUTF8));
-		L.RegFunction("Skip", new LuaCSFunction(yz_NetBufferWrap.Skip));
-		L.RegFunction("ReadBytes", new LuaCSFunction(yz_NetBufferWrap.ReadBytes));
-		L.RegFunction("ReadBool", new LuaCSFunction(yz_NetBufferWrap.ReadBool));
-		L.RegFunction("ReadByte", new LuaCSFunction(yz_NetBufferWrap.ReadByte));
-		L.RegFunction("ReadUint8", new LuaCSFunction(yz_NetBufferWrap.ReadUint8));
-		L.RegFunction("ReadInt8", new LuaCSFunction(yz_NetBufferWrap.ReadInt8));
-		L.RegFunction("ReadDouble", new LuaCSFunction(yz_NetBufferWrap.ReadDouble));
-		L.RegFunction("ReadFloat", new LuaCSFunction(yz_NetBufferWrap.ReadFloat));
-		L.RegFunction("ReadInt", new LuaCSFunction(yz_NetBufferWrap.ReadInt));
-		L.RegFunction("ReadUInt", new LuaCSFunction(yz_NetBufferWrap.ReadUInt));
-		L.RegFunction("ReadLong", new LuaCSFunction(yz_NetBufferWrap.ReadLong));
-		L.RegFunction("ReadULong", new LuaCSFunction(yz_NetBufferWrap.ReadULong));
-		L.RegFunction("ReadShort", new LuaCSFunction(yz_NetBufferWrap.ReadShort));
-		L.RegFunction("ReadUShort", new LuaCSFunction(yz_NetBufferWrap.ReadUShort));
-		L.RegFunction("ReadUTF8", new LuaCSFunction(yz_NetBufferWrap.ReadUTF8));
-		L.RegFunction("GetUTF8Length", new LuaCSFunction(yz_NetBufferWrap.GetUTF8Length));
-		L.RegFunction("New", new LuaCSFunction(yz_NetBufferWrap._Createyz_NetBuffer));
-		L.RegFunction("__tostring", new LuaCSFunction(ToLua.op_ToString));
-		L.RegVar("Capacity", new LuaCSFunction(yz_NetBufferWrap.get_Capacity), null);
+		L.RegFunction("ReverseOrder", ReverseOrder);
+		L.RegFunction("Attach", Attach);
+		L.RegFunction("Clear", Clear);
+		L.RegFunction("AdjustCapacity", AdjustCapacity);
+		L.RegFunction("GetBytes", GetBytes);
+		L.RegFunction("SetPositionToLength", SetPositionToLength);
+		L.RegFunction("Arrangement", Arrangement);
+		L.RegFunction("AddBytes", AddBytes);
+		L.RegFunction("AddBuffer", AddBuffer);
+		L.RegFunction("AddLength", AddLength);
+		L.RegFunction("WriteByte", WriteByte);
+		L.RegFunction("WriteShort", WriteShort);
+		L.RegFunction("WriteInt", WriteInt);
+		L.RegFunction("WriteUShort", WriteUShort);
+		L.RegFunction("WriteUInt", WriteUInt);
+		L.RegFunction("WriteBytes", WriteBytes);
+		L.RegFunction("WriteDouble", WriteDouble);
+		L.RegFunction("WriteFloat", WriteFloat);
+		L.RegFunction("WriteLong", WriteLong);
+		L.RegFunction("WriteULong", WriteULong);
+		L.RegFunction("WriteUTF8", WriteUTF8);
+		L.RegFunction("Skip", Skip);
+		L.RegFunction("ReadBytes", ReadBytes);
+		L.RegFunction("ReadBool", ReadBool);
+		L.RegFunction("ReadByte", ReadByte);
+		L.RegFunction("ReadUint8", ReadUint8);
+		L.RegFunction("ReadInt8", ReadInt8);
+		L.RegFunction("ReadDouble", ReadDouble);
+		L.RegFunction("ReadFloat", ReadFloat);
+		L.RegFunction("ReadInt", ReadInt);
+		L.RegFunction("ReadUInt", ReadUInt);
+		L.RegFunction("ReadLong", ReadLong);
+		L.RegFunction("ReadULong", ReadULong);
+		L.RegFunction("ReadShort", ReadShort);
+		L.RegFunction("ReadUShort", ReadUShort);
+		L.RegFunction("ReadUTF8", ReadUTF8);
+		L.RegFunction("GetUTF8Length", GetUTF8Length);
+		L.RegFunction("New", _Createyz_NetBuffer);
+		L.RegFunction("__tostring", ToLua.op_ToString);
+		L.RegVar("Capacity", get_Capacity, null);
 		// Position is the only property scripts can assign.
-		L.RegVar("Position", new LuaCSFunction(yz_NetBufferWrap.get_Position), new LuaCSFunction(yz_NetBufferWrap.set_Position));
-		L.RegVar("Length", new LuaCSFunction(yz_NetBufferWrap.get_Length), null);
-		L.RegVar("BytesAvailable", new LuaCSFunction(yz_NetBufferWrap.get_BytesAvailable), null);
+		L.RegVar("Position", get_Position, set_Position);
+		L.RegVar("Length", get_Length, null);
+		L.RegVar("BytesAvailable", get_BytesAvailable, null);
 		L.EndClass();
 	}
 }
