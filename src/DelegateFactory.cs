@@ -4,8 +4,8 @@ public partial class DelegateFactory
 {
     /// <summary>
     /// Static fields each holding one delegate instance per callback type; being static, they live
-    /// for the whole app domain. Declaring a field here does not register its type: Init only calls
-    /// Register, which is defined in another part of this partial class.
+    /// for the whole app domain. Init registers each field's type through Register, which is
+    /// defined in another part of this partial class.
     /// </summary>
     static System.Action _p0;
     static UnityEngine.Events.UnityAction _p1;
@@ -108,10 +108,6 @@ public partial class DelegateFactory
     static UIPopupList.LegacyEvent _p90;
     static EventDelegate.Callback _p91;
     static UIToggle.Validate _p92;
-    /// <summary>
-    /// The type is written as "Oreintation" because the UniWebView library spells it that way;
-    /// correcting the spelling here would break compilation.
-    /// </summary>
     static Localization.LoadFunction _p93;
     static Localization.OnLocalizeNotification _p94;
     static DragonBones.ListenerDelegate<DragonBones.EventObject> _p95;
@@ -121,6 +117,10 @@ public partial class DelegateFactory
     static UniWebView.MessageReceivedDelegate _p99;
     static UniWebView.ShouldCloseDelegate _p100;
     static UniWebView.KeyCodeReceivedDelegate _p101;
+    /// <summary>
+    /// The type is written as "Oreintation" because the UniWebView library spells it that way;
+    /// correcting the spelling here would break compilation.
+    /// </summary>
     static UniWebView.OreintationChangedDelegate _p102;
     static System.Action<UniWebViewNativeResultPayload> _p103;
     /// <summary>
