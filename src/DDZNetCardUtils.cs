@@ -243,8 +243,7 @@ public class DDZNetCardUtils {
             return SwipeUpDown(selectedCard, currentSelectCard);
             }
             default:
-            var temp = ToCardValueList(currentSelectCard);
-            return temp;
+            return ToCardValueList(currentSelectCard);
         }
     }
 

@@ -1190,8 +1190,7 @@ namespace DDZCSharpTips
                         laiZiIndex = cardCounts.FindIndex(x => x == 1); //癞子当作1
                         if (laiZiIndex >= 0)
                         {
-                            int startIndex = index;
-                            ret = CardStyle.QuadSingleStyle(startIndex, new List<int> { laiZiIndex, laiZiIndex });
+                            ret = CardStyle.QuadSingleStyle(index, new List<int> { laiZiIndex, laiZiIndex });
                             goto lb_return;
                         }
                     }
@@ -1204,16 +1203,14 @@ namespace DDZCSharpTips
                         int dex1 = cardCounts.FindIndex(x => x == 2);
                         if (dex1 >= 0)
                         {
-                            int nStart = index;
-                            ret = CardStyle.QuadSingleStyle(nStart, new List<int> { dex1, dex1 }); //癞子当作2
+                            ret = CardStyle.QuadSingleStyle(index, new List<int> { dex1, dex1 }); //癞子当作2
                             goto lb_return;
                         }
                         int dex2 = cardCounts.FindIndex(x => x == 1);
                         int dex3 = cardCounts.FindLastIndex(x => x == 1); //找到最后一个1
                         if (dex2 >= 0 && dex3 >= 0)
                         {
-                            int dStart = index;
-                            ret = CardStyle.QuadSingleStyle(dStart, new List<int> { dex2, dex3 }); //癞子当作2
+                            ret = CardStyle.QuadSingleStyle(index, new List<int> { dex2, dex3 }); //癞子当作2
                             goto lb_return;
                         }
                     }
@@ -1227,8 +1224,7 @@ namespace DDZCSharpTips
                         int dex2 = cardCounts.FindIndex(x => x == 2);
                         if (laiZiIndex >= 0 && dex2 >= 0)
                         {
-                            int cStart = index;
-                            ret = CardStyle.QuadDoubleStyle(cStart, new List<int> { laiZiIndex, dex2 }); //癞子当作2
+                            ret = CardStyle.QuadDoubleStyle(index, new List<int> { laiZiIndex, dex2 }); //癞子当作2
                         }
                     }
                     index = cardCounts.FindIndex(x => x == 3);
@@ -1241,8 +1237,7 @@ namespace DDZCSharpTips
                         // indexes equal and fails.
                         if (dex1 >= 0 && dex2 > dex1)
                         {
-                            int dStart = index;
-                            ret = CardStyle.QuadDoubleStyle(dStart, new List<int> { dex1, dex2 }); //癞子当作2
+                            ret = CardStyle.QuadDoubleStyle(index, new List<int> { dex1, dex2 }); //癞子当作2
                         }
                     }
                     if (ret.Valid())

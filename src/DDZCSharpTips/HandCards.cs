@@ -37,8 +37,7 @@ namespace DDZCSharpTips
             {
                 if (cv < 16)
                 {
-                    int x = 12 + cv;
-                    Flags[x, 0] = 1;
+                    Flags[12 + cv, 0] = 1;
                 }
                 else
                 {
@@ -2123,8 +2122,7 @@ namespace DDZCSharpTips
                 case ECardStyle.Single:
                     for (int i = 0; i < style.StartValue; i++)
                     {
-                        int count = CardCount[i];
-                        if (count > 0)
+                        if (CardCount[i] > 0)
                         {
                             return new CardStyle(ECardStyle.Single, i);
                         }
@@ -2133,8 +2131,7 @@ namespace DDZCSharpTips
                 case ECardStyle.Boom:
                     for (int i = 0; i < style.StartValue; i++)
                     {
-                        int count = CardCount[i];
-                        if (count > 3)
+                        if (CardCount[i] > 3)
                         {
                             return new CardStyle(ECardStyle.Boom, i);
                         }
@@ -2143,8 +2140,7 @@ namespace DDZCSharpTips
                 case ECardStyle.Double:
                     for (int i = 0; i < style.StartValue; i++)
                     {
-                        int count = CardCount[i];
-                        if (count > 1)
+                        if (CardCount[i] > 1)
                         {
                             return new CardStyle(ECardStyle.Double, i);
                         }
@@ -2155,8 +2151,7 @@ namespace DDZCSharpTips
                 case ECardStyle.Triple_Two:
                     for (int i = 0; i < style.StartValue; i++)
                     {
-                        int count = CardCount[i];
-                        if (count > 2)
+                        if (CardCount[i] > 2)
                         {
                             return new CardStyle(ECardStyle.Triple_Zero, i);
                         }

@@ -106,8 +106,7 @@ namespace DDZCSharpTips
 
             else
             {
-                int retIndex = index - 3;
-                return retIndex;
+                return index - 3;
             }
         }
         /// <summary>
