@@ -48,7 +48,6 @@ namespace DDZCSharpTips
                     for (j = 0; j < 4; j++)
                     {
                         Flags[i, j] = 1;
-                        Flags[i, j] = 1;
                     }
                 }
 
@@ -58,7 +57,6 @@ namespace DDZCSharpTips
                 {
                     for (j = 1; j < 4; j++)
                     {
-                        Flags[i, j] = 0;
                         Flags[i, j] = 0;
                     }
                 }
@@ -72,7 +70,6 @@ namespace DDZCSharpTips
                 {
                     for (j = 0; j < 4; j++)
                     {
-                        Flags[i, j] = 0;
                         Flags[i, j] = 0;
                     }
                 }
