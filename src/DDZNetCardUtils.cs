@@ -255,10 +255,10 @@ public class DDZNetCardUtils {
         int[][] targets = new int[0][];
         try {
             List<int> cardVals = handCardVals.ToList();
-            int te = cardVals.FindIndex(Laizi);
-            if (te > -1) {
+            int laiziIndex = cardVals.FindIndex(Laizi);
+            if (laiziIndex > -1) {
                 isLaizi = true;
-                cardVals.RemoveAt(te);
+                cardVals.RemoveAt(laiziIndex);
             }else {
                 isLaizi = false;
             }
@@ -270,8 +270,8 @@ public class DDZNetCardUtils {
                 preCardStyle = CardStyle.Invalid;
             }else {
                 var preCardValslist = preCardsVal.ToList();
-                te = preCardValslist.FindIndex(Laizi);
-                if (te > -1) {
+                laiziIndex = preCardValslist.FindIndex(Laizi);
+                if (laiziIndex > -1) {
                     int afterLaizi = 0;
                     preCardStyle = DDZCSharpTips.CardStyle.FromCardsValueWithLaizi(
                          preCardValslist, ref afterLaizi, ECardStyle.Invalid);
@@ -333,10 +333,10 @@ public class DDZNetCardUtils {
         try {
             var cardVals = handCardVals.ToList();
             bool isLazi = false;
-            int te = cardVals.FindIndex(Laizi);
-            if (te > -1) {
+            int laiziIndex = cardVals.FindIndex(Laizi);
+            if (laiziIndex > -1) {
                 isLazi = true;
-                cardVals.RemoveAt(te);
+                cardVals.RemoveAt(laiziIndex);
             } else {
                 isLazi = false;
             }
@@ -365,10 +365,10 @@ public class DDZNetCardUtils {
             CardStyle style = CardStyle.FromCardsValue(new List<int>(lastCard));
             var cardVals = handCardVals.ToList();
             bool isLazi = false;
-            int te = cardVals.FindIndex(Laizi);
-            if (te > -1) {
+            int laiziIndex = cardVals.FindIndex(Laizi);
+            if (laiziIndex > -1) {
                 isLazi = true;
-                cardVals.RemoveAt(te);
+                cardVals.RemoveAt(laiziIndex);
             } else {
                 isLazi = false;
             }
@@ -387,8 +387,8 @@ public class DDZNetCardUtils {
         try {
             var cardVals = outCardVals.ToList();
             bool isLaizi = false;
-            int te = cardVals.FindIndex(Laizi);
-            if (te > -1) {
+            int laiziIndex = cardVals.FindIndex(Laizi);
+            if (laiziIndex > -1) {
                 isLaizi = true;
             } else {
                 isLaizi = false;
@@ -405,9 +405,9 @@ public class DDZNetCardUtils {
             if (isLaizi) {
                 int pair = 0;
                 outCardStyle = DDZCSharpTips.CardStyle.FromCardsValueWithLaizi(cardVals, ref pair, preCardStyle.Style);
-                // te is still valid here because cardVals keeps the wildcard, unlike the other
-                // methods.
-                outCardVals[te] = pair;
+                // laiziIndex is still valid here because cardVals keeps the wildcard, unlike the
+                // other methods.
+                outCardVals[laiziIndex] = pair;
             }
             else {
                 outCardStyle = DDZCSharpTips.CardStyle.FromCardsValue(cardVals);
@@ -446,12 +446,12 @@ public class DDZNetCardUtils {
     /// ToList, is caught, and gives an empty result.
     /// </summary>
     public static int[] OperationCards(int[] handCards, int[][] selectedCards, int[][] operationCards, int[] preOuts) {
-        int[] outt = new int[0];
+        int[] result = new int[0];
         try {
             bool hasLaizi = false;
             List<int> handCardsList = handCards.ToList();
-            int te = handCardsList.FindIndex(Laizi);
-            if (te > -1) {
+            int laiziIndex = handCardsList.FindIndex(Laizi);
+            if (laiziIndex > -1) {
                 hasLaizi = true;
             }
 
@@ -476,10 +476,10 @@ public class DDZNetCardUtils {
             var operationCardVal = DDZNetCardUtils.Swipe(handCardsList, preOuts.ToList(),
                 selectedCardPos, operationCardPos, hasLaizi);
             if (operationCardVal != null)
-                outt = operationCardVal.ToArray();
+                result = operationCardVal.ToArray();
         } catch (System.Exception e) {
             Debug.LogWarning("OperaitonCards 操作失败" + e);
         }
-        return outt;
+        return result;
     }
 }
