@@ -391,10 +391,10 @@ namespace DDZCSharpTips
                     }
                 case 3:
                     {
-                        int u = cardIndex[0];
-                        if (cardIndex[1] == u && cardIndex[2] == u)
+                        int index = cardIndex[0];
+                        if (cardIndex[1] == index && cardIndex[2] == index)
                         {
-                            return new CardStyle(ECardStyle.Triple_Zero, u, u);
+                            return new CardStyle(ECardStyle.Triple_Zero, index, index);
                         }
                         break;
                     }
@@ -426,34 +426,34 @@ namespace DDZCSharpTips
                     break;
                 case 5:
                     {
-                        var u = CardStyle.cardCountMap(cardIndex);
-                        int z = -1;
-                        int d = -1;
-                        foreach (var t in u)
+                        var cardMap = CardStyle.cardCountMap(cardIndex);
+                        int triple = -1;
+                        int pair = -1;
+                        foreach (var kv in cardMap)
                         {
-                            if (t.Value == 3) { z = t.Key; }
-                            if (t.Value == 2) { d = t.Key; }
+                            if (kv.Value == 3) { triple = kv.Key; }
+                            if (kv.Value == 2) { pair = kv.Key; }
                         }
                         // 三带二
-                        if (z > -1 && d > -1)
+                        if (triple > -1 && pair > -1)
                         {
-                            return new CardStyle(ECardStyle.Triple_Two, z, z, new List<int> { d });
+                            return new CardStyle(ECardStyle.Triple_Two, triple, triple, new List<int> { pair });
                         }
                     }
                     break;
                 case 6:
                     {
-                        var u = CardStyle.cardCountMap(cardIndex);
-                        List<int> p = new List<int>();
-                        int l = -1;
-                        List<int> d = new List<int>();
+                        var cardMap = CardStyle.cardCountMap(cardIndex);
+                        List<int> triples = new List<int>();
+                        int boom = -1;
+                        List<int> singles = new List<int>();
                         List<int> pairTris = new List<int>();
-                        foreach (var t in u)
+                        foreach (var kv in cardMap)
                         {
-                            if (t.Value == 4) { l = t.Key; }
-                            if (t.Value == 3) { p.Add(t.Key); }
-                            if (t.Value == 1) { d.Add(t.Key); }
-                            if (t.Value == 2) { d.Add(t.Key); d.Add(t.Key); pairTris.Add(t.Key); }
+                            if (kv.Value == 4) { boom = kv.Key; }
+                            if (kv.Value == 3) { triples.Add(kv.Key); }
+                            if (kv.Value == 1) { singles.Add(kv.Key); }
+                            if (kv.Value == 2) { singles.Add(kv.Key); singles.Add(kv.Key); pairTris.Add(kv.Key); }
                         }
                         //3连对 3个对牌
                         if (pairTris.Count == 3)
@@ -468,54 +468,54 @@ namespace DDZCSharpTips
                             }
                         }
                         // 飞机不带
-                        if (p.Count == 2)
+                        if (triples.Count == 2)
                         {
-                            int startValue = p.First();
-                            int endValue = p.Last();
+                            int startValue = triples.First();
+                            int endValue = triples.Last();
                             if (endValue - startValue == 1 && endValue != 12)
                             {
-                                return new CardStyle(ECardStyle.Triple_Chain_Zero, p.First(), p.Last());
+                                return new CardStyle(ECardStyle.Triple_Chain_Zero, triples.First(), triples.Last());
                             }
                         }
-                        else if (l > -1 && d.Count == 2)
+                        else if (boom > -1 && singles.Count == 2)
                         {
-                            return new CardStyle(ECardStyle.Quad_Single, l, l, d);
+                            return new CardStyle(ECardStyle.Quad_Single, boom, boom, singles);
                         }
                     }
                     break;
                 case 8:
                     {
-                        var u = CardStyle.cardCountMap(cardIndex);
-                        List<int> p = new List<int>();
-                        List<int> d = new List<int>();
-                        List<int> l = new List<int>();
+                        var cardMap = CardStyle.cardCountMap(cardIndex);
+                        List<int> triples = new List<int>();
+                        List<int> booms = new List<int>();
+                        List<int> singles = new List<int>();
                         List<int> pairs = new List<int>();
-                        foreach (var t in u)
+                        foreach (var kv in cardMap)
                         {
-                            if (t.Value == 3)
+                            if (kv.Value == 3)
                             {
-                                p.Add(t.Key);
+                                triples.Add(kv.Key);
                             }
-                            if (t.Value == 4)
+                            if (kv.Value == 4)
                             {
                                 // Four of a kind goes into both the quad list and the triple list,
                                 // and it also adds one wing card, the fourth.
-                                d.Add(t.Key);
-                                p.Add(t.Key);
-                                l.Add(t.Key);
+                                booms.Add(kv.Key);
+                                triples.Add(kv.Key);
+                                singles.Add(kv.Key);
                             }
-                            if (t.Value == 1) { l.Add(t.Key); }
-                            if (t.Value == 2)
+                            if (kv.Value == 1) { singles.Add(kv.Key); }
+                            if (kv.Value == 2)
                             {
-                                l.Add(t.Key);
-                                l.Add(t.Key);
-                                pairs.Add(t.Key);
+                                singles.Add(kv.Key);
+                                singles.Add(kv.Key);
+                                pairs.Add(kv.Key);
                             }
                         }
                         // 4带2
-                        if (d.Count == 2)
+                        if (booms.Count == 2)
                         {
-                            return new CardStyle(ECardStyle.Quad_Double, d[1], d[1], new List<int> { d[0], d[0] });
+                            return new CardStyle(ECardStyle.Quad_Double, booms[1], booms[1], new List<int> { booms[0], booms[0] });
                         }
                         // 连对 4对牌
                         if (pairs.Count == 4)
@@ -528,48 +528,48 @@ namespace DDZCSharpTips
                             }
                         }
                         // 飞机带单牌
-                        if (p.Count == 2)
+                        if (triples.Count == 2)
                         {
-                            var startValue = p.First();
-                            var endValue = p.Last();
+                            var startValue = triples.First();
+                            var endValue = triples.Last();
                             if (endValue - startValue == 1 && endValue != 12)
                             {
-                                return new CardStyle(ECardStyle.Triple_Chain_One, startValue, endValue, l);
+                                return new CardStyle(ECardStyle.Triple_Chain_One, startValue, endValue, singles);
                             }
                         }
                         else
                         {
                             // 4带2
-                            if (d.Count == 1 && pairs.Count == 2)
+                            if (booms.Count == 1 && pairs.Count == 2)
                             {
-                                return new CardStyle(ECardStyle.Quad_Double, d[0], d[0], pairs);
+                                return new CardStyle(ECardStyle.Quad_Double, booms[0], booms[0], pairs);
                             }
-                            else if (d.Count == 2)
+                            else if (booms.Count == 2)
                             {
-                                return new CardStyle(ECardStyle.Quad_Double, d[1], d[1], new List<int> { d[0], d[0] });
+                                return new CardStyle(ECardStyle.Quad_Double, booms[1], booms[1], new List<int> { booms[0], booms[0] });
                             }
                         }
                     }
                     break;
                 case 9:
                     {
-                        var u = CardStyle.cardCountMap(cardIndex);
-                        var l = new List<int>();
-                        foreach (var d in u)
+                        var cardMap = CardStyle.cardCountMap(cardIndex);
+                        var triples = new List<int>();
+                        foreach (var kv in cardMap)
                         {
                             // Nine cards form a plane only if every rank appears exactly three
                             // times.
-                            if (d.Value != 3)
+                            if (kv.Value != 3)
                             {
                                 return Invalid;
                             }
-                            l.Add(d.Key);
+                            triples.Add(kv.Key);
                         }
                         // 飞机不带
-                        if (l.Count == 3)
+                        if (triples.Count == 3)
                         {
-                            var startValue = l.First();
-                            var endValue = l.Last();
+                            var startValue = triples.First();
+                            var endValue = triples.Last();
                             if (endValue - startValue == 2 && endValue != 12)
                             {
                                 return new CardStyle(ECardStyle.Triple_Chain_Zero, startValue, endValue);
@@ -683,20 +683,20 @@ namespace DDZCSharpTips
                     break;
                 case 14:
                     {
-                        var u = CardStyle.cardCountMap(cardIndex);
-                        var d = new List<int>();
-                        foreach (var l in u)
+                        var cardMap = CardStyle.cardCountMap(cardIndex);
+                        var pairs = new List<int>();
+                        foreach (var kv in cardMap)
                         {
-                            if (l.Value == 2)
+                            if (kv.Value == 2)
                             {
-                                d.Add(l.Key);
+                                pairs.Add(kv.Key);
                             }
                         }
                         // 连对 7对牌
-                        if (d.Count == 7)
+                        if (pairs.Count == 7)
                         {
-                            var startValue = d.First();
-                            var endValue = d.Last();
+                            var startValue = pairs.First();
+                            var endValue = pairs.Last();
                             if (endValue - startValue == 6 && endValue != 12)
                             {
                                 return new CardStyle(ECardStyle.Double_Chain, startValue, endValue);
@@ -706,82 +706,82 @@ namespace DDZCSharpTips
                     break;
                 case 15:
                     {
-                        var u = CardStyle.cardCountMap(cardIndex);
-                        var p = new List<int>();
-                        var d = new List<int>();
-                        foreach (var l in u)
+                        var cardMap = CardStyle.cardCountMap(cardIndex);
+                        var triples = new List<int>();
+                        var pairs = new List<int>();
+                        foreach (var kv in cardMap)
                         {
-                            if (l.Value == 3)
+                            if (kv.Value == 3)
                             {
-                                p.Add(l.Key);
+                                triples.Add(kv.Key);
                             }
-                            if (l.Value == 2)
+                            if (kv.Value == 2)
                             {
-                                d.Add(l.Key);
+                                pairs.Add(kv.Key);
                             }
                         }
                         // 飞机不带
-                        if (p.Count == 5)
+                        if (triples.Count == 5)
                         {
-                            var startValue = p.First();
-                            var endValue = p.Last();
+                            var startValue = triples.First();
+                            var endValue = triples.Last();
                             if (endValue - startValue == 4 && endValue != 12)
                             {
                                 return new CardStyle(ECardStyle.Triple_Chain_Zero, startValue, endValue);
                             }
                         }
                         //飞机带对牌
-                        if (p.Count == 3 && d.Count == 3)
+                        if (triples.Count == 3 && pairs.Count == 3)
                         {
-                            var startValue = p.First();
-                            var endValue = p.Last();
+                            var startValue = triples.First();
+                            var endValue = triples.Last();
                             if (endValue - startValue == 2 && endValue != 12)
                             {
-                                return new CardStyle(ECardStyle.Triple_Chain_Two, startValue, endValue, d);
+                                return new CardStyle(ECardStyle.Triple_Chain_Two, startValue, endValue, pairs);
                             }
                         }
                     }
                     break;
                 case 16:
                     {
-                        var u = CardStyle.cardCountMap(cardIndex);
-                        var p = new List<int>();
-                        var d = new List<int>();
-                        var l = new List<int>();
-                        foreach (var t in u)
+                        var cardMap = CardStyle.cardCountMap(cardIndex);
+                        var triples = new List<int>();
+                        var singles = new List<int>();
+                        var pairs = new List<int>();
+                        foreach (var kv in cardMap)
                         {
-                            if (t.Value == 3)
+                            if (kv.Value == 3)
                             {
-                                p.Add(t.Key);
+                                triples.Add(kv.Key);
                             }
-                            if (t.Value == 2)
+                            if (kv.Value == 2)
                             {
-                                l.Add(t.Key);
-                                d.Add(t.Key);
-                                d.Add(t.Key);
+                                pairs.Add(kv.Key);
+                                singles.Add(kv.Key);
+                                singles.Add(kv.Key);
                             }
-                            if (t.Value == 1)
+                            if (kv.Value == 1)
                             {
-                                d.Add(t.Key);
+                                singles.Add(kv.Key);
                             }
                         }
                         // 整理三牌角
-                        CheckTripleChainExtra(p, d, 4);
+                        CheckTripleChainExtra(triples, singles, 4);
                         // 飞机带单牌
-                        if (p.Count == 4 && d.Count == 4)
+                        if (triples.Count == 4 && singles.Count == 4)
                         {
-                            var startValue = p.First();
-                            var endValue = p.Last();
+                            var startValue = triples.First();
+                            var endValue = triples.Last();
                             if (endValue - startValue == 3 && endValue != 12)
                             {
-                                return new CardStyle(ECardStyle.Triple_Chain_One, startValue, endValue, d);
+                                return new CardStyle(ECardStyle.Triple_Chain_One, startValue, endValue, singles);
                             }
                         }
                         // 连对 8对牌
-                        if (l.Count == 8)
+                        if (pairs.Count == 8)
                         {
-                            var startValue = l.First();
-                            var endValue = l.Last();
+                            var startValue = pairs.First();
+                            var endValue = pairs.Last();
                             if (endValue - startValue == 7 && endValue != 12)
                             {
                                 return new CardStyle(ECardStyle.Double_Chain, startValue, endValue);
@@ -791,20 +791,20 @@ namespace DDZCSharpTips
                     break;
                 case 18:
                     {
-                        var u = CardStyle.cardCountMap(cardIndex);
-                        var d = new List<int>();
-                        foreach (var l in u)
+                        var cardMap = CardStyle.cardCountMap(cardIndex);
+                        var pairs = new List<int>();
+                        foreach (var kv in cardMap)
                         {
-                            if (l.Value == 2)
+                            if (kv.Value == 2)
                             {
-                                d.Add(l.Key);
+                                pairs.Add(kv.Key);
                             }
                         }
                         // 连对 9对牌
-                        if (d.Count == 9)
+                        if (pairs.Count == 9)
                         {
-                            var startValue = d.First();
-                            var endValue = d.Last();
+                            var startValue = pairs.First();
+                            var endValue = pairs.Last();
                             if (endValue - startValue == 8 && endValue != 12)
                             {
                                 return new CardStyle(ECardStyle.Double_Chain, startValue, endValue);
@@ -814,55 +814,55 @@ namespace DDZCSharpTips
                     break;
                 case 20:
                     {
-                        var u = CardStyle.cardCountMap(cardIndex);
-                        var p = new List<int>();
-                        var d = new List<int>();
-                        var l = new List<int>();
-                        foreach (var t in u)
+                        var cardMap = CardStyle.cardCountMap(cardIndex);
+                        var triples = new List<int>();
+                        var pairs = new List<int>();
+                        var singles = new List<int>();
+                        foreach (var kv in cardMap)
                         {
-                            if (t.Value == 3)
+                            if (kv.Value == 3)
                             {
-                                p.Add(t.Key);
+                                triples.Add(kv.Key);
                             }
-                            if (t.Value == 2)
+                            if (kv.Value == 2)
                             {
-                                d.Add(t.Key);
-                                l.Add(t.Key);
-                                l.Add(t.Key);
+                                pairs.Add(kv.Key);
+                                singles.Add(kv.Key);
+                                singles.Add(kv.Key);
                             }
-                            if (t.Value == 1)
+                            if (kv.Value == 1)
                             {
-                                l.Add(t.Key);
+                                singles.Add(kv.Key);
                             }
                         }
                         // 整理三牌角
-                        CheckTripleChainExtra(p, l, 5);
+                        CheckTripleChainExtra(triples, singles, 5);
                         // 飞机带单牌
-                        if (p.Count == 5 && l.Count == 5)
+                        if (triples.Count == 5 && singles.Count == 5)
                         {
-                            var startValue = p.First();
-                            var endValue = p.Last();
+                            var startValue = triples.First();
+                            var endValue = triples.Last();
                             if (endValue - startValue == 4 && endValue != 12)
                             {
-                                return new CardStyle(ECardStyle.Triple_Chain_One, startValue, endValue, l);
+                                return new CardStyle(ECardStyle.Triple_Chain_One, startValue, endValue, singles);
                             }
                         }
                         // This fallback uses the raw pair list, ignoring wings that were moved in
                         // by CheckTripleChainExtra.
-                        if (p.Count == 4 && d.Count == 4)
+                        if (triples.Count == 4 && pairs.Count == 4)
                         {
-                            var startValue = p.First();
-                            var endValue = p.Last();
+                            var startValue = triples.First();
+                            var endValue = triples.Last();
                             if (endValue - startValue == 3 && endValue != 12)
                             {
-                                return new CardStyle(ECardStyle.Triple_Chain_Two, startValue, endValue, d);
+                                return new CardStyle(ECardStyle.Triple_Chain_Two, startValue, endValue, pairs);
                             }
                         }
                         // 连对 10对牌
-                        if (d.Count == 10)
+                        if (pairs.Count == 10)
                         {
-                            var startValue = d.First();
-                            var endValue = d.Last();
+                            var startValue = pairs.First();
+                            var endValue = pairs.Last();
                             if (endValue - startValue == 9 && endValue != 12)
                             {
                                 return new CardStyle(ECardStyle.Double_Chain, startValue, endValue);
