@@ -1561,11 +1561,11 @@ namespace DDZCSharpTips
                         {
                             var tmp = AvailableTripleChain_LaiZi(lastStyle.StartValue, lastStyle.Length());
 
-                            var xx = new List<int>();
-                            xx.AddRange(chains);
-                            xx.AddRange(tmp.Except(chains));
+                            var allChains = new List<int>();
+                            allChains.AddRange(chains);
+                            allChains.AddRange(tmp.Except(chains));
 
-                            foreach (var i in xx)
+                            foreach (var i in allChains)
                             {
                                 result.Add(CardStyle.TripleChainZeroStyle(i, i + lastStyle.EndValue - lastStyle.StartValue));
                             }
@@ -1765,15 +1765,15 @@ namespace DDZCSharpTips
                 case 1:
                     {
                         int cardIndex = first.Key;
-                        var availableBoom = FindAvailableTake(lastCardStyle, hasLaiZi);
+                        var availableTakes = FindAvailableTake(lastCardStyle, hasLaiZi);
                         // All() is also true on an empty list, so with no legal play the single
                         // tapped card can still match nothing and fall through.
-                        if (availableBoom.All((sty) =>
+                        if (availableTakes.All((sty) =>
                         {
                             return sty.Style == ECardStyle.Boom;
                         }))
                         {
-                            var found = availableBoom.Find((x) => { return x.StartValue == cardIndex; });
+                            var found = availableTakes.Find((x) => { return x.StartValue == cardIndex; });
                             if (found != null)
                             {
                                 return found;
@@ -2172,10 +2172,10 @@ namespace DDZCSharpTips
                 case ECardStyle.Double_Chain:
                     {
                         int length = style.EndValue - style.StartValue + 1;
-                        List<int> singleChain = AvailableChain(length, 2);
-                        if (singleChain.Count > 0 && singleChain[0] < style.StartValue)
+                        List<int> doubleChain = AvailableChain(length, 2);
+                        if (doubleChain.Count > 0 && doubleChain[0] < style.StartValue)
                         {
-                            return new CardStyle(ECardStyle.Double_Chain, singleChain[0], singleChain[0] + length - 1);
+                            return new CardStyle(ECardStyle.Double_Chain, doubleChain[0], doubleChain[0] + length - 1);
                         }
                     }
                     break;
@@ -2184,10 +2184,10 @@ namespace DDZCSharpTips
                 case ECardStyle.Triple_Chain_Two:
                     {
                         int length = style.EndValue - style.StartValue + 1;
-                        List<int> singleChain = AvailableChain(length, 3);
-                        if (singleChain.Count > 0 && singleChain[0] < style.StartValue)
+                        List<int> tripleChain = AvailableChain(length, 3);
+                        if (tripleChain.Count > 0 && tripleChain[0] < style.StartValue)
                         {
-                            return new CardStyle(ECardStyle.Triple_Chain_Zero, singleChain[0], singleChain[0] + length - 1);
+                            return new CardStyle(ECardStyle.Triple_Chain_Zero, tripleChain[0], tripleChain[0] + length - 1);
                         }
                     }
                     break;
@@ -2356,14 +2356,14 @@ namespace DDZCSharpTips
                         optiEnd -= 1;
                     }
 
-                    int zero = 0;
+                    int single = 0;
                     for (int i = start; i <= optiEnd; ++i)
                     {
                         if (CardCount[i] == 1)
                         {
-                            zero++;
+                            single++;
                         }
-                        if (zero == 2)
+                        if (single == 2)
                         {
                             optiEnd = i - 1;
                             break;
