@@ -21,7 +21,7 @@ namespace DDZCSharpTips
         /// This is a shared instance returned to callers. Changing a field on it affects every
         /// later joker bomb and every Invalid result.
         /// </summary>
-        public static CardStyle JokerBoom = new CardStyle(ECardStyle.Boom, 13);
+        public static CardStyle JokerBoom = new CardStyle(ECardStyle.Boom, ECardIndex.CardIndex_JokerBoom);
 
         public CardStyle()
         {

@@ -189,7 +189,7 @@ namespace DDZCSharpTips
             // Both jokers together count as the joker bomb.
             if (CardCount[13] + CardCount[14] == 2)
             {
-                result.Add(13);
+                result.Add(ECardIndex.CardIndex_JokerBoom);
             }
 
             return result;
@@ -379,7 +379,7 @@ namespace DDZCSharpTips
             // The joker bomb is added whatever cardIndex is, since it beats any normal bomb.
             if (CardCount[13] == 1 & CardCount[14] == 1)
             {
-                result.Add(13);
+                result.Add(ECardIndex.CardIndex_JokerBoom);
             }
 
             return result;
@@ -1361,7 +1361,7 @@ namespace DDZCSharpTips
 
                 if (CardCount[14] + CardCount[13] == 1)
                 {
-                    booms.Add(13);
+                    booms.Add(ECardIndex.CardIndex_JokerBoom);
                 }
             }
             else
@@ -1686,7 +1686,7 @@ namespace DDZCSharpTips
                     booms = AvailableTriple();
                     if (CardsCount[14] + CardsCount[13] >= 1)
                     {
-                        booms.Add(13);
+                        booms.Add(ECardIndex.CardIndex_JokerBoom);
                     }
                 }
                 else
@@ -1974,7 +1974,7 @@ namespace DDZCSharpTips
             {
                 case ECardStyle.Boom:
                     result[style.StartValue] = 4;
-                    if (style.StartValue == 13)
+                    if (style.StartValue == ECardIndex.CardIndex_JokerBoom)
                     {
                         result[13] = 1;
                         result[14] = 1;

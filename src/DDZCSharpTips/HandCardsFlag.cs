@@ -350,7 +350,7 @@ namespace DDZCSharpTips
                 {
                     // Row 13 here means the joker pair, so one card is taken from each joker row
                     // instead of four cards from row 13.
-                    if (style.StartValue == 13)
+                    if (style.StartValue == ECardIndex.CardIndex_JokerBoom)
                     {
                         RemoveIndex(13, 1);
                         RemoveIndex(14, 1);

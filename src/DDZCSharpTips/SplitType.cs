@@ -253,7 +253,7 @@ namespace DDZCSharpTips
                 {
                     // Row 13 in Boom stands for the joker pair, as it does in
                     // HandCardsFlag.RemoveCard.
-                    if (Boom[0] == 13)
+                    if (Boom[0] == ECardIndex.CardIndex_JokerBoom)
                     {
                         r = CardStyle.JokerBoom;
                     }
