@@ -37,8 +37,7 @@ namespace DDZCSharpTips
             {
                 if (cv < 16)
                 {
-                    int x = 12 + cv;
-                    Flags[x, 0] = 1;
+                    Flags[12 + cv, 0] = 1;
                 }
                 else
                 {
@@ -190,7 +189,7 @@ namespace DDZCSharpTips
             // Both jokers together count as the joker bomb.
             if (CardCount[13] + CardCount[14] == 2)
             {
-                result.Add(13);
+                result.Add(ECardIndex.CardIndex_JokerBoom);
             }
 
             return result;
@@ -380,7 +379,7 @@ namespace DDZCSharpTips
             // The joker bomb is added whatever cardIndex is, since it beats any normal bomb.
             if (CardCount[13] == 1 & CardCount[14] == 1)
             {
-                result.Add(13);
+                result.Add(ECardIndex.CardIndex_JokerBoom);
             }
 
             return result;
@@ -1362,7 +1361,7 @@ namespace DDZCSharpTips
 
                 if (CardCount[14] + CardCount[13] == 1)
                 {
-                    booms.Add(13);
+                    booms.Add(ECardIndex.CardIndex_JokerBoom);
                 }
             }
             else
@@ -1562,11 +1561,11 @@ namespace DDZCSharpTips
                         {
                             var tmp = AvailableTripleChain_LaiZi(lastStyle.StartValue, lastStyle.Length());
 
-                            var xx = new List<int>();
-                            xx.AddRange(chains);
-                            xx.AddRange(tmp.Except(chains));
+                            var allChains = new List<int>();
+                            allChains.AddRange(chains);
+                            allChains.AddRange(tmp.Except(chains));
 
-                            foreach (var i in xx)
+                            foreach (var i in allChains)
                             {
                                 result.Add(CardStyle.TripleChainZeroStyle(i, i + lastStyle.EndValue - lastStyle.StartValue));
                             }
@@ -1687,7 +1686,7 @@ namespace DDZCSharpTips
                     booms = AvailableTriple();
                     if (CardsCount[14] + CardsCount[13] >= 1)
                     {
-                        booms.Add(13);
+                        booms.Add(ECardIndex.CardIndex_JokerBoom);
                     }
                 }
                 else
@@ -1766,15 +1765,15 @@ namespace DDZCSharpTips
                 case 1:
                     {
                         int cardIndex = first.Key;
-                        var availableBoom = FindAvailableTake(lastCardStyle, hasLaiZi);
+                        var availableTakes = FindAvailableTake(lastCardStyle, hasLaiZi);
                         // All() is also true on an empty list, so with no legal play the single
                         // tapped card can still match nothing and fall through.
-                        if (availableBoom.All((sty) =>
+                        if (availableTakes.All((sty) =>
                         {
                             return sty.Style == ECardStyle.Boom;
                         }))
                         {
-                            var found = availableBoom.Find((x) => { return x.StartValue == cardIndex; });
+                            var found = availableTakes.Find((x) => { return x.StartValue == cardIndex; });
                             if (found != null)
                             {
                                 return found;
@@ -1975,7 +1974,7 @@ namespace DDZCSharpTips
             {
                 case ECardStyle.Boom:
                     result[style.StartValue] = 4;
-                    if (style.StartValue == 13)
+                    if (style.StartValue == ECardIndex.CardIndex_JokerBoom)
                     {
                         result[13] = 1;
                         result[14] = 1;
@@ -2123,8 +2122,7 @@ namespace DDZCSharpTips
                 case ECardStyle.Single:
                     for (int i = 0; i < style.StartValue; i++)
                     {
-                        int count = CardCount[i];
-                        if (count > 0)
+                        if (CardCount[i] > 0)
                         {
                             return new CardStyle(ECardStyle.Single, i);
                         }
@@ -2133,8 +2131,7 @@ namespace DDZCSharpTips
                 case ECardStyle.Boom:
                     for (int i = 0; i < style.StartValue; i++)
                     {
-                        int count = CardCount[i];
-                        if (count > 3)
+                        if (CardCount[i] > 3)
                         {
                             return new CardStyle(ECardStyle.Boom, i);
                         }
@@ -2143,8 +2140,7 @@ namespace DDZCSharpTips
                 case ECardStyle.Double:
                     for (int i = 0; i < style.StartValue; i++)
                     {
-                        int count = CardCount[i];
-                        if (count > 1)
+                        if (CardCount[i] > 1)
                         {
                             return new CardStyle(ECardStyle.Double, i);
                         }
@@ -2155,8 +2151,7 @@ namespace DDZCSharpTips
                 case ECardStyle.Triple_Two:
                     for (int i = 0; i < style.StartValue; i++)
                     {
-                        int count = CardCount[i];
-                        if (count > 2)
+                        if (CardCount[i] > 2)
                         {
                             return new CardStyle(ECardStyle.Triple_Zero, i);
                         }
@@ -2177,10 +2172,10 @@ namespace DDZCSharpTips
                 case ECardStyle.Double_Chain:
                     {
                         int length = style.EndValue - style.StartValue + 1;
-                        List<int> singleChain = AvailableChain(length, 2);
-                        if (singleChain.Count > 0 && singleChain[0] < style.StartValue)
+                        List<int> doubleChain = AvailableChain(length, 2);
+                        if (doubleChain.Count > 0 && doubleChain[0] < style.StartValue)
                         {
-                            return new CardStyle(ECardStyle.Double_Chain, singleChain[0], singleChain[0] + length - 1);
+                            return new CardStyle(ECardStyle.Double_Chain, doubleChain[0], doubleChain[0] + length - 1);
                         }
                     }
                     break;
@@ -2189,10 +2184,10 @@ namespace DDZCSharpTips
                 case ECardStyle.Triple_Chain_Two:
                     {
                         int length = style.EndValue - style.StartValue + 1;
-                        List<int> singleChain = AvailableChain(length, 3);
-                        if (singleChain.Count > 0 && singleChain[0] < style.StartValue)
+                        List<int> tripleChain = AvailableChain(length, 3);
+                        if (tripleChain.Count > 0 && tripleChain[0] < style.StartValue)
                         {
-                            return new CardStyle(ECardStyle.Triple_Chain_Zero, singleChain[0], singleChain[0] + length - 1);
+                            return new CardStyle(ECardStyle.Triple_Chain_Zero, tripleChain[0], tripleChain[0] + length - 1);
                         }
                     }
                     break;
@@ -2361,14 +2356,14 @@ namespace DDZCSharpTips
                         optiEnd -= 1;
                     }
 
-                    int zero = 0;
+                    int single = 0;
                     for (int i = start; i <= optiEnd; ++i)
                     {
                         if (CardCount[i] == 1)
                         {
-                            zero++;
+                            single++;
                         }
-                        if (zero == 2)
+                        if (single == 2)
                         {
                             optiEnd = i - 1;
                             break;

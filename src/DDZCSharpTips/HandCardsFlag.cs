@@ -48,7 +48,6 @@ namespace DDZCSharpTips
                     for (j = 0; j < 4; j++)
                     {
                         Flags[i, j] = 1;
-                        Flags[i, j] = 1;
                     }
                 }
 
@@ -58,7 +57,6 @@ namespace DDZCSharpTips
                 {
                     for (j = 1; j < 4; j++)
                     {
-                        Flags[i, j] = 0;
                         Flags[i, j] = 0;
                     }
                 }
@@ -72,7 +70,6 @@ namespace DDZCSharpTips
                 {
                     for (j = 0; j < 4; j++)
                     {
-                        Flags[i, j] = 0;
                         Flags[i, j] = 0;
                     }
                 }
@@ -106,8 +103,7 @@ namespace DDZCSharpTips
 
             else
             {
-                int retIndex = index - 3;
-                return retIndex;
+                return index - 3;
             }
         }
         /// <summary>
@@ -354,7 +350,7 @@ namespace DDZCSharpTips
                 {
                     // Row 13 here means the joker pair, so one card is taken from each joker row
                     // instead of four cards from row 13.
-                    if (style.StartValue == 13)
+                    if (style.StartValue == ECardIndex.CardIndex_JokerBoom)
                     {
                         RemoveIndex(13, 1);
                         RemoveIndex(14, 1);
