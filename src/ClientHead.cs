@@ -37,33 +37,33 @@ public struct ClientHead
     /// <returns></returns>
     public byte[] ConvertToByte()
     {
-        byte[] by = new byte[HeadLength];
-        WriteBytes(by);
-        return by;
+        byte[] bytes = new byte[HeadLength];
+        WriteBytes(bytes);
+        return bytes;
     }
 
     public void WriteBytes(byte[] result)
     {
-        NetBufferWriter t = new NetBufferWriter(null);
-        t.Attach(result, 0);
-        t.WriteShort(msgLength);
-        t.WriteByte(appid);
-        t.WriteByte(cmdid);
-        t.WriteByte(version);
-        t.WriteByte(checkCode);
+        NetBufferWriter writer = new NetBufferWriter(null);
+        writer.Attach(result, 0);
+        writer.WriteShort(msgLength);
+        writer.WriteByte(appid);
+        writer.WriteByte(cmdid);
+        writer.WriteByte(version);
+        writer.WriteByte(checkCode);
     }
 
     public static ClientHead ConvertFromByte(byte[] source)
     {
         ClientHead head;
         head = new ClientHead();
-        NetBufferReader t = new NetBufferReader(null);
-        t.Attach(source, source.Length);
-        head.msgLength = t.ReadShort();
-        head.appid = t.ReadByte();
-        head.cmdid = t.ReadByte();
-        head.version = t.ReadByte();
-        head.checkCode = t.ReadByte();
+        NetBufferReader reader = new NetBufferReader(null);
+        reader.Attach(source, source.Length);
+        head.msgLength = reader.ReadShort();
+        head.appid = reader.ReadByte();
+        head.cmdid = reader.ReadByte();
+        head.version = reader.ReadByte();
+        head.checkCode = reader.ReadByte();
         return head;
     }
 }

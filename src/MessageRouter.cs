@@ -20,7 +20,7 @@ public class MessageRouter
 
     public System.Action<string, int, string> statusNotice;
 
-    private int m_connectTime = 0;
+    private int m_connectCount = 0;
 
     private NetWorkStatusChecker m_netStatusChecker;
 
@@ -170,11 +170,11 @@ public class MessageRouter
         {
             if (message is MessageData)
             {
-                var _buffer = ((MessageData)message).body;
+                var body = ((MessageData)message).body;
                 foreach (NetworkManager.NetworkMessageHandle handle in h.GetInvocationList())
                 {
-                    _buffer.Position = 0;
-                    handle(_buffer);
+                    body.Position = 0;
+                    handle(body);
                 }
             }
             else
@@ -196,7 +196,7 @@ public class MessageRouter
 
     public void Reset()
     {
-        m_connectTime = 0;
+        m_connectCount = 0;
         m_statusList.Clear();
         m_dicMsgHandle.Clear();
     }
@@ -205,8 +205,8 @@ public class MessageRouter
     {
         if (type == "TcpSocketEvent.ok")
         {
-            m_connectTime++;
-            if (m_connectTime > 1)
+            m_connectCount++;
+            if (m_connectCount > 1)
             {
                 m_netStatusChecker.OnReconnectResult(true);
                 type = "TcpSocketEvent.ReConnectOk";
@@ -216,15 +216,15 @@ public class MessageRouter
                 m_netStatusChecker.OnConnectSuccess();
             }
         }
-        if (type == "TcpSocketEvent.ConnectedFail" && m_connectTime > 0)
+        if (type == "TcpSocketEvent.ConnectedFail" && m_connectCount > 0)
         {
             m_netStatusChecker.OnReconnectResult(false);
         }
-        if (type == "TcpSocketEvent.ConnectedTimeout" && m_connectTime > 0)
+        if (type == "TcpSocketEvent.ConnectedTimeout" && m_connectCount > 0)
         {
             m_netStatusChecker.OnReconnectResult(false);
         }
-        if (type == "TcpSocketEvent.Error" && m_connectTime > 0)
+        if (type == "TcpSocketEvent.Error" && m_connectCount > 0)
         {
             m_netStatusChecker.OnReconnectResult(false);
         }

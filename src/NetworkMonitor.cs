@@ -18,7 +18,7 @@ public sealed class NetworkMonitor
         }
     }
 
-    public static bool LocalNet
+    public static bool CarrierDataNet
     {
         get
         {
@@ -50,7 +50,7 @@ public sealed class NetworkMonitor
         }
         else
         {
-            if (notWifiTip && LocalNet && Application.isMobilePlatform)
+            if (notWifiTip && CarrierDataNet && Application.isMobilePlatform)
             {
                 Messenger.Broadcast(NetworkEvents.netnotWifi);
                 return true;
@@ -70,7 +70,7 @@ public sealed class NetworkMonitor
         }
         else
         {
-            if (notWifiTip && LocalNet && Application.isMobilePlatform)
+            if (notWifiTip && CarrierDataNet && Application.isMobilePlatform)
             {
                 if (nowifiCall != null)
                     nowifiCall();
@@ -127,7 +127,7 @@ public sealed class NetworkMonitor
             else if (NotReachable == false && lastNetwrokType != Application.internetReachability && Application.isMobilePlatform)
             {
                 UpdateLastNetType();
-                if (notWifiTip && LocalNet)
+                if (notWifiTip && CarrierDataNet)
                 {
                     Messenger.Broadcast(NetworkEvents.netnotWifi);
                 }
