@@ -55,8 +55,7 @@ public struct ClientHead
 
     public static ClientHead ConvertFromByte(byte[] source)
     {
-        ClientHead head;
-        head = new ClientHead();
+        ClientHead head = new ClientHead();
         NetBufferReader reader = new NetBufferReader(null);
         reader.Attach(source, source.Length);
         head.msgLength = reader.ReadShort();

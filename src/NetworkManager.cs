@@ -262,8 +262,7 @@ public class NetworkManager
 
                 byte[] buffer = new byte[sendMsgLength];
 
-                ClientHead clientHead;
-                clientHead = new ClientHead();
+                ClientHead clientHead = new ClientHead();
                 clientHead.msgLength = sendMsgLength;
                 // Only the low byte of cmdId goes on the wire.
                 clientHead.cmdid = (byte)cmdId;
