@@ -9,8 +9,7 @@ public class ByteTool
 		byte[] bytes = new byte[hexstr.Length / 2];
 		for (int i = 0; i < bytes.Length; ++i) {
 			//截取2位的字符串转为十六进制数。再强转为byte类型
-			int temp = Convert.ToInt32(hexstr.Substring(i * 2, 2), 16);
-			bytes[i] = (byte)temp;
+			bytes[i] = (byte)Convert.ToInt32(hexstr.Substring(i * 2, 2), 16);
 		}
 		return bytes;
 	}

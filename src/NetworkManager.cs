@@ -384,8 +384,7 @@ public class NetworkManager
         byte[] buffer = new byte[hexstr.Length / 2];
         for (int i = 0; i < buffer.Length; i++)
         {
-            int ii = Convert.ToInt32(hexstr.Substring(i * 2, 2), 16);
-            buffer[i] = (byte)ii;
+            buffer[i] = (byte)Convert.ToInt32(hexstr.Substring(i * 2, 2), 16);
 
         }
         return buffer;
