@@ -203,7 +203,7 @@ public class MessageRouter
 
     private string AnalyzeStatus(string type)
     {
-        if (type == "TcpSocketEvent.ok")
+        if (type == TcpSocket.EVENT_OK)
         {
             m_connectCount++;
             if (m_connectCount > 1)
@@ -216,15 +216,15 @@ public class MessageRouter
                 m_netStatusChecker.OnConnectSuccess();
             }
         }
-        if (type == "TcpSocketEvent.ConnectedFail" && m_connectCount > 0)
+        if (type == TcpSocket.EVENT_CONNECTED_FAIL && m_connectCount > 0)
         {
             m_netStatusChecker.OnReconnectResult(false);
         }
-        if (type == "TcpSocketEvent.ConnectedTimeout" && m_connectCount > 0)
+        if (type == TcpSocket.EVENT_CONNECTED_TIMEOUT && m_connectCount > 0)
         {
             m_netStatusChecker.OnReconnectResult(false);
         }
-        if (type == "TcpSocketEvent.Error" && m_connectCount > 0)
+        if (type == TcpSocket.EVENT_ERROR && m_connectCount > 0)
         {
             m_netStatusChecker.OnReconnectResult(false);
         }

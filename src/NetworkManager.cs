@@ -345,7 +345,7 @@ public class NetworkManager
 
     public void SimulateReConnect()
     {
-        UITools.ShowLoading(1, "网络异常，重新链接中", true);
+        UITools.ShowLoading((int)UILoadType.LoadingCircle, "网络异常，重新链接中", true);
         ThreadManager.Instance.StartCoroutine(DoSimulateReconnet());    
     }
 
@@ -362,7 +362,7 @@ public class NetworkManager
             pair.Value.ReConnect();
         }
         yield return new WaitForSeconds(1);
-        UITools.HideLoading(1);
+        UITools.HideLoading((int)UILoadType.LoadingCircle);
     }
 
     public void SimulateRecive(string buffstr, LuaFunction LuaCall)
