@@ -62,7 +62,7 @@ public class MessageRouter
         }
         else
         {
-            dic[cmdId] = dic[cmdId] += handle;
+            dic[cmdId] += handle;
         }
     }
 
@@ -77,7 +77,7 @@ public class MessageRouter
         NetworkManager.NetworkMessageHandle _handle;
         if (dic.TryGetValue(cmdId, out _handle))
         {
-            dic[cmdId] = dic[cmdId] -= handle;
+            dic[cmdId] -= handle;
             if (dic[cmdId] == null)
             {
                 dic.Remove(cmdId);
