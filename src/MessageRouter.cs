@@ -20,7 +20,7 @@ public class MessageRouter
 
     public System.Action<string, int, string> statusNotice;
 
-    private int m_connectTime = 0;
+    private int m_connectCount = 0;
 
     private NetWorkStatusChecker m_netStatusChecker;
 
@@ -62,7 +62,7 @@ public class MessageRouter
         }
         else
         {
-            dic[cmdId] = dic[cmdId] += handle;
+            dic[cmdId] += handle;
         }
     }
 
@@ -77,7 +77,7 @@ public class MessageRouter
         NetworkManager.NetworkMessageHandle _handle;
         if (dic.TryGetValue(cmdId, out _handle))
         {
-            dic[cmdId] = dic[cmdId] -= handle;
+            dic[cmdId] -= handle;
             if (dic[cmdId] == null)
             {
                 dic.Remove(cmdId);
@@ -170,11 +170,11 @@ public class MessageRouter
         {
             if (message is MessageData)
             {
-                var _buffer = ((MessageData)message).body;
+                var body = ((MessageData)message).body;
                 foreach (NetworkManager.NetworkMessageHandle handle in h.GetInvocationList())
                 {
-                    _buffer.Position = 0;
-                    handle(_buffer);
+                    body.Position = 0;
+                    handle(body);
                 }
             }
             else
@@ -196,17 +196,17 @@ public class MessageRouter
 
     public void Reset()
     {
-        m_connectTime = 0;
+        m_connectCount = 0;
         m_statusList.Clear();
         m_dicMsgHandle.Clear();
     }
 
     private string AnalyzeStatus(string type)
     {
-        if (type == "TcpSocketEvent.ok")
+        if (type == TcpSocket.EVENT_OK)
         {
-            m_connectTime++;
-            if (m_connectTime > 1)
+            m_connectCount++;
+            if (m_connectCount > 1)
             {
                 m_netStatusChecker.OnReconnectResult(true);
                 type = "TcpSocketEvent.ReConnectOk";
@@ -216,15 +216,15 @@ public class MessageRouter
                 m_netStatusChecker.OnConnectSuccess();
             }
         }
-        if (type == "TcpSocketEvent.ConnectedFail" && m_connectTime > 0)
+        if (type == TcpSocket.EVENT_CONNECTED_FAIL && m_connectCount > 0)
         {
             m_netStatusChecker.OnReconnectResult(false);
         }
-        if (type == "TcpSocketEvent.ConnectedTimeout" && m_connectTime > 0)
+        if (type == TcpSocket.EVENT_CONNECTED_TIMEOUT && m_connectCount > 0)
         {
             m_netStatusChecker.OnReconnectResult(false);
         }
-        if (type == "TcpSocketEvent.Error" && m_connectTime > 0)
+        if (type == TcpSocket.EVENT_ERROR && m_connectCount > 0)
         {
             m_netStatusChecker.OnReconnectResult(false);
         }

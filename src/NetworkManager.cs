@@ -262,8 +262,7 @@ public class NetworkManager
 
                 byte[] buffer = new byte[sendMsgLength];
 
-                ClientHead clientHead;
-                clientHead = new ClientHead();
+                ClientHead clientHead = new ClientHead();
                 clientHead.msgLength = sendMsgLength;
                 // Only the low byte of cmdId goes on the wire.
                 clientHead.cmdid = (byte)cmdId;
@@ -346,7 +345,7 @@ public class NetworkManager
 
     public void SimulateReConnect()
     {
-        UITools.ShowLoading(1, "网络异常，重新链接中", true);
+        UITools.ShowLoading((int)UILoadType.LoadingCircle, "网络异常，重新链接中", true);
         ThreadManager.Instance.StartCoroutine(DoSimulateReconnet());    
     }
 
@@ -363,7 +362,7 @@ public class NetworkManager
             pair.Value.ReConnect();
         }
         yield return new WaitForSeconds(1);
-        UITools.HideLoading(1);
+        UITools.HideLoading((int)UILoadType.LoadingCircle);
     }
 
     public void SimulateRecive(string buffstr, LuaFunction LuaCall)
@@ -385,8 +384,7 @@ public class NetworkManager
         byte[] buffer = new byte[hexstr.Length / 2];
         for (int i = 0; i < buffer.Length; i++)
         {
-            int ii = Convert.ToInt32(hexstr.Substring(i * 2, 2), 16);
-            buffer[i] = (byte)ii;
+            buffer[i] = (byte)Convert.ToInt32(hexstr.Substring(i * 2, 2), 16);
 
         }
         return buffer;
